@@ -1,0 +1,29 @@
+using RakshaProtobuf = raksha;
+using System;
+
+namespace com.torvinex.alliances.headers {
+	/// <summary>
+	/// Carries no fields: incoming keys are skipped and Write emits nothing.
+	/// </summary>
+	public class BatchResponseHeader : RakshaProtobuf.ProtoItem {
+
+		#region constructors
+
+		public BatchResponseHeader() {}
+
+		#endregion
+
+
+		#region reader & writer
+	
+		protected override void ReadKey(Int32 _key, RakshaProtobuf.ProtoInput _input) {
+			_input.Skip();
+		}
+
+		public override void Write(RakshaProtobuf.ProtoOutput _output) {
+		}
+
+		#endregion
+
+	}
+}

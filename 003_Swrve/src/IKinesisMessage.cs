@@ -1,0 +1,5 @@
+public interface IKinesisMessage {
+  byte[] Payload { get; }
+  string PayloadAsString { get; }
+  void Delete();
+}

@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+
+namespace com.torvinex.logger.logstash
+{
+	public interface ILogstashSender
+    {
+		void Send( string message, Dictionary<string, object> fields = null);
+	    /// <summary>
+	    /// Called repeatedly to move queued sends forward.
+	    /// </summary>
+	    void Service();
+    }
+}

@@ -1,0 +1,24 @@
+using raksha;
+using com.torvinex.common.notification.commands;
+using com.torvinex.rpc;
+
+public abstract class AbstractNotificationsServiceRpc<ReqType, RespType> : AbstractRpcCommand<ReqType, RespType>
+	where ReqType : ProtoItem, new()
+	where RespType : ProtoItem  {
+
+	protected AbstractNotificationsServiceRpc()
+	{
+	}
+
+	public abstract RpcType RpcEnumType
+	{
+		get;
+	}
+
+	public override int RpcTypeCode
+	{
+		// The numeric RPC code is the enum's underlying value, so reordering RpcType changes codes
+		// on the wire.
+		get { return (int)RpcEnumType; }
+	}
+}
