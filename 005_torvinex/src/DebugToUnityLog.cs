@@ -63,9 +63,9 @@ public class DebugToUnityLog : Loggable
 		string builder = string.Join(" ", Array.ConvertAll(objects, o => string.Empty + o));
 		// Turns off UnityLogsToLogger while writing so the Unity log is not fed back into the
 		// logger, then restores the previous value.
-		var wasLoggerOn = UnityLogger.UnityLogsToLogger ;
+		var wasLoggerOn = com.torvinex.logger.unity.UnityLogHandler.UnityLogsToLogger ;
 		//avoids recursive loops
-		UnityLogger.UnityLogsToLogger = false;
+		com.torvinex.logger.unity.UnityLogHandler.UnityLogsToLogger = false;
 
 		if (customObject != null)
 		{
@@ -77,7 +77,7 @@ public class DebugToUnityLog : Loggable
 		}
 		
 		// If Debug.Log throws, the flag stays off, because it is not restored in a finally block.
-		UnityLogger.UnityLogsToLogger = wasLoggerOn;
+		com.torvinex.logger.unity.UnityLogHandler.UnityLogsToLogger = wasLoggerOn;
 
 	}
 

@@ -136,7 +136,7 @@ namespace com.torvinex.logger.logstash
 			var shouldSend = settings.SenderStrategy.ShouldSendLog(settings, entry);
 			if (shouldSend)
 			{
-				if (settings.SenderStrategy.IsLogMessageDuplicate(settings, entry, previouslySentToLogstash))
+				if (settings.SenderStrategy.IsLogMessageDuplicate(settings, previouslySentToLogstash, entry))
 				{
 					previouslySentNumTimesRepeated++;
 

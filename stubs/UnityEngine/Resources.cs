@@ -1,0 +1,193 @@
+// Stand-in for UnityEngine.Resources (Unity's Assets/Resources folder) and TextAsset.
+// What it really does: loads from the resources root that the host names (the game's Resources
+// folder): a TextAsset from <path>.json|.txt|.bytes; else a prefab listed in prefabs.txt
+// ("path: TypeName TypeName …") built with those components; else a blank placeholder (an inactive
+// object named after the path). On a built prefab or placeholder, a null serialized reference field of
+// a GameObject or concrete component type gets a blank child of that type named after the field (the
+// prefab's sub-objects; there is no art); null arrays and lists become empty. A loaded asset is the
+// same object on every load. Left out: asset bundles, unloading, asynchronous loads.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using UnityEngine.StandIn;
+
+namespace UnityEngine
+{
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class SerializeField : Attribute
+    {
+    }
+
+    public class TextAsset : Object
+    {
+        private readonly byte[] data;
+
+        public TextAsset(string text)
+        {
+            data = Encoding.UTF8.GetBytes(text ?? "");
+        }
+
+        internal TextAsset(byte[] data)
+        {
+            this.data = data;
+        }
+
+        public string text
+        {
+            get { return Encoding.UTF8.GetString(data); }
+        }
+
+        public byte[] bytes
+        {
+            get { return data; }
+        }
+    }
+
+    public static class Resources
+    {
+        private static readonly string[] TextExtensions = { ".json", ".txt", ".bytes" };
+        private const int PlaceholderDepth = 4;
+
+        public static T Load<T>(string path) where T : Object
+        {
+            return Load(path, typeof(T)) as T;
+        }
+
+        public static Object Load(string path)
+        {
+            return Load(path, typeof(Object));
+        }
+
+        public static Object Load(string path, Type type)
+        {
+            var engine = Engine.Current;
+            var key = path + "|" + type.FullName;
+            Object cached;
+            if (engine.resourceCache.TryGetValue(key, out cached)) return cached;
+            var loaded = LoadUncached(path, type);
+            engine.resourceCache[key] = loaded;
+            return loaded;
+        }
+
+        public static T[] LoadAll<T>(string path) where T : Object
+        {
+            var prefix = path.TrimEnd('/');
+            var paths = new List<string>();
+            var folder = Path.Combine(Engine.Current.ResourcesRoot, prefix);
+            if (Directory.Exists(folder))
+            {
+                foreach (var file in Directory.GetFiles(folder))
+                {
+                    if (TextExtensions.Contains(Path.GetExtension(file))) paths.Add(prefix + "/" + Path.GetFileNameWithoutExtension(file));
+                }
+            }
+            paths.AddRange(Prefabs().Keys.Where(p => Path.GetDirectoryName(p).Replace('\\', '/') == prefix));
+            return paths.Distinct().Select(p => Load(p, typeof(T)) as T).Where(o => o != null).ToArray();
+        }
+
+        private static Object LoadUncached(string path, Type type)
+        {
+            var root = Engine.Current.ResourcesRoot;
+            if (type.IsAssignableFrom(typeof(TextAsset)))
+            {
+                foreach (var extension in TextExtensions)
+                {
+                    var file = Path.Combine(root, path + extension);
+                    if (File.Exists(file)) return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
+                }
+                if (type == typeof(TextAsset)) return null;
+            }
+            bool wantsObject = type == typeof(GameObject) || type == typeof(Object) || typeof(Component).IsAssignableFrom(type) || type.IsInterface;
+            if (!wantsObject) return null;
+            string[] typeNames;
+            GameObject go;
+            if (Prefabs().TryGetValue(path, out typeNames))
+            {
+                go = BuildAsset(Path.GetFileName(path), typeNames.Select(FindType).ToArray(), true);
+            }
+            else
+            {
+                bool concrete = typeof(Component).IsAssignableFrom(type) && !type.IsAbstract;
+                go = BuildAsset(path, concrete ? new[] { type } : new Type[0], false);
+            }
+            if (type == typeof(GameObject) || type == typeof(Object)) return go;
+            return go.GetComponent(type);
+        }
+
+        private static GameObject BuildAsset(string name, Type[] components, bool active)
+        {
+            var engine = Engine.Current;
+            engine.assetDepth++;
+            try
+            {
+                var go = new GameObject(name, components);
+                go.activeSelfValue = active;
+                FillPlaceholders(go, PlaceholderDepth);
+                return go;
+            }
+            finally
+            {
+                engine.assetDepth--;
+            }
+        }
+
+        private static void FillPlaceholders(GameObject go, int depth)
+        {
+            foreach (var c in go.components.ToArray())
+            {
+                foreach (var f in Cloner.SerializedFields(c.GetType()))
+                {
+                    if (f.GetValue(c) != null) continue;
+                    var t = f.FieldType;
+                    if (t.IsArray)
+                    {
+                        f.SetValue(c, Array.CreateInstance(t.GetElementType(), 0));
+                    }
+                    else if (typeof(IList).IsAssignableFrom(t))
+                    {
+                        f.SetValue(c, Activator.CreateInstance(t));
+                    }
+                    else if (depth > 0 && (t == typeof(GameObject) || (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract)))
+                    {
+                        var child = new GameObject(f.Name);
+                        child.transform.AttachTo(go.transform);
+                        Object value = child;
+                        if (t == typeof(Transform)) value = child.transform;
+                        else if (t != typeof(GameObject)) value = child.AddComponent(t);
+                        FillPlaceholders(child, depth - 1);
+                        f.SetValue(c, value);
+                    }
+                }
+            }
+        }
+
+        /// <summary>prefabs.txt of the resources root: prefab path to the names of its components.</summary>
+        private static Dictionary<string, string[]> Prefabs()
+        {
+            var prefabs = new Dictionary<string, string[]>();
+            var file = Path.Combine(Engine.Current.ResourcesRoot, "prefabs.txt");
+            if (!File.Exists(file)) return prefabs;
+            foreach (var raw in File.ReadAllLines(file))
+            {
+                var line = raw.Trim();
+                int colon = line.IndexOf(':');
+                if (line.Length == 0 || line.StartsWith("#") || colon < 0) continue;
+                prefabs[line.Substring(0, colon).Trim()] = line.Substring(colon + 1).Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+            }
+            return prefabs;
+        }
+
+        private static Type FindType(string name)
+        {
+            foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                var type = assembly.GetType(name);
+                if (type != null) return type;
+            }
+            throw new InvalidOperationException("prefabs.txt names an unknown component type: " + name);
+        }
+    }
+}

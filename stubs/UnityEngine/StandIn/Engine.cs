@@ -1,0 +1,475 @@
+// The Unity stand-in's engine loop: what the Unity player does for a scene, driven by a host (the
+// player program or a test). It boots scene objects, steps frames at a fixed time step (Start, Update,
+// coroutines, frame hooks, LateUpdate, end-of-frame coroutines, destruction), carries the input the
+// host sets for one frame, and ends the game on Application.Quit. Left out: scenes, rendering,
+// fixed-update physics.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+
+namespace UnityEngine.StandIn
+{
+    public sealed class Engine
+    {
+        private static Engine current;
+
+        private readonly List<GameObject> sceneObjects = new List<GameObject>();
+        private readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
+        private readonly List<MonoBehaviour> pendingStart = new List<MonoBehaviour>();
+        private readonly List<Coroutine> coroutines = new List<Coroutine>();
+        private readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
+        private readonly Queue<Action> mainThreadQueue = new Queue<Action>();
+        private readonly Thread mainThread;
+        private bool inEndOfFrame;
+        internal int assetDepth;
+        internal readonly Input.State input = new Input.State();
+        internal readonly PlayerPrefs.Store prefs;
+        internal readonly Dictionary<string, Object> resourceCache = new Dictionary<string, Object>();
+
+        /// <summary>Called every frame after the coroutines (tweens and the like hook in here).</summary>
+        public readonly List<Action> FrameHooks = new List<Action>();
+
+        public readonly string PersistentDataPath;
+        public readonly string ResourcesRoot;
+        public readonly float FrameTime;
+
+        public bool QuitRequested { get; private set; }
+
+        public Engine(string persistentDataPath = null, string resourcesRoot = null, int seed = 0, float frameTime = 1f / 60f)
+        {
+            PersistentDataPath = System.IO.Path.GetFullPath(persistentDataPath ?? System.IO.Path.Combine(System.IO.Path.GetTempPath(), "unity-standin"));
+            ResourcesRoot = resourcesRoot ?? "Resources";
+            FrameTime = frameTime;
+            mainThread = Thread.CurrentThread;
+            prefs = new PlayerPrefs.Store(System.IO.Path.Combine(PersistentDataPath, "PlayerPrefs.json"));
+            current = this;
+            Time.Reset();
+            Random.InitState(seed);
+        }
+
+        public static Engine Current
+        {
+            get { return current ?? (current = new Engine()); }
+        }
+
+        internal bool BuildingAssets
+        {
+            get { return assetDepth > 0; }
+        }
+
+        internal bool OnMainThread
+        {
+            get { return Thread.CurrentThread == mainThread; }
+        }
+
+        /// <summary>Creates a scene object carrying the given components (Awake and OnEnable run now).</summary>
+        public GameObject Boot(string name, params Type[] components)
+        {
+            return new GameObject(name, components);
+        }
+
+        public void PressKey(KeyCode key)
+        {
+            input.PressKey(key);
+        }
+
+        public void PressMouseButton(int button, Vector3 position)
+        {
+            input.PressMouseButton(button, position);
+        }
+
+        /// <summary>Runs frames until they are done or the game asked to quit.</summary>
+        public void Step(int frames = 1)
+        {
+            for (int i = 0; i < frames && !QuitRequested; i++)
+            {
+                Frame();
+            }
+        }
+
+        private void Frame()
+        {
+            Time.Advance(FrameTime);
+            input.BeginFrame();
+            RunMainThreadQueue();
+            foreach (var b in pendingStart.ToArray())
+            {
+                if (b.destroyed) pendingStart.Remove(b);
+                else if (b.isActiveAndEnabled) RunStart(b);
+            }
+            RunMessage("Update");
+            RunCoroutines();
+            foreach (var hook in FrameHooks.ToArray())
+            {
+                hook();
+            }
+            RunMessage("LateUpdate");
+            inEndOfFrame = true;
+            RunCoroutines();
+            inEndOfFrame = false;
+            RunDestroys();
+            input.EndFrame();
+        }
+
+        private void RunStart(MonoBehaviour b)
+        {
+            pendingStart.Remove(b);
+            b.started = true;
+            var routine = Messages.Send(b, "Start") as IEnumerator;
+            if (routine != null && b.isActiveAndEnabled) StartCoroutine(b, routine, null);
+        }
+
+        private void RunMessage(string message)
+        {
+            foreach (var b in behaviours.ToArray())
+            {
+                if (b.started && !b.destroyed && b.isActiveAndEnabled) Messages.Send(b, message);
+            }
+        }
+
+        internal void RunOnMainThread(Action action)
+        {
+            lock (mainThreadQueue)
+            {
+                mainThreadQueue.Enqueue(action);
+            }
+        }
+
+        private void RunMainThreadQueue()
+        {
+            while (true)
+            {
+                Action action;
+                lock (mainThreadQueue)
+                {
+                    if (mainThreadQueue.Count == 0) return;
+                    action = mainThreadQueue.Dequeue();
+                }
+                action();
+            }
+        }
+
+        /// <summary>Sends a message to every live behaviour, e.g. OnApplicationPause(true).</summary>
+        public void Broadcast(string message, params object[] args)
+        {
+            foreach (var b in behaviours.ToArray())
+            {
+                if (!b.destroyed && b.awoken) Messages.Send(b, message, args);
+            }
+        }
+
+        internal void RequestQuit()
+        {
+            QuitRequested = true;
+        }
+
+        /// <summary>Ends the game as Unity does on quit: OnApplicationQuit, then every object is destroyed.</summary>
+        public void Shutdown()
+        {
+            QuitRequested = true;
+            Broadcast("OnApplicationQuit");
+            foreach (var go in sceneObjects.ToArray())
+            {
+                if (!go.destroyed && go.transform.parentValue == null) DestroyNow(go);
+            }
+        }
+
+        internal void Register(GameObject go)
+        {
+            sceneObjects.Add(go);
+        }
+
+        internal IEnumerable<GameObject> SceneObjects()
+        {
+            return sceneObjects.ToArray();
+        }
+
+        /// <summary>Brings a component alive: Awake, OnEnable, and Start before its first Update.</summary>
+        internal void Enliven(Component c)
+        {
+            if (c.destroyed) return;
+            if (!c.awoken)
+            {
+                c.awoken = true;
+                var mb = c as MonoBehaviour;
+                if (mb != null)
+                {
+                    behaviours.Add(mb);
+                    pendingStart.Add(mb);
+                }
+                Messages.Send(c, "Awake");
+            }
+            var b = c as Behaviour;
+            if (b != null && b.enabled && !b.enabledState && !b.destroyed && b.gameObject.activeInHierarchy) CallEnable(b);
+        }
+
+        internal void CallEnable(Behaviour b)
+        {
+            b.enabledState = true;
+            Messages.Send(b, "OnEnable");
+        }
+
+        internal void CallDisable(Behaviour b)
+        {
+            b.enabledState = false;
+            Messages.Send(b, "OnDisable");
+        }
+
+        internal void ActivateTree(GameObject go)
+        {
+            if (!go.activeInHierarchy) return;
+            foreach (var c in go.components.ToArray())
+            {
+                if (!go.activeInHierarchy) return;
+                Enliven(c);
+            }
+            foreach (var child in go.transform.children.ToArray())
+            {
+                ActivateTree(child.gameObject);
+            }
+        }
+
+        internal void DeactivateTree(GameObject go)
+        {
+            foreach (var c in go.components.ToArray())
+            {
+                var b = c as Behaviour;
+                if (b != null && b.enabledState) CallDisable(b);
+                var mb = c as MonoBehaviour;
+                if (mb != null) StopCoroutines(mb, co => true);
+            }
+            foreach (var child in go.transform.children.ToArray())
+            {
+                DeactivateTree(child.gameObject);
+            }
+        }
+
+        internal void ScheduleDestroy(Object obj, float delay)
+        {
+            destroyQueue.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));
+        }
+
+        private void RunDestroys()
+        {
+            foreach (var entry in destroyQueue.ToArray())
+            {
+                if (entry.Value > Time.time) continue;
+                destroyQueue.Remove(entry);
+                if (!Object.IsNull(entry.Key)) DestroyNow(entry.Key);
+            }
+        }
+
+        internal void DestroyNow(Object obj)
+        {
+            var go = obj as GameObject;
+            if (go != null)
+            {
+                go.transform.AttachTo(null);
+                DestroyTree(go);
+                return;
+            }
+            var c = obj as Component;
+            if (c == null)
+            {
+                obj.destroyed = true;
+                return;
+            }
+            if (c is Transform) throw new InvalidOperationException("Destroying the transform component is not permitted.");
+            DestroyComponent(c);
+            c.gameObject.components.Remove(c);
+        }
+
+        private void DestroyTree(GameObject go)
+        {
+            foreach (var child in go.transform.children.ToArray())
+            {
+                DestroyTree(child.gameObject);
+            }
+            foreach (var c in go.components.ToArray())
+            {
+                DestroyComponent(c);
+            }
+            go.destroyed = true;
+            sceneObjects.Remove(go);
+        }
+
+        private void DestroyComponent(Component c)
+        {
+            var b = c as Behaviour;
+            if (b != null && b.enabledState) CallDisable(b);
+            var mb = c as MonoBehaviour;
+            if (mb != null) StopCoroutines(mb, co => true);
+            if (c.awoken) Messages.Send(c, "OnDestroy");
+            c.destroyed = true;
+            if (mb != null)
+            {
+                behaviours.Remove(mb);
+                pendingStart.Remove(mb);
+            }
+        }
+
+        internal Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        {
+            if (!owner.gameObject.activeInHierarchy)
+            {
+                Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
+                return null;
+            }
+            var co = new Coroutine(owner, routine, methodName);
+            coroutines.Add(co);
+            Advance(co);
+            return co;
+        }
+
+        internal void StopCoroutines(MonoBehaviour owner, Func<Coroutine, bool> which)
+        {
+            foreach (var co in coroutines.ToArray())
+            {
+                if (co.owner == (object)owner && which(co)) Finish(co);
+            }
+        }
+
+        private void Finish(Coroutine co)
+        {
+            co.finished = true;
+            coroutines.Remove(co);
+        }
+
+        private void RunCoroutines()
+        {
+            foreach (var co in coroutines.ToArray())
+            {
+                if (co.finished) continue;
+                if (co.owner.destroyed || !co.owner.gameObject.activeInHierarchy)
+                {
+                    Finish(co);
+                    continue;
+                }
+                bool ready;
+                switch (co.wait)
+                {
+                    case Coroutine.Wait.Seconds:
+                        ready = !inEndOfFrame && Time.time >= co.resumeTime;
+                        break;
+                    case Coroutine.Wait.EndOfFrame:
+                        ready = inEndOfFrame && Time.frameCount >= co.resumeFrame;
+                        break;
+                    case Coroutine.Wait.Coroutine:
+                        ready = !inEndOfFrame && co.awaited.finished;
+                        break;
+                    default:
+                        ready = !inEndOfFrame && Time.frameCount >= co.resumeFrame;
+                        break;
+                }
+                if (ready) Advance(co);
+            }
+        }
+
+        private void Advance(Coroutine co)
+        {
+            while (!co.finished)
+            {
+                var top = co.stack.Peek();
+                bool more;
+                try
+                {
+                    more = top.MoveNext();
+                }
+                catch (Exception e)
+                {
+                    Finish(co);
+                    Debug.LogException(e);
+                    return;
+                }
+                if (co.finished) return;
+                if (!more)
+                {
+                    co.stack.Pop();
+                    if (co.stack.Count == 0)
+                    {
+                        Finish(co);
+                        return;
+                    }
+                    continue;
+                }
+                var yielded = top.Current;
+                var nested = yielded as IEnumerator;
+                if (nested != null)
+                {
+                    co.stack.Push(nested);
+                    continue;
+                }
+                var seconds = yielded as WaitForSeconds;
+                var other = yielded as Coroutine;
+                if (seconds != null)
+                {
+                    co.wait = Coroutine.Wait.Seconds;
+                    co.resumeTime = Time.time + seconds.seconds;
+                }
+                else if (yielded is WaitForEndOfFrame)
+                {
+                    co.wait = Coroutine.Wait.EndOfFrame;
+                    co.resumeFrame = inEndOfFrame ? Time.frameCount + 1 : Time.frameCount;
+                }
+                else if (other != null)
+                {
+                    co.wait = Coroutine.Wait.Coroutine;
+                    co.awaited = other;
+                }
+                else
+                {
+                    co.wait = Coroutine.Wait.Frame;
+                    co.resumeFrame = Time.frameCount + 1;
+                }
+                return;
+            }
+        }
+    }
+
+    /// <summary>
+    /// Unity's message methods (Awake, Update, OnApplicationPause, …), found by name on the most derived
+    /// type at any access level and called with exceptions logged, as Unity does.
+    /// </summary>
+    internal static class Messages
+    {
+        private static readonly Dictionary<KeyValuePair<Type, string>, MethodInfo> cache = new Dictionary<KeyValuePair<Type, string>, MethodInfo>();
+
+        internal static MethodInfo Find(Type type, string name, int parameterCount)
+        {
+            var key = new KeyValuePair<Type, string>(type, name + "/" + parameterCount);
+            MethodInfo method;
+            lock (cache)
+            {
+                if (cache.TryGetValue(key, out method)) return method;
+            }
+            for (var t = type; t != null && method == null; t = t.BaseType)
+            {
+                method = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                    .FirstOrDefault(m => m.Name == name && m.GetParameters().Length == parameterCount && !m.IsGenericMethodDefinition);
+            }
+            lock (cache)
+            {
+                cache[key] = method;
+            }
+            return method;
+        }
+
+        internal static object Send(Component target, string name, params object[] args)
+        {
+            var method = Find(target.GetType(), name, args.Length);
+            if (method == null) return null;
+            try
+            {
+                return method.Invoke(target, args.Length == 0 ? null : args);
+            }
+            catch (TargetInvocationException e)
+            {
+                Debug.LogException(e.InnerException ?? e, target);
+                return null;
+            }
+        }
+    }
+}

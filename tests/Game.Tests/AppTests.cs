@@ -1,0 +1,33 @@
+using UnityEngine;
+using UnityEngine.StandIn;
+
+namespace Game.Tests
+{
+    public class AppTests
+    {
+        [Fact]
+        public void BootStartsTheLoggerAndCapturesEngineLogs()
+        {
+            var data = TempDir.Create();
+            var engine = new Engine(data);
+            string output;
+            using (var console = new ConsoleCapture())
+            {
+                var root = engine.Boot("App", typeof(App));
+                engine.Step(5);
+                Debug.LogWarning("engine says hello");
+                var second = engine.Boot("App", typeof(App));
+                engine.Step(1);
+
+                Assert.Same(root.GetComponent<App>(), App.Instance);
+                Assert.True(second == null);
+                engine.Shutdown();
+                output = console.Out.ToString() + console.Error.ToString();
+            }
+            Assert.Null(App.Instance);
+            Assert.Contains("I\tAPP\tStarting on LinuxEditor with data in " + data, output);
+            Assert.Contains(" W\t\tengine says hello", output);
+            Assert.Contains("I\tAPP\tQuitting", output);
+        }
+    }
+}

@@ -1,0 +1,63 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using com.torvinex.logger;
+
+// The engine, the logger and the console are process-wide, so tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    /// <summary>A log handler that keeps copies of the entries it is handed.</summary>
+    public class LogCapture : ILogHandler
+    {
+        public readonly List<LogEntry> Entries = new List<LogEntry>();
+
+        public void Init()
+        {
+        }
+
+        public void Destroy()
+        {
+        }
+
+        public void HandleLog(int entryIndex, LogEntry entry)
+        {
+            lock (Entries)
+            {
+                Entries.Add(entry.DeepCopy());
+            }
+        }
+    }
+
+    /// <summary>Collects what is written to the console while it is alive.</summary>
+    public sealed class ConsoleCapture : IDisposable
+    {
+        private readonly TextWriter oldOut = Console.Out;
+        private readonly TextWriter oldError = Console.Error;
+        public readonly StringWriter Out = new StringWriter();
+        public readonly StringWriter Error = new StringWriter();
+
+        public ConsoleCapture()
+        {
+            Console.SetOut(Out);
+            Console.SetError(Error);
+        }
+
+        public void Dispose()
+        {
+            Console.SetOut(oldOut);
+            Console.SetError(oldError);
+        }
+    }
+
+    public static class TempDir
+    {
+        public static string Create()
+        {
+            var path = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(path);
+            return path;
+        }
+    }
+}
