@@ -208,7 +208,7 @@ namespace UnityEngine
             {
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsInitOnly || f.IsNotSerialized) continue;
+                    if (f.IsInitOnly || (f.Attributes & FieldAttributes.NotSerialized) != 0) continue;
                     if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
                     if (!IsSerializableType(f.FieldType)) continue;
                     list.Add(f);
@@ -230,7 +230,7 @@ namespace UnityEngine
             if (t.IsArray) return t.GetArrayRank() == 1 && IsSerializableType(t.GetElementType());
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return IsSerializableType(t.GetGenericArguments()[0]);
             if (t.IsGenericType || t.IsAbstract) return false;
-            return t.IsValueType || t.IsSerializable;
+            return t.IsValueType || (t.Attributes & TypeAttributes.Serializable) != 0;
         }
 
         internal static GameObject CloneTree(GameObject source, Dictionary<Object, Object> map)
