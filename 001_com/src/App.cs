@@ -1,4 +1,5 @@
 using com.torvinex.logger.unity;
+using com.torvinex.sharedlang;
 using UnityEngine;
 
 /// <summary>
@@ -23,6 +24,12 @@ public class App : MonoBehaviour
         Logger.Install(new com.torvinex.logger.ConsoleLogger());
         UnityLogHandler.Install();
         Logger.InfoCh("App", "Starting on", Application.platform, "with data in", Application.persistentDataPath);
+
+        var config = GameConfigHandler.Load().Data;
+        Logger.InfoCh("App", "Config loaded:", config.PlayerVehicleDatabase.Length, "player vehicles,", config.ZoneDatabase.Length, "zones,",
+            config.LeagueRoomDatabase.Length, "league rooms,", config.PlayerLevels.Length, "player levels");
+        var lang = LangConfigHandler.Load().Data;
+        Logger.InfoCh("App", "Language loaded:", Lang.CurrentLanguage, "of", lang.languages.Length, "languages,", lang.translations.Length, "translations");
     }
 
     private void OnApplicationQuit()

@@ -51,6 +51,20 @@ namespace Game.Tests
         }
     }
 
+    public static class Repo
+    {
+        /// <summary>The game's Resources folder, found from the test's output folder.</summary>
+        public static string Resources
+        {
+            get
+            {
+                var dir = new DirectoryInfo(AppContext.BaseDirectory);
+                while (dir != null && !File.Exists(Path.Combine(dir.FullName, "Game.sln"))) dir = dir.Parent;
+                return Path.Combine(dir.FullName, "001_com", "Resources");
+            }
+        }
+    }
+
     public static class TempDir
     {
         public static string Create()

@@ -1,6 +1,5 @@
 namespace com.torvinex.alliances.model {
 	using com.torvinex.common.notification.model;
-	using com.torvinex.common.pangolin.notification;
 	using raksha;
 	using System.ComponentModel;
 	

@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using System.Linq;
-using com.torvinex.analytics;
 using raksha;
 
 namespace com.torvinex.pangolin.commands

@@ -1,7 +1,6 @@
 using System;
 using raksha;
 using JsonFx.Json;
-using raksha.System;
 using com.torvinex.sharedlang;
 using System.ComponentModel;
 using System.Linq;

@@ -2,7 +2,6 @@ using System.ComponentModel;
 using raksha;
 using raksha.Extension;
 using com.torvinex.pangolin.config;
-using com.torvinex.pangolin.config.extension.pangolin;
 using JsonFx.Json;
 
 namespace com.torvinex.pangolin.config

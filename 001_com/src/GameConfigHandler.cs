@@ -1,0 +1,64 @@
+using System.Linq;
+using com.torvinex.pangolin.config;
+using UnityEngine;
+
+/// <summary>
+/// Holds the game config loaded at start from the resource "GameConfig" (JSON), with shortcuts to
+/// its settings records and lookups across its databases.
+/// </summary>
+public class GameConfigHandler
+{
+    public const string ResourcePath = "GameConfig";
+
+    public static GameConfigHandler Instance { get; private set; }
+
+    public GameConfig Data { get; private set; }
+
+    public GlobalConfig GlobalConfig
+    {
+        get { return Data.GlobalConfig; }
+    }
+
+    public BalanceConstants BalanceConstants
+    {
+        get { return Data.BalanceConstants; }
+    }
+
+    /// <summary>
+    /// Loads the config, makes it the root of all its records and registers it, so every record
+    /// resolves its links; this becomes the Instance.
+    /// </summary>
+    public static GameConfigHandler Load()
+    {
+        var asset = Resources.Load<TextAsset>(ResourcePath);
+        if (asset == null)
+        {
+            throw new System.IO.FileNotFoundException("The game config resource is missing", ResourcePath);
+        }
+        var data = JsonFx.Json.JsonReader.Deserialize<GameConfig>(asset.text);
+        data.SetRootOfAll();
+        raksha.RakshaRoot.Register(data);
+        Instance = new GameConfigHandler { Data = data };
+        return Instance;
+    }
+
+    public VehicleTemplate GetVehicleById(string id)
+    {
+        return Data.GetVehicleDatabaseById(id);
+    }
+
+    public DroneTemplate GetDroneById(string id)
+    {
+        return Data.GetDroneDatabaseById(id);
+    }
+
+    public LeagueRoomTemplate GetLeagueRoom(int tier)
+    {
+        return Data.LeagueRoomDatabase.FirstOrDefault(room => room != null && room.Tier == tier);
+    }
+
+    public PlayerLevelTemplate GetPlayerLevel(int level)
+    {
+        return Data.PlayerLevels.FirstOrDefault(template => template != null && template.Level == level);
+    }
+}

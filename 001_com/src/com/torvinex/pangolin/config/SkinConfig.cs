@@ -1,0 +1,39 @@
+using System.ComponentModel;
+using raksha;
+
+namespace com.torvinex.pangolin.config
+{
+    /// <summary>
+    /// A vehicle skin.
+    /// </summary>
+    public class SkinConfig : RakshaItem
+    {
+        public string id = string.Empty;
+
+        public SkinConfig()
+        {
+        }
+
+        public SkinConfig(RakshaRoot root) : base(root)
+        {
+        }
+
+        protected override void ReadKey(int _key, ProtoInput _input)
+        {
+            switch (_key)
+            {
+                case 1:
+                    this.id = _input.ReadString();
+                    break;
+                default:
+                    _input.Skip();
+                    break;
+            }
+        }
+
+        public override void Write(ProtoOutput _output)
+        {
+            _output.Write(1U, this.id);
+        }
+    }
+}

@@ -1,0 +1,69 @@
+using System.ComponentModel;
+using raksha;
+
+namespace com.torvinex.pangolin.config
+{
+    /// <summary>
+    /// A reward that starts a subscription.
+    /// </summary>
+    public class SubscriptionReward : Reward
+    {
+        [DefaultValue(null)]
+        public SubscriptionConfig subscriptionConfig;
+        private bool _rwself;
+
+        public SubscriptionReward()
+        {
+        }
+
+        public SubscriptionReward(RakshaRoot root) : base(root)
+        {
+        }
+
+        /// <summary>
+        /// This class's own fields are nested under key 6 and read into this same object with
+        /// _rwself set; every other key belongs to the base.
+        /// </summary>
+        protected override void ReadKey(int _key, ProtoInput _input)
+        {
+            if (_rwself)
+            {
+                switch (_key)
+                {
+                    case 1:
+                        this.subscriptionConfig = (SubscriptionConfig)_input.ReadObject(typeof(SubscriptionConfig));
+                        break;
+                    default:
+                        _input.Skip();
+                        break;
+                }
+            }
+            else if (_key == 6)
+            {
+                _rwself = true;
+                _input.ReadObject((ProtoItem)this);
+                _rwself = false;
+            }
+            else
+            {
+                base.ReadKey(_key, _input);
+            }
+        }
+
+        public override void Write(ProtoOutput _output)
+        {
+            if (!_rwself)
+            {
+                base.Write(_output);
+                _rwself = true;
+                _output.Write(6U, (ProtoItem)this, true);
+                _rwself = false;
+                return;
+            }
+            if (this.subscriptionConfig != null)
+            {
+                _output.Write(1U, this.subscriptionConfig, true);
+            }
+        }
+    }
+}
