@@ -1,4 +1,5 @@
 using com.torvinex.logger.unity;
+using com.torvinex.pangolin.config;
 using com.torvinex.sharedlang;
 using UnityEngine;
 
@@ -9,6 +10,16 @@ using UnityEngine;
 public class App : MonoBehaviour
 {
     public static App Instance { get; private set; }
+
+    /// <summary>Whether a profile has been loaded.</summary>
+    public static bool HasProfile { get; private set; }
+
+    public PlayerProfileUtil ProfileUtil { get; private set; }
+
+    public PlayerProfile Profile
+    {
+        get { return ProfileUtil != null ? ProfileUtil.Profile : null; }
+    }
 
     private void Awake()
     {
@@ -30,10 +41,25 @@ public class App : MonoBehaviour
             config.LeagueRoomDatabase.Length, "league rooms,", config.PlayerLevels.Length, "player levels");
         var lang = LangConfigHandler.Load().Data;
         Logger.InfoCh("App", "Language loaded:", Lang.CurrentLanguage, "of", lang.languages.Length, "languages,", lang.translations.Length, "translations");
+
+        bool saved = System.IO.File.Exists(PlayerProfileUtil.FilePath);
+        ProfileUtil = new PlayerProfileUtil();
+        var profile = ProfileUtil.Load();
+        HasProfile = true;
+        Logger.InfoCh("App", saved ? "Profile loaded:" : "New profile:", string.Format(
+            "name \"{0}\", level {1}, xp {2}, soft currency {3}, premium currency {4}, vehicle {5}",
+            profile.Name, profile.Resources.Level, profile.Resources.Get(ResourceType.Xp), profile.Resources.Get(ResourceType.SoftCurrency1),
+            profile.Resources.Get(ResourceType.PremiumCurrency), profile.Garage.CurrentVehicle != null ? profile.Garage.CurrentVehicle.Template : "none"));
+    }
+
+    private void LateUpdate()
+    {
+        ProfileUtil.SaveIfDirty();
     }
 
     private void OnApplicationQuit()
     {
+        ProfileUtil.SaveIfDirty();
         Logger.InfoCh("App", "Quitting");
     }
 

@@ -1,5 +1,6 @@
 /// <summary>
-/// Features that the game config switches on or off, each by a FeatureFlag record of the same id.
+/// Features that the game config switches on or off, each by a FeatureFlag record of the same id;
+/// a flag with a requirement is on only while the current player meets it.
 /// </summary>
 public static class FeatureFlags
 {
@@ -22,6 +23,15 @@ public static class FeatureFlags
     {
         var handler = GameConfigHandler.Instance;
         var flag = handler != null ? handler.Data.GetFeatureFlagDatabaseById(id) : null;
-        return flag != null && flag.enabled;
+        if (flag == null || !flag.enabled)
+        {
+            return false;
+        }
+        if (flag.requirement == null)
+        {
+            return true;
+        }
+        var util = PlayerProfileUtil.Current;
+        return util != null && util.Profile != null && Logic.Requirements.Requirements.IsValid(flag.requirement, util.Profile, null);
     }
 }

@@ -14,7 +14,7 @@ namespace Logic.Requirements {
         /// MaxDays; a MaxDays of zero or less means no upper limit.
         /// </summary>
         public bool IsValid(PlayerProfile profile, ShopItemTemplate shopItem) {
-            DateTime currentTime = DateTime.Now;
+            DateTime currentTime = ServerTime.Instance.GetCurrentTime();
             DateTime lastLoginTime = profile.Stats.PreviousLoginTime;   
             float daysSincePurchase = (float)(currentTime - lastLoginTime).TotalDays;  
             return daysSincePurchase >= _requirement.MinDays &&  

@@ -46,6 +46,8 @@ namespace com.torvinex.pangolin.config
         public SkinConfig[] SkinConfigs = new SkinConfig[0];
         public RaceBoostTemplate[] RaceBoostTemplates = new RaceBoostTemplate[0];
         public PlayerLevelTemplate[] PlayerLevels = new PlayerLevelTemplate[0];
+        public ShopItemTemplate[] ShopItemDatabase = new ShopItemTemplate[0];
+        public OnboardingFlowTemplate[] OnboardingFlows = new OnboardingFlowTemplate[0];
         [DefaultValue(null)]
         public GlobalConfig GlobalConfig;
         [DefaultValue(null)]
@@ -372,18 +374,24 @@ namespace com.torvinex.pangolin.config
                     this.PlayerLevels = (PlayerLevelTemplate[])_input.ReadObjects(typeof(PlayerLevelTemplate));
                     break;
                 case 36:
-                    this.GlobalConfig = (GlobalConfig)_input.ReadObject(typeof(GlobalConfig));
+                    this.ShopItemDatabase = (ShopItemTemplate[])_input.ReadObjects(typeof(ShopItemTemplate));
                     break;
                 case 37:
-                    this.BalanceConstants = (BalanceConstants)_input.ReadObject(typeof(BalanceConstants));
+                    this.OnboardingFlows = (OnboardingFlowTemplate[])_input.ReadObjects(typeof(OnboardingFlowTemplate));
                     break;
                 case 38:
-                    this.NameConfig = (NameConfig)_input.ReadObject(typeof(NameConfig));
+                    this.GlobalConfig = (GlobalConfig)_input.ReadObject(typeof(GlobalConfig));
                     break;
                 case 39:
-                    this.NetworkConfig = (NetworkConfig)_input.ReadObject(typeof(NetworkConfig));
+                    this.BalanceConstants = (BalanceConstants)_input.ReadObject(typeof(BalanceConstants));
                     break;
                 case 40:
+                    this.NameConfig = (NameConfig)_input.ReadObject(typeof(NameConfig));
+                    break;
+                case 41:
+                    this.NetworkConfig = (NetworkConfig)_input.ReadObject(typeof(NetworkConfig));
+                    break;
+                case 42:
                     this.AllianceConfig = (AllianceConfig)_input.ReadObject(typeof(AllianceConfig));
                     break;
                 default:
@@ -534,25 +542,33 @@ namespace com.torvinex.pangolin.config
             {
                 _output.Write(35U, this.PlayerLevels);
             }
+            if (this.ShopItemDatabase != null)
+            {
+                _output.Write(36U, this.ShopItemDatabase);
+            }
+            if (this.OnboardingFlows != null)
+            {
+                _output.Write(37U, this.OnboardingFlows);
+            }
             if (this.GlobalConfig != null)
             {
-                _output.Write(36U, this.GlobalConfig, true);
+                _output.Write(38U, this.GlobalConfig, true);
             }
             if (this.BalanceConstants != null)
             {
-                _output.Write(37U, this.BalanceConstants, true);
+                _output.Write(39U, this.BalanceConstants, true);
             }
             if (this.NameConfig != null)
             {
-                _output.Write(38U, this.NameConfig, true);
+                _output.Write(40U, this.NameConfig, true);
             }
             if (this.NetworkConfig != null)
             {
-                _output.Write(39U, this.NetworkConfig, true);
+                _output.Write(41U, this.NetworkConfig, true);
             }
             if (this.AllianceConfig != null)
             {
-                _output.Write(40U, this.AllianceConfig, true);
+                _output.Write(42U, this.AllianceConfig, true);
             }
         }
     }

@@ -4,7 +4,7 @@ using raksha;
 namespace com.torvinex.pangolin.config
 {
     /// <summary>
-    /// An item offered in the shop and the chest it gives.
+    /// An item offered in the shop, the chest it gives, and the requirements under which it is offered.
     /// </summary>
     public class ShopItemTemplate : RakshaItem
     {
@@ -13,6 +13,9 @@ namespace com.torvinex.pangolin.config
         [DefaultValue("")]
         public string Chest_id = string.Empty;
         private ChestTemplate _Chest;
+        public Requirement[] requirements = new Requirement[0];
+        [DefaultValue(false)]
+        public bool IsDroneMenuItem = false;
 
         public ShopItemTemplate()
         {
@@ -50,6 +53,12 @@ namespace com.torvinex.pangolin.config
                 case 2:
                     this.Chest_id = _input.ReadString();
                     break;
+                case 3:
+                    this.requirements = (Requirement[])_input.ReadObjects(typeof(Requirement), Requirement.ReadAndCreate);
+                    break;
+                case 4:
+                    this.IsDroneMenuItem = _input.ReadBool();
+                    break;
                 default:
                     _input.Skip();
                     break;
@@ -65,6 +74,14 @@ namespace com.torvinex.pangolin.config
             if (!string.IsNullOrEmpty(this.Chest_id))
             {
                 _output.Write(2U, this.Chest_id);
+            }
+            if (this.requirements != null)
+            {
+                _output.Write(3U, this.requirements);
+            }
+            if (this.IsDroneMenuItem != false)
+            {
+                _output.Write(4U, this.IsDroneMenuItem);
             }
         }
     }

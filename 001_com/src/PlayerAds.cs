@@ -1,0 +1,47 @@
+using System;
+using com.torvinex.pangolin.model;
+
+/// <summary>
+/// The video ad event the player is offered. An offer with a timer ends when its time is up.
+/// </summary>
+public class PlayerAds
+{
+    public enum VideoStates
+    {
+        Idle,
+        Playing
+    }
+
+    private readonly PlayerProfile profile;
+
+    public PlayerAds(PlayerProfile profile)
+    {
+        this.profile = profile;
+    }
+
+    public VideoEntryTO ActiveVideoEntry { get; private set; }
+
+    public VideoStates VideoState { get; private set; }
+
+    /// <summary>Drops the offer once its timer has run out.</summary>
+    public void CheckAllEventDurations()
+    {
+        var entry = ActiveVideoEntry;
+        if (entry != null && entry.HasTimer && ServerTime.Now >= PlayerStats.FromMs(entry.StartMs).AddSeconds(entry.DurationSeconds))
+        {
+            ActiveVideoEntry = null;
+            profile.MarkDirty();
+        }
+    }
+
+    internal void Load(UserProfileTO to)
+    {
+        ActiveVideoEntry = to.VideoEntry;
+        VideoState = VideoStates.Idle;
+    }
+
+    internal void Save(UserProfileTO to)
+    {
+        to.VideoEntry = ActiveVideoEntry;
+    }
+}

@@ -1,0 +1,153 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using com.torvinex.pangolin.config;
+using com.torvinex.pangolin.events;
+using com.torvinex.pangolin.model;
+
+/// <summary>The skins the player owns, and which of them the player has not looked at yet.</summary>
+public class PlayerSkins
+{
+    private readonly List<string> owned = new List<string>();
+    private readonly HashSet<string> seen = new HashSet<string>();
+
+    public IEnumerable<string> UnseenSkins
+    {
+        get { return owned.Where(id => !seen.Contains(id)); }
+    }
+
+    public bool Owns(string id)
+    {
+        return owned.Contains(id);
+    }
+
+    internal void Load(UserProfileTO to)
+    {
+        owned.Clear();
+        owned.AddRange(to.Skins);
+        seen.Clear();
+        seen.UnionWith(to.SeenSkins);
+    }
+
+    internal void Save(UserProfileTO to)
+    {
+        to.Skins = owned.ToArray();
+        to.SeenSkins = seen.ToArray();
+    }
+}
+
+/// <summary>The race boosts the player has picked for the next race.</summary>
+public class PlayerRaceBoosts
+{
+    private readonly PlayerProfile profile;
+    private readonly HashSet<string> selected = new HashSet<string>();
+
+    public PlayerRaceBoosts(PlayerProfile profile)
+    {
+        this.profile = profile;
+    }
+
+    public bool IsSelected(RaceBoostTemplate boost)
+    {
+        return boost != null && selected.Contains(boost.id);
+    }
+
+    public void ToggleBoost(RaceBoostTemplate boost)
+    {
+        bool isSelected = !IsSelected(boost);
+        if (isSelected) selected.Add(boost.id);
+        else selected.Remove(boost.id);
+        profile.MarkDirty();
+        profile.EventBus.Fire(new RaceBoostSelected { template = boost, isSelected = isSelected });
+    }
+
+    internal void Load(UserProfileTO to)
+    {
+        selected.Clear();
+        selected.UnionWith(to.SelectedRaceBoosts);
+    }
+
+    internal void Save(UserProfileTO to)
+    {
+        to.SelectedRaceBoosts = selected.ToArray();
+    }
+}
+
+/// <summary>
+/// The player buffs the player holds: each lasts its duration from its start, or a number of races.
+/// A buff is found by the tag of its template.
+/// </summary>
+public class PlayerBuffs
+{
+    private readonly List<ActiveBuffTO> buffs = new List<ActiveBuffTO>();
+
+    private static PlayerBuffTemplate TemplateOf(ActiveBuffTO buff)
+    {
+        return GameConfigHandler.Instance.Data.GetPlayerBuffTemplateById(buff.PlayerBuffId);
+    }
+
+    private IEnumerable<ActiveBuffTO> WithTag(Tag tag)
+    {
+        return buffs.Where(b =>
+        {
+            var template = TemplateOf(b);
+            return tag != null && template != null && template.Tag_id == tag.id;
+        });
+    }
+
+    private static TimeSpan Remaining(ActiveBuffTO buff)
+    {
+        var end = PlayerStats.FromMs(buff.StartTsMs).AddTicks(buff.DurationTicks);
+        var left = end - ServerTime.Now;
+        return left > TimeSpan.Zero ? left : TimeSpan.Zero;
+    }
+
+    public bool HasActiveBuff(Tag tag)
+    {
+        return WithTag(tag).Any(b => Remaining(b) > TimeSpan.Zero || b.RemainingRacesCount > 0);
+    }
+
+    public TimeSpan GetRemainingTime(Tag tag)
+    {
+        return WithTag(tag).Select(Remaining).DefaultIfEmpty(TimeSpan.Zero).Max();
+    }
+
+    public int GetRemainingRaceAmount(Tag tag)
+    {
+        return (int)WithTag(tag).Sum(b => b.RemainingRacesCount);
+    }
+
+    internal void Load(UserProfileTO to)
+    {
+        buffs.Clear();
+        buffs.AddRange(to.ActiveBuffs.Where(b => b != null));
+    }
+
+    internal void Save(UserProfileTO to)
+    {
+        to.ActiveBuffs = buffs.ToArray();
+    }
+}
+
+/// <summary>The shop items on offer to the player: those whose requirements the player meets.</summary>
+public class PlayerShop
+{
+    private readonly PlayerProfile profile;
+    private ShopItemTemplate[] active = new ShopItemTemplate[0];
+
+    public PlayerShop(PlayerProfile profile)
+    {
+        this.profile = profile;
+    }
+
+    public void RefreshShop()
+    {
+        active = GameConfigHandler.Instance.Data.ShopItemDatabase
+            .Where(item => item != null && Logic.Requirements.Requirements.AreValid(item.requirements, profile, item)).ToArray();
+    }
+
+    public ShopItemTemplate[] GetActiveShopItems()
+    {
+        return active;
+    }
+}

@@ -1,0 +1,270 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using com.torvinex.eventbus;
+using com.torvinex.pangolin.config;
+using com.torvinex.pangolin.events;
+using com.torvinex.pangolin.model;
+
+/// <summary>
+/// The player: name and picture, league standing, resources, stats, vehicles and drones with their
+/// upgrades, missions, event, ads, skins, race boosts, buffs and shop. Changes mark it dirty, and a
+/// dirty profile is saved (see PlayerProfileUtil). Its saved and sent form is a UserProfileTO.
+/// </summary>
+public class PlayerProfile
+{
+    private bool dirty;
+    private List<ponshared.proto.UpgradeItem> upgrades = new List<ponshared.proto.UpgradeItem>();
+    private readonly HashSet<string> completedTutorials = new HashSet<string>();
+
+    public PlayerProfile(EventBus eventBus)
+    {
+        EventBus = eventBus;
+        Resources = new PlayerResources(this);
+        Stats = new PlayerStats(this);
+        Garage = new PlayerGarage(this);
+        Missions = new PlayerMissions(this);
+        Events = new PlayerEvents();
+        Videos = new PlayerAds(this);
+        Skins = new PlayerSkins();
+        RaceBoosts = new PlayerRaceBoosts(this);
+        Buffs = new PlayerBuffs();
+        Shop = new PlayerShop(this);
+        Name = string.Empty;
+        ProfileImage = string.Empty;
+        ServerClide = string.Empty;
+        LocalClide = "local-" + Guid.NewGuid().ToString("N");
+        LeagueTier = 1;
+    }
+
+    public EventBus EventBus { get; private set; }
+    public PlayerResources Resources { get; private set; }
+    public PlayerStats Stats { get; private set; }
+    public PlayerGarage Garage { get; private set; }
+    public PlayerMissions Missions { get; private set; }
+    public PlayerEvents Events { get; private set; }
+    public PlayerAds Videos { get; private set; }
+    public PlayerSkins Skins { get; private set; }
+    public PlayerRaceBoosts RaceBoosts { get; private set; }
+    public PlayerBuffs Buffs { get; private set; }
+    public PlayerShop Shop { get; private set; }
+
+    public string Name { get; private set; }
+    public string ProfileImage { get; private set; }
+    public bool RequireNewName { get; set; }
+
+    /// <summary>The player's id on the server; empty until the server gave one.</summary>
+    public string ServerClide { get; set; }
+
+    /// <summary>The id this device made for the player, used until the server gives one.</summary>
+    public string LocalClide { get; private set; }
+
+    public int LeagueTier { get; private set; }
+    public int LeaguePosition { get; set; }
+    public bool LeagueBossKilled { get; set; }
+
+    public bool IsDirty
+    {
+        get { return dirty; }
+    }
+
+    /// <summary>A send to the server was asked for without waiting (read by the network).</summary>
+    public bool SendRequested { get; set; }
+
+    public string GetServerOrLocalClide()
+    {
+        return string.IsNullOrEmpty(ServerClide) ? LocalClide : ServerClide;
+    }
+
+    public void SetNameAndProfileImage(string name, string profileImage)
+    {
+        Name = name ?? string.Empty;
+        ProfileImage = profileImage ?? string.Empty;
+        MarkDirty();
+        EventBus.Fire(new PlayerDetailsChangedEvent { PlayerProfile = this });
+    }
+
+    public void MarkDirty()
+    {
+        MarkDirty(false, false);
+    }
+
+    /// <summary>
+    /// The profile has changed and is to be saved; saveNow saves it at once, sendNow asks for it to
+    /// be sent to the server without waiting.
+    /// </summary>
+    public void MarkDirty(bool saveNow, bool sendNow)
+    {
+        dirty = true;
+        if (sendNow)
+        {
+            SendRequested = true;
+        }
+        if (saveNow && PlayerProfileUtil.Current != null && PlayerProfileUtil.Current.Profile == this)
+        {
+            PlayerProfileUtil.Current.Save();
+        }
+    }
+
+    internal void ClearDirty()
+    {
+        dirty = false;
+    }
+
+    public int GetUpgradeLevel(UpgradeType type)
+    {
+        return PlayerGarage.LevelOf(upgrades.ToArray(), type);
+    }
+
+    public bool IsUpgradeUnlocked(UpgradeType type)
+    {
+        return GetUpgradeLevel(type) > 0;
+    }
+
+    /// <summary>Unlocks one of the player's own upgrades (of the set) at level 1.</summary>
+    public UpgradeState UnlockUpgrade(PlayerUpgrades set, UpgradeType type, OpTypes op)
+    {
+        var owned = upgrades.ToArray();
+        var state = Garage.Unlock(set == null ? null : set.upgradeOptions, ref owned, type, op);
+        upgrades = owned.ToList();
+        return state;
+    }
+
+    public UpgradeState Upgrade(PlayerUpgrades set, UpgradeType type, OpTypes op)
+    {
+        return Garage.Upgrade(set == null ? null : set.upgradeOptions, upgrades.ToArray(), type, op);
+    }
+
+    /// <summary>The unmet requirements of one of the player's own upgrades; they have none.</summary>
+    public List<object> CheckUnlockValidation(PlayerUpgrades set, UpgradeType type)
+    {
+        return new List<object>();
+    }
+
+    /// <summary>Whether giving the rewards would change anything for the player.</summary>
+    public bool WouldHaveAnyEffect(Reward[] rewards)
+    {
+        if (rewards == null)
+        {
+            return false;
+        }
+        foreach (var reward in rewards)
+        {
+            var currency = reward as CurrencyReward;
+            var drone = reward as DroneReward;
+            var buff = reward as PlayerBuffReward;
+            var skin = reward as SkinReward;
+            if ((currency != null && currency.Currency != null && currency.Currency.amount != 0)
+                || (drone != null && drone.Drone != null)
+                || (buff != null && buff.PlayerBuff != null)
+                || (skin != null && skin.Skin != null && !Skins.Owns(skin.Skin.id))
+                || reward is SubscriptionReward)
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
+    /// <summary>
+    /// Starts the first onboarding flow the player has not had and whose conditions hold: each of its
+    /// phases is fired in turn, a checkpoint phase with Save set.
+    /// </summary>
+    public void CheckTutorials()
+    {
+        foreach (var flow in GameConfigHandler.Instance.Data.OnboardingFlows)
+        {
+            if (flow == null || completedTutorials.Contains(flow.id) || !flow.conditions.All(Stats.CheckCondition))
+            {
+                continue;
+            }
+            completedTutorials.Add(flow.id);
+            MarkDirty();
+            foreach (var phase in flow.tutorialPhases)
+            {
+                EventBus.Fire(new TutorialPhaseEvent { OnboardingFlowTemplate = flow, TutorialPhaseTemplate = phase, Save = phase.IsCheckpoint });
+            }
+            return;
+        }
+    }
+
+    /// <summary>
+    /// Brings a loaded profile up to date with the config: the vehicles that cost nothing are owned,
+    /// the current vehicle is one of them, missions and the shop are refreshed, ads checked.
+    /// </summary>
+    public void PostLoadProfileChecks()
+    {
+        foreach (var vehicle in GameConfigHandler.Instance.Data.PlayerVehicleDatabase)
+        {
+            if (vehicle != null && vehicle.unlockCost == null && Garage.GetVehicleTO(vehicle) == null
+                && Garage.CheckVehicleUnlockValidation(vehicle).Count == 0)
+            {
+                Garage.AddVehicle(vehicle);
+                MarkDirty();
+            }
+        }
+        if (Garage.CurrentVehicle == null && Garage.Vehicles.Count > 0)
+        {
+            Garage.SetCurrentVehicle(Garage.Vehicles[0], OpTypes.Real);
+        }
+        Missions.Refresh();
+        Shop.RefreshShop();
+        Videos.CheckAllEventDurations();
+    }
+
+    public UserProfileTO ToTO()
+    {
+        var to = new UserProfileTO
+        {
+            Name = Name,
+            ServerClide = ServerClide,
+            LocalClide = LocalClide,
+            ProfileImage = ProfileImage,
+            RequireNewName = RequireNewName,
+            Resources = Resources.Save(),
+            Upgrades = upgrades.ToArray(),
+            LeagueTier = LeagueTier,
+            LeagueBossKilled = LeagueBossKilled,
+            CompletedTutorials = completedTutorials.ToArray()
+        };
+        Garage.Save(to);
+        Stats.Save(to);
+        Missions.Save(to);
+        Events.Save(to);
+        Videos.Save(to);
+        Skins.Save(to);
+        RaceBoosts.Save(to);
+        Buffs.Save(to);
+        return to;
+    }
+
+    /// <summary>A profile from its saved or received form.</summary>
+    public static PlayerProfile FromTO(UserProfileTO to, EventBus eventBus)
+    {
+        var profile = new PlayerProfile(eventBus)
+        {
+            Name = to.Name,
+            ServerClide = to.ServerClide,
+            ProfileImage = to.ProfileImage,
+            RequireNewName = to.RequireNewName,
+            LeagueTier = to.LeagueTier,
+            LeagueBossKilled = to.LeagueBossKilled
+        };
+        if (!string.IsNullOrEmpty(to.LocalClide))
+        {
+            profile.LocalClide = to.LocalClide;
+        }
+        profile.upgrades = to.Upgrades.Where(u => u != null).ToList();
+        profile.completedTutorials.UnionWith(to.CompletedTutorials);
+        profile.Stats.Load(to);
+        profile.Resources.Load(to.Resources);
+        profile.Garage.Load(to);
+        profile.Missions.Load(to);
+        profile.Events.Load(to);
+        profile.Videos.Load(to);
+        profile.Skins.Load(to);
+        profile.RaceBoosts.Load(to);
+        profile.Buffs.Load(to);
+        return profile;
+    }
+}
