@@ -21,6 +21,12 @@ public class App : MonoBehaviour
         get { return ProfileUtil != null ? ProfileUtil.Profile : null; }
     }
 
+    public NetworkManager Network { get; private set; }
+
+    public LoginManager LoginManager { get; private set; }
+
+    private LoginResult.Code lastLoginCode = LoginResult.Code.Unknown;
+
     private void Awake()
     {
         if (Instance != null && Instance != this)
@@ -50,6 +56,55 @@ public class App : MonoBehaviour
             "name \"{0}\", level {1}, xp {2}, soft currency {3}, premium currency {4}, vehicle {5}",
             profile.Name, profile.Resources.Level, profile.Resources.Get(ResourceType.Xp), profile.Resources.Get(ResourceType.SoftCurrency1),
             profile.Resources.Get(ResourceType.PremiumCurrency), profile.Garage.CurrentVehicle != null ? profile.Garage.CurrentVehicle.Template : "none"));
+
+        // Log in: online through the server (and again whenever the connection is lost), else
+        // offline with the local profile.
+        Network = new NetworkManager(this);
+        var settings = LoginSettings.Load();
+        EnvironmentPrefs.Environment = settings.defaultEnvironment;
+        LoginManager = new LoginManager(Network.ConnectionProvider, settings, Network.ConnectionProvider.UserService);
+        Network.ConnectionProvider.Authenticator = LoginManager.Authenticator;
+        if (LoginManager.StartMode == LoginStartMode.Online)
+        {
+            Network.Connect(LoginManager.AutoLogin, OnLoginResult);
+        }
+        else
+        {
+            LoginManager.Login(OnLoginResult);
+        }
+    }
+
+    private void OnLoginResult(LoginResult result)
+    {
+        bool changed = result.code != lastLoginCode;
+        lastLoginCode = result.code;
+        switch (result.code)
+        {
+            case LoginResult.Code.Online:
+                Logger.InfoCh("App", "Logged in as", result.clide);
+                LoginManager.AddLogin(new QuickLogin { username = Profile.Name, environment = EnvironmentPrefs.Environment, cinta = result.cinta });
+                break;
+            case LoginResult.Code.ShowDevLogin:
+                ShowDevLogin();
+                break;
+            default:
+                if (changed)
+                {
+                    Logger.InfoCh("App", "Playing offline:", result.code);
+                    Network.LeagueRoom.StartRefresh();
+                }
+                break;
+        }
+    }
+
+    private void ShowDevLogin()
+    {
+        Logger.InfoCh("App", "Quick logins:", string.Join(", ", System.Array.ConvertAll(LoginManager.QuickLogins, l => l.GetDescription())));
+    }
+
+    private void Update()
+    {
+        Network.Update();
     }
 
     private void LateUpdate()

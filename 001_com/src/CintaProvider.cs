@@ -1,11 +1,5 @@
 using System;
 using UnityEngine;
-using com.torvinex.cms.client.commands;
-using com.torvinex.cms.client.auth;
-using com.torvinex.stats.client.services.account;
-using com.torvinex.stats.client.services.auth;
-using com.torvinex.cms.client.constants;
-using com.torvinex.rpc.client;
 
 public class CintaProvider : AuthTokenProvider
 {

@@ -14,6 +14,9 @@ public class GameConfigHandler
 
     public GameConfig Data { get; private set; }
 
+    /// <summary>Names the loaded content; requests carry it.</summary>
+    public string Version { get; private set; }
+
     public GlobalConfig GlobalConfig
     {
         get { return Data.GlobalConfig; }
@@ -38,7 +41,7 @@ public class GameConfigHandler
         var data = JsonFx.Json.JsonReader.Deserialize<GameConfig>(asset.text);
         data.SetRootOfAll();
         raksha.RakshaRoot.Register(data);
-        Instance = new GameConfigHandler { Data = data };
+        Instance = new GameConfigHandler { Data = data, Version = ContentVersion.Of(asset.text) };
         return Instance;
     }
 

@@ -40,7 +40,7 @@ public class LoginManager : IEnvLogins {
     public void Save() {
         // Drops entries from the end of the list, which sorting fills with the least recently
         // used.
-        for (int i = QuickLogins.Length - 1; i > MAX_LOGINS; i--) {
+        for (int i = QuickLogins.Length - 1; i >= MAX_LOGINS; i--) {
             if (QuickLogins.Length > MAX_LOGINS) {
                 ArrayUtils.RemoveIndexFromArray(ref QuickLogins, i);
             }

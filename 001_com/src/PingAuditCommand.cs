@@ -1,8 +1,6 @@
 using com.torvinex.pangolin.commands;
 using com.torvinex.rpc;
 
-using TorviNex.CmsService;
-using pangolin.config;
 using com.torvinex.pangolin.config;
 
 public class PingAuditCommand : AbstractAuditCommand<PingReq>

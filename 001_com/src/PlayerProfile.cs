@@ -30,6 +30,7 @@ public class PlayerProfile
         RaceBoosts = new PlayerRaceBoosts(this);
         Buffs = new PlayerBuffs();
         Shop = new PlayerShop(this);
+        Alliance = new PlayerAlliance(eventBus);
         Name = string.Empty;
         ProfileImage = string.Empty;
         ServerClide = string.Empty;
@@ -48,6 +49,7 @@ public class PlayerProfile
     public PlayerRaceBoosts RaceBoosts { get; private set; }
     public PlayerBuffs Buffs { get; private set; }
     public PlayerShop Shop { get; private set; }
+    public PlayerAlliance Alliance { get; private set; }
 
     public string Name { get; private set; }
     public string ProfileImage { get; private set; }
@@ -62,6 +64,9 @@ public class PlayerProfile
     public int LeagueTier { get; private set; }
     public int LeaguePosition { get; set; }
     public bool LeagueBossKilled { get; set; }
+
+    /// <summary>When the profile was last synced with the server (device time).</summary>
+    public DateTime LastSyncTime { get; private set; }
 
     public bool IsDirty
     {
@@ -82,6 +87,20 @@ public class PlayerProfile
         ProfileImage = profileImage ?? string.Empty;
         MarkDirty();
         EventBus.Fire(new PlayerDetailsChangedEvent { PlayerProfile = this });
+    }
+
+    public void RecordSyncTime(DateTime time)
+    {
+        LastSyncTime = time;
+    }
+
+    /// <summary>The player is promoted into the league tier; the league boss is to be beaten again.</summary>
+    public void LeaguePromotion(int tier)
+    {
+        LeagueTier = tier;
+        LeagueBossKilled = false;
+        MarkDirty();
+        EventBus.Fire(new LeaguePromotionEvent { League = tier });
     }
 
     public void MarkDirty()

@@ -1,4 +1,3 @@
-using TorviNex.Common;
 using UnityEngine;
 
 /// <summary>

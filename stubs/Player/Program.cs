@@ -1,7 +1,8 @@
 // The host program: it plays the Unity player's part for the game on this machine. It boots the scene
 // (a GameObject carrying App) on the stand-in engine, then reads commands from standard input, one per
 // line, until `quit`, the end of the input, or the game's own Application.Quit.
-//   frames N   runs N frames
+//   frames N   runs N frames, paced at the frame time (1/60 s) like a running game, so that what the
+//              game waits for from outside (the server) can arrive
 //   quit       ends the program
 // Options: --data DIR (persistentDataPath), --resources DIR (default 001_com/Resources), --seed N.
 using System;
@@ -38,7 +39,7 @@ public static class Program
             {
                 case "frames":
                     int frames;
-                    if (words.Length > 1 && int.TryParse(words[1], out frames)) engine.Step(frames);
+                    if (words.Length > 1 && int.TryParse(words[1], out frames)) RunFrames(engine, frames);
                     else Console.Error.WriteLine("usage: frames N");
                     break;
                 case "quit":
@@ -51,5 +52,19 @@ public static class Program
         }
         engine.Shutdown();
         return 0;
+    }
+
+    private static void RunFrames(Engine engine, int frames)
+    {
+        var clock = System.Diagnostics.Stopwatch.StartNew();
+        for (int i = 0; i < frames && !engine.QuitRequested; i++)
+        {
+            engine.Step(1);
+            var ahead = TimeSpan.FromSeconds((i + 1) * engine.FrameTime) - clock.Elapsed;
+            if (ahead > TimeSpan.Zero)
+            {
+                System.Threading.Thread.Sleep(ahead);
+            }
+        }
     }
 }

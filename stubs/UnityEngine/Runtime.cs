@@ -81,6 +81,12 @@ namespace UnityEngine
             get { return true; }
         }
 
+        /// <summary>The project's version setting; the stand-in has no project settings.</summary>
+        public static string version
+        {
+            get { return "1.0.0"; }
+        }
+
         public static SystemLanguage systemLanguage
         {
             get { return SystemLanguage.English; }

@@ -38,6 +38,13 @@ namespace com.torvinex.rpc
 		}
 
 		/// <summary>
+		/// The server answered with a status other than OK.
+		/// </summary>
+		public virtual void HandleError(BaseResp response)
+		{
+		}
+
+		/// <summary>
 		/// Any command that runs under a mocked config must override this.
 		/// </summary>
 		public virtual void HandleMocked()
@@ -121,7 +128,7 @@ namespace com.torvinex.rpc
 			cmd.CallStatus = Parent.Send(clientServerMessageHeader, header.ToBytes(), (networkResp) =>
 			{
 				// HandleResponse runs only when the server header is accepted, a payload is
-				// present and the status is OK. In every other case the command is not called.
+				// present and the status is OK; with another status HandleError runs.
 				if (ReceiveServerClientHeader(networkResp.header))
 				{
 					if (networkResp.payload != null)
@@ -130,6 +137,10 @@ namespace com.torvinex.rpc
 						if (ReceivedResponseHeader(resp))
 						{
 							cmd.HandleResponse(resp);
+						}
+						else
+						{
+							cmd.HandleError(resp);
 						}
 					}
 				}

@@ -16,6 +16,9 @@ namespace com.torvinex.sharedlang
 
         public LangConfig Data { get; private set; }
 
+        /// <summary>Names the loaded content; requests carry it.</summary>
+        public string Version { get; private set; }
+
         public static LangConfigHandler Load()
         {
             var asset = Resources.Load<TextAsset>(ResourcePath);
@@ -26,7 +29,7 @@ namespace com.torvinex.sharedlang
             var data = JsonFx.Json.JsonReader.Deserialize<LangConfig>(asset.text);
             data.SetRootOfAll();
             raksha.RakshaRoot.Register(data);
-            Instance = new LangConfigHandler { Data = data };
+            Instance = new LangConfigHandler { Data = data, Version = ContentVersion.Of(asset.text) };
             SALang.Translator = Instance;
             return Instance;
         }

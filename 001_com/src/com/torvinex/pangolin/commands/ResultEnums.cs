@@ -2,9 +2,9 @@ namespace com.torvinex.pangolin.commands
 {
     public enum PurchaseResult { }
 
-    public enum StartEventResult { }
+    public enum StartEventResult { Unknown, Started, EventNotFound }
 
-    public enum StartPurchaseResult { }
+    public enum StartPurchaseResult { Unknown, Unpaid }
 
     public enum ConsumeRewardResultStatus { Unknown }
 }

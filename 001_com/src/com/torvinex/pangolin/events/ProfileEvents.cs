@@ -141,3 +141,18 @@ namespace com.torvinex.pangolin.events
         public int? position;
     }
 }
+
+namespace com.torvinex.pangolin.events
+{
+    /// <summary>The server told the player's alliance; null when the player has none.</summary>
+    public class GotMyAlliance
+    {
+        public Alliance alliance;
+    }
+
+    /// <summary>The server told the alliance the player asked to join; null when there is none.</summary>
+    public class GotRequestedAlliance
+    {
+        public Alliance alliance;
+    }
+}

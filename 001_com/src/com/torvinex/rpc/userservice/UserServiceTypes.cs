@@ -2,13 +2,15 @@ namespace com.torvinex.rpc.userservice
 {
     public enum ReqRepType
     {
-        UnknownReqRepType
+        UnknownReqRepType,
+        AllInOneLogin
     }
 
     public enum ReqRepStatus
     {
         UnknownReqRepStatus,
-        OK
+        OK,
+        Error
     }
 
     public enum LoginBy
@@ -21,8 +23,6 @@ namespace com.torvinex.rpc.userservice
     public class RespLogin : raksha.ProtoItem { }
     public class ReqGetClidesByFacebook : raksha.ProtoItem { }
     public class RespGetClidesByFacebook : raksha.ProtoItem { }
-    public class ReqAllInOneLogin : raksha.ProtoItem { }
-    public class RespAllInOneLogin : raksha.ProtoItem { }
     public class ReqAttachFacebook : raksha.ProtoItem { }
     public class RespAttachFacebook : raksha.ProtoItem { }
     public class ReqAttachGameCenter : raksha.ProtoItem { }
@@ -37,4 +37,91 @@ namespace com.torvinex.rpc.userservice
     public class RespRecoverLogin : raksha.ProtoItem { }
     public class ReqValidateAuthToken : raksha.ProtoItem { }
     public class RespValidateAuthToken : raksha.ProtoItem { }
+
+    /// <summary>
+    /// Logs in with the device token (cinta) or, for a developer login, a username; with neither
+    /// the server makes a new player.
+    /// </summary>
+    public class ReqAllInOneLogin : raksha.ProtoItem
+    {
+        [System.ComponentModel.DefaultValue("")]
+        public string cinta = string.Empty;
+        [System.ComponentModel.DefaultValue("")]
+        public string username = string.Empty;
+
+        public ReqAllInOneLogin()
+        {
+        }
+
+        protected override void ReadKey(int _key, raksha.ProtoInput _input)
+        {
+            switch (_key)
+            {
+                case 1:
+                    this.cinta = _input.ReadString();
+                    break;
+                case 2:
+                    this.username = _input.ReadString();
+                    break;
+                default:
+                    _input.Skip();
+                    break;
+            }
+        }
+
+        public override void Write(raksha.ProtoOutput _output)
+        {
+            if (!string.IsNullOrEmpty(this.cinta))
+            {
+                _output.Write(1U, this.cinta);
+            }
+            if (!string.IsNullOrEmpty(this.username))
+            {
+                _output.Write(2U, this.username);
+            }
+        }
+    }
+
+    /// <summary>
+    /// The session ticket and the device token of the logged-in player.
+    /// </summary>
+    public class RespAllInOneLogin : raksha.ProtoItem
+    {
+        [System.ComponentModel.DefaultValue("")]
+        public string authenticationTicket = string.Empty;
+        [System.ComponentModel.DefaultValue("")]
+        public string cinta = string.Empty;
+
+        public RespAllInOneLogin()
+        {
+        }
+
+        protected override void ReadKey(int _key, raksha.ProtoInput _input)
+        {
+            switch (_key)
+            {
+                case 1:
+                    this.authenticationTicket = _input.ReadString();
+                    break;
+                case 2:
+                    this.cinta = _input.ReadString();
+                    break;
+                default:
+                    _input.Skip();
+                    break;
+            }
+        }
+
+        public override void Write(raksha.ProtoOutput _output)
+        {
+            if (!string.IsNullOrEmpty(this.authenticationTicket))
+            {
+                _output.Write(1U, this.authenticationTicket);
+            }
+            if (!string.IsNullOrEmpty(this.cinta))
+            {
+                _output.Write(2U, this.cinta);
+            }
+        }
+    }
 }

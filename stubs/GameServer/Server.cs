@@ -1,0 +1,298 @@
+// Stand-in for the game's server: a plain replacement that lets the client play online here, not a
+// rebuild. It listens on 127.0.0.1 (TCP, no TLS) and speaks the client's own frames and messages
+// (it uses the game's message classes): the user service logs players in (a new device token gets a
+// new player id, token and ticket; a known one logs in again; a username logs in as the player of
+// that name), and the game service answers the game's requests from what it keeps in memory: the
+// profile each player last sent, and who is in which league room. A purchase is never paid.
+// Left out: alliances, notifications, leaderboard pages, events and rewards, TLS.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using com.torvinex.network;
+using com.torvinex.network.proto;
+using com.torvinex.pangolin.commands;
+using com.torvinex.pangolin.config;
+using com.torvinex.pangolin.model;
+using com.torvinex.rpc;
+using com.torvinex.rpc.userservice;
+using raksha;
+
+namespace GameServer
+{
+    public class Server : IDisposable
+    {
+        public const int NotLoggedIn = 401;
+        public const int NotFound = 404;
+
+        private class Account
+        {
+            public string Clide;
+            public string Cinta;
+        }
+
+        private readonly TcpListener listener;
+        private readonly TextWriter log;
+        private readonly object gate = new object();
+        private readonly List<TcpClient> clients = new List<TcpClient>();
+        private readonly Dictionary<string, Account> accountsByCinta = new Dictionary<string, Account>();
+        private readonly Dictionary<string, string> clidesByTicket = new Dictionary<string, string>();
+        private readonly Dictionary<string, byte[]> profiles = new Dictionary<string, byte[]>();
+        private readonly Dictionary<string, string> roomOfPlayer = new Dictionary<string, string>();
+        private int nextPlayer;
+        private volatile bool stopped;
+
+        public Server(int port, TextWriter log = null)
+        {
+            this.log = log ?? TextWriter.Null;
+            listener = new TcpListener(IPAddress.Loopback, port);
+            listener.Start();
+            Port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            new Thread(AcceptLoop) { IsBackground = true, Name = "GameServer accept" }.Start();
+        }
+
+        public int Port { get; private set; }
+
+        /// <summary>A player the server knows already, with the profile it holds; returns the player's id.</summary>
+        public string AddPlayer(string cinta, UserProfileTO profile)
+        {
+            lock (gate)
+            {
+                var account = NewAccount(cinta);
+                if (profile != null) StoreProfile(account.Clide, profile);
+                return account.Clide;
+            }
+        }
+
+        /// <summary>The profile the player last sent, or null.</summary>
+        public UserProfileTO GetProfile(string clide)
+        {
+            lock (gate)
+            {
+                return GetProfileUnlocked(clide);
+            }
+        }
+
+        public void Dispose()
+        {
+            stopped = true;
+            listener.Stop();
+            lock (gate)
+            {
+                clients.ForEach(c => c.Dispose());
+            }
+        }
+
+        private void AcceptLoop()
+        {
+            while (!stopped)
+            {
+                TcpClient client;
+                try
+                {
+                    client = listener.AcceptTcpClient();
+                }
+                catch (Exception e) when (e is SocketException || e is ObjectDisposedException)
+                {
+                    return;
+                }
+                lock (gate)
+                {
+                    clients.Add(client);
+                }
+                new Thread(() => Serve(client)) { IsBackground = true, Name = "GameServer connection" }.Start();
+            }
+        }
+
+        private void Serve(TcpClient client)
+        {
+            var stream = client.GetStream();
+            try
+            {
+                byte[] headerBytes, payload;
+                while (SocketNetwork.ReadFrame(stream, out headerBytes, out payload))
+                {
+                    var header = ProtoItem.FromBytes<ClientServerMessageHeader>(headerBytes);
+                    var answer = new ServerClientMessageHeader { tokenid = header.tokenid };
+                    byte[] reply;
+                    lock (gate)
+                    {
+                        reply = Handle(header, payload, answer);
+                    }
+                    SocketNetwork.WriteFrame(stream, answer, reply);
+                }
+            }
+            catch (Exception e) when (e is IOException || e is ObjectDisposedException || e is FormatException)
+            {
+            }
+            client.Dispose();
+        }
+
+        private byte[] Handle(ClientServerMessageHeader header, byte[] payload, ServerClientMessageHeader answer)
+        {
+            if (header.service == "userservice")
+            {
+                return HandleUser(ProtoItem.FromBytes<BaseReq>(payload)).ToBytes();
+            }
+            string clide;
+            if (!clidesByTicket.TryGetValue(header.ticket ?? string.Empty, out clide))
+            {
+                answer.status = NotLoggedIn;
+                answer.errorMessage = "not logged in";
+                return null;
+            }
+            if (header.service == "gameservice")
+            {
+                return HandleGame(clide, header.ticket, ProtoItem.FromBytes<BatchRequest>(payload)).ToBytes();
+            }
+            answer.status = NotFound;
+            answer.errorMessage = "no service " + header.service;
+            return null;
+        }
+
+        private Account NewAccount(string cinta)
+        {
+            var account = new Account { Clide = "player-" + (++nextPlayer), Cinta = string.IsNullOrEmpty(cinta) ? Guid.NewGuid().ToString("N") : cinta };
+            accountsByCinta[account.Cinta] = account;
+            return account;
+        }
+
+        private BaseResp HandleUser(BaseReq request)
+        {
+            var response = new BaseResp { id = request.id, type = request.type };
+            if (request.type != ReqRepType.AllInOneLogin || request.reqAllInOneLogin == null)
+            {
+                response.status = ReqRepStatus.Error;
+                response.errorMessage = "unsupported request " + request.type;
+                return response;
+            }
+            var login = request.reqAllInOneLogin;
+            Account account;
+            if (!string.IsNullOrEmpty(login.username))
+            {
+                account = accountsByCinta.Values.FirstOrDefault(a => Name(a.Clide) == login.username);
+                if (account == null)
+                {
+                    response.status = ReqRepStatus.Error;
+                    response.errorMessage = "no player named " + login.username;
+                    return response;
+                }
+            }
+            else if (!string.IsNullOrEmpty(login.cinta) && accountsByCinta.TryGetValue(login.cinta, out account))
+            {
+            }
+            else
+            {
+                account = NewAccount(null);
+            }
+            var ticket = Guid.NewGuid().ToString("N");
+            clidesByTicket[ticket] = account.Clide;
+            log.WriteLine("[server] " + account.Clide + " logged in");
+            response.status = ReqRepStatus.OK;
+            response.clide = account.Clide;
+            response.respAllInOneLogin = new RespAllInOneLogin { authenticationTicket = ticket, cinta = account.Cinta };
+            return response;
+        }
+
+        private BatchResponse HandleGame(string clide, string ticket, BatchRequest batch)
+        {
+            var responses = batch.requests.Select(request =>
+            {
+                var response = new Response { id = request.id, header = new ResponseHeader().ToBytes() };
+                var body = HandleGameRequest(clide, (RpcType)request.rpcType, request.body);
+                if (body == null)
+                {
+                    response.error = new RpcError { code = NotFound, message = "cannot handle request type " + request.rpcType };
+                }
+                else
+                {
+                    response.body = body.ToBytes();
+                }
+                return response;
+            }).ToArray();
+            return new BatchResponse
+            {
+                id = batch.id,
+                header = new BatchResponseHeader { authenticationTicket = ticket }.ToBytes(),
+                responses = responses
+            };
+        }
+
+        private ProtoItem HandleGameRequest(string clide, RpcType type, byte[] body)
+        {
+            switch (type)
+            {
+                case RpcType.Ping:
+                case RpcType.StartEventMission:
+                    return new ProtoItem();
+                case RpcType.Sync:
+                    string room;
+                    return new SyncResp
+                    {
+                        userProfile = GetProfileUnlocked(clide) ?? new UserProfileTO { ServerClide = clide },
+                        leagueRoom = roomOfPlayer.TryGetValue(clide, out room) ? Room(room) : null
+                    };
+                case RpcType.UpdateProfileAudit:
+                    var audit = ProtoItem.FromBytes<UpdateProfileAudit>(body);
+                    if (audit.userProfile != null) StoreProfile(clide, audit.userProfile);
+                    return new ProtoItem();
+                case RpcType.UpdateLeagueRoom:
+                    var update = ProtoItem.FromBytes<UpdateLeagueRoomReq>(body);
+                    if (update.profile != null) StoreProfile(clide, update.profile);
+                    roomOfPlayer[clide] = update.tierId;
+                    return new UpdateLeagueRoomResp { leagueRoom = Room(update.tierId) };
+                case RpcType.StartEvent:
+                    var start = ProtoItem.FromBytes<StartEventReq>(body);
+                    return string.IsNullOrEmpty(start.eventId) ? null : new StartEventResp { result = StartEventResult.Started };
+                case RpcType.StartPurchase:
+                    return new StartPurchaseResp { result = StartPurchaseResult.Unpaid };
+                default:
+                    return null;
+            }
+        }
+
+        private void StoreProfile(string clide, UserProfileTO profile)
+        {
+            profile.ServerClide = clide;
+            profiles[clide] = profile.ToBytes();
+            log.WriteLine("[server] stored the profile of " + clide + " (\"" + profile.Name + "\")");
+        }
+
+        private UserProfileTO GetProfileUnlocked(string clide)
+        {
+            byte[] bytes;
+            return profiles.TryGetValue(clide, out bytes) ? ProtoItem.FromBytes<UserProfileTO>(bytes) : null;
+        }
+
+        private string Name(string clide)
+        {
+            var profile = GetProfileUnlocked(clide);
+            return profile != null ? profile.Name : null;
+        }
+
+        private LeagueRoomTO Room(string roomId)
+        {
+            var entries = roomOfPlayer.Where(p => p.Value == roomId).Select(p =>
+            {
+                var profile = GetProfileUnlocked(p.Key) ?? new UserProfileTO();
+                var stats = profile.Stats.Where(s => s != null).ToDictionary(s => s.Stat, s => s.Value);
+                long value;
+                return new LeagueRoomEntryTO
+                {
+                    Clide = p.Key,
+                    Score = stats.TryGetValue(StatType.HighScore, out value) ? value : 0,
+                    PlayerInfo = new LeagueRoomPlayerInfoTO
+                    {
+                        Name = profile.Name,
+                        ProfileImage = profile.ProfileImage,
+                        Level = 1 + (int)(stats.TryGetValue(StatType.Level, out value) ? value : 0)
+                    }
+                };
+            }).ToArray();
+            return new LeagueRoomTO { id = roomId, Entries = entries };
+        }
+    }
+}

@@ -1,0 +1,169 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using com.torvinex.pangolin.commands;
+using com.torvinex.pangolin.config;
+using com.torvinex.pangolin.model;
+using com.torvinex.rpc;
+using UnityEngine;
+using UnityEngine.StandIn;
+
+namespace Game.Tests
+{
+    public class NetworkTests : IDisposable
+    {
+        private readonly string data = TempDir.Create();
+        private GameServer.Server server;
+        private Engine engine;
+
+        public void Dispose()
+        {
+            if (engine != null) engine.Shutdown();
+            if (server != null) server.Dispose();
+        }
+
+        /// <summary>The game's resources, with the login settings pointing at the port.</summary>
+        private static string ResourcesFor(int port)
+        {
+            var dir = TempDir.Create();
+            foreach (var file in Directory.GetFiles(Repo.Resources, "*.json"))
+            {
+                File.Copy(file, Path.Combine(dir, Path.GetFileName(file)));
+            }
+            var settings = File.ReadAllText(Path.Combine(dir, "LoginSettings.json")).Replace("7777", port.ToString());
+            File.WriteAllText(Path.Combine(dir, "LoginSettings.json"), settings);
+            return dir;
+        }
+
+        private static int ClosedPort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        private void Boot(int port, Action beforeBoot = null)
+        {
+            engine = new Engine(data, ResourcesFor(port));
+            if (beforeBoot != null) beforeBoot();
+            engine.Boot("App", typeof(App));
+        }
+
+        private void StepUntil(Func<bool> done)
+        {
+            var deadline = DateTime.UtcNow.AddSeconds(20);
+            while (!done())
+            {
+                Assert.True(DateTime.UtcNow < deadline, "timed out");
+                engine.Step(1);
+                System.Threading.Thread.Sleep(1);
+            }
+        }
+
+        [Fact]
+        public void LoginAndSyncBringTheServersProfileAndSendChanges()
+        {
+            server = new GameServer.Server(0);
+            var clide = server.AddPlayer("cinta-ann", new UserProfileTO
+            {
+                Name = "Ann",
+                Vehicles = new[] { new VehicleProfileTO { id = "car1", Template = "car1" } },
+                Resources = new[] { new Resource { type = ResourceType.SoftCurrency1, amount = 900 } }
+            });
+            using (new ConsoleCapture())
+            {
+                Boot(server.Port, () => PlayerPrefs.SetString("prefs.CINTA.local", "cinta-ann"));
+                StepUntil(() => App.Instance.Network.HaveDoneInitialSync);
+
+                Assert.Equal("Ann", App.Instance.Profile.Name);
+                Assert.Equal(clide, App.Instance.Profile.ServerClide);
+                Assert.Equal(900, App.Instance.Profile.Resources.Get(ResourceType.SoftCurrency1));
+
+                GameConfigHandler.Instance.Data.NetworkConfig.ProfileSendNominalInterval = 0;
+                App.Instance.Profile.SetNameAndProfileImage("Bea", "Icons/Fox");
+                StepUntil(() => server.GetProfile(clide).Name == "Bea");
+            }
+            Assert.Equal("Icons/Fox", server.GetProfile(clide).ProfileImage);
+        }
+
+        [Fact]
+        public void ErrorsFromTheServerReachTheCommand()
+        {
+            server = new GameServer.Server(0);
+            using (new ConsoleCapture())
+            {
+                Boot(server.Port);
+                StepUntil(() => App.Instance.Network.HaveDoneInitialSync);
+
+                var start = new FailingStart();
+                App.Instance.Network.Queue(start);
+                StepUntil(() => start.Error != null);
+                Assert.Equal(GameServer.Server.NotFound, start.Error.code);
+
+                LoginResult result = null;
+                App.Instance.LoginManager.UsernameLogin(new QuickLogin { username = "nobody", environment = "local" }, r => result = r);
+                StepUntil(() => result != null);
+                Assert.Equal(LoginResult.Code.Unknown, result.code);
+            }
+        }
+
+        private class FailingStart : StartEventCommand
+        {
+            public RpcError Error;
+
+            public FailingStart() : base(string.Empty, response => { })
+            {
+            }
+
+            public override bool ReceivedError(RpcError error)
+            {
+                Error = error;
+                return true;
+            }
+        }
+
+        [Fact]
+        public void WithoutAServerTheGamePlaysOffline()
+        {
+            string output;
+            using (var console = new ConsoleCapture())
+            {
+                Boot(ClosedPort());
+                engine.Step(5);
+                output = console.Out.ToString();
+            }
+            Assert.Equal(NetworkManager.NetworkState.NotConnected, App.Instance.Network.State);
+            Assert.Contains("Playing offline: NoConnection", output);
+            Assert.Equal("car1", App.Instance.Profile.Garage.CurrentVehicle.Template);
+            Assert.Equal(15, App.Instance.Network.LeagueRoom.Entries.Count);
+        }
+
+        [Fact]
+        public void QueuedRequestsSupersedeEachOtherAndSurviveARestart()
+        {
+            int port = ClosedPort();
+            using (new ConsoleCapture())
+            {
+                Boot(port);
+                var network = App.Instance.Network;
+                var bronze = GameConfigHandler.Instance.GetLeagueRoom(1);
+                var silver = GameConfigHandler.Instance.GetLeagueRoom(2);
+
+                network.Queue(new UpdateLeagueRoomRpcCommand(bronze, false));
+                network.Queue(new UpdateLeagueRoomRpcCommand(silver, true));
+                network.Queue(new UpdateLeagueRoomRpcCommand(bronze, false));
+                network.Queue(new StartEventMissionRpcCommand("summer", "m1"));
+                Assert.Equal(2, network.NetworkRequests.Count);
+
+                engine.Shutdown();
+                Boot(port);
+            }
+            Assert.Equal(new[] { "UpdateLeagueRoomRpcCommand tier=2 beingPromoted=True", "StartEventMissionRpcCommand eventId: summer missionId: m1" },
+                App.Instance.Network.NetworkRequests.Select(r => r.ToString()));
+        }
+    }
+}
