@@ -9,7 +9,49 @@ using UnityEngine;
 /// </summary>
 public class App : MonoBehaviour
 {
+    public const string MainMenuPrefab = "UIPrefabs/MainMenu";
+    public const string ShopMenuPrefab = "UIPrefabs/ShopMenu";
+
+    /// <summary>Settings a race can be started with instead of the usual ones.</summary>
+    public class RaceSettingOverrides
+    {
+        public ZoneTemplate ZoneTemplate;
+    }
+
     public static App Instance { get; private set; }
+
+    private static DebugSettings debugSettings = new DebugSettings();
+
+    /// <summary>A developer's cheat key is held; never unless the debug settings allow cheats.</summary>
+    public static bool CheatKeyHeld(KeyCode key)
+    {
+        return debugSettings.cheatKeys && Input.GetKey(key);
+    }
+
+    public static bool CheatKeyDown(KeyCode key)
+    {
+        return debugSettings.cheatKeys && Input.GetKeyDown(key);
+    }
+
+    public RootUI RootUI { get; private set; }
+
+    /// <summary>Runs the pop-ups (rewards, level-ups, prompts) one after another.</summary>
+    public SequenceRunner SequenceRunner { get; private set; }
+
+    /// <summary>Runs the tutorial phases one after another.</summary>
+    public SequenceRunner TutorialSequenceRunner { get; private set; }
+
+    public IPangolinCoroutineRunner CoroutineRunner
+    {
+        get { return RootUI; }
+    }
+
+    public SoundManager Sound { get; private set; }
+
+    public AdService Ads { get; private set; }
+
+    /// <summary>A race is running.</summary>
+    public bool IsGameActive { get; private set; }
 
     /// <summary>Whether a profile has been loaded.</summary>
     public static bool HasProfile { get; private set; }
@@ -41,6 +83,15 @@ public class App : MonoBehaviour
         Logger.Install(new com.torvinex.logger.ConsoleLogger());
         UnityLogHandler.Install();
         Logger.InfoCh("App", "Starting on", Application.platform, "with data in", Application.persistentDataPath);
+        debugSettings = DebugSettings.Load();
+
+        var rootUI = new GameObject("RootUI", typeof(RootUI));
+        rootUI.transform.SetParent(transform, false);
+        RootUI = rootUI.GetComponent<RootUI>();
+        SequenceRunner = new SequenceRunner(this);
+        TutorialSequenceRunner = new SequenceRunner(this);
+        Sound = new SoundManager();
+        Ads = new AdService();
 
         var config = GameConfigHandler.Load().Data;
         Logger.InfoCh("App", "Config loaded:", config.PlayerVehicleDatabase.Length, "player vehicles,", config.ZoneDatabase.Length, "zones,",
@@ -77,6 +128,7 @@ public class App : MonoBehaviour
     private void OnLoginResult(LoginResult result)
     {
         bool changed = result.code != lastLoginCode;
+        bool first = lastLoginCode == LoginResult.Code.Unknown && !RootUI.Dialogs.HasDialog;
         lastLoginCode = result.code;
         switch (result.code)
         {
@@ -95,6 +147,29 @@ public class App : MonoBehaviour
                 }
                 break;
         }
+        if (first)
+        {
+            RootUI.AddDialogPrefab(Resources.Load<MainMenu>(MainMenuPrefab));
+        }
+    }
+
+    /// <summary>Starts a race; overrides, when given, replace the usual settings.</summary>
+    public void StartNewGame(RaceSettingOverrides overrides)
+    {
+        Logger.WarnCh("App", "The race is not part of this build yet");
+    }
+
+    /// <summary>Opens the shop; source says where from, for analytics.</summary>
+    public void OpenShopMenu(string source)
+    {
+        Logger.InfoCh("App", "Shop opened from", source);
+        var shop = ResourceCache.Load<BaseDialog>(ShopMenuPrefab);
+        if (shop == null)
+        {
+            Logger.WarnCh("App", "There is no shop screen in this build");
+            return;
+        }
+        RootUI.AddDialogPrefab(shop);
     }
 
     private void ShowDevLogin()
@@ -105,6 +180,10 @@ public class App : MonoBehaviour
     private void Update()
     {
         Network.Update();
+        if (Input.GetKeyDown(KeyCode.Escape) && RootUI.Dialogs.CurrentDialog != null)
+        {
+            RootUI.Dialogs.CurrentDialog.CloseFromEscKey();
+        }
     }
 
     private void LateUpdate()

@@ -255,7 +255,7 @@ public class MainMenu : BaseDialog {
     private bool CanDoPickupThings() {
         PlayerProfile profile = App.Instance.Profile;
         PlayerUpgrades type = GameConfigHandler.Instance.Data.GlobalConfig.PlayerUpgradeSet;
-        foreach (UpgradeItem upgrade in type.upgradeOptions) {
+        foreach (var upgrade in type.upgradeOptions) {
             if(upgrade.upgradeCategory == UpgradeCategoryType.Pickups){
                 if (profile.UnlockUpgrade( type, upgrade.upgradeType, OpTypes.Fake) == UpgradeState.Purchased) {
                     return true;
@@ -280,7 +280,7 @@ public class MainMenu : BaseDialog {
         PlayerGarage garage = profile.Garage;
 
         foreach (DroneTemplate drone in GameConfigHandler.Instance.Data.DroneDatabase) {
-            foreach (UpgradeItem upgrade in drone.upgradeOptions) {
+            foreach (var upgrade in drone.upgradeOptions) {
                 if (garage.UnlockDroneUpgrade( drone, upgrade.upgradeType, OpTypes.Fake) == UpgradeState.Purchased) {
                     return true;
                 }
@@ -291,7 +291,7 @@ public class MainMenu : BaseDialog {
             }
         }
         PlayerUpgrades type = GameConfigHandler.Instance.Data.GlobalConfig.PlayerUpgradeSet;
-        foreach (UpgradeItem upgrade in type.upgradeOptions)
+        foreach (var upgrade in type.upgradeOptions)
         {
             if (upgrade.upgradeCategory == UpgradeCategoryType.Drones)
             {
@@ -321,13 +321,13 @@ public class MainMenu : BaseDialog {
 
         //do we have one we can buy?
         foreach (VehicleTemplate vehicle in GameConfigHandler.Instance.Data.PlayerVehicleDatabase) {
-            if (garage.UnlockVehicle( vehicle, OpTypes.Fake) == UpgradeState.Purchased) {
+            if (garage.UnlockVehicle( vehicle, OpTypes.Fake) == PlayerGarage.UnlockVehicleResult.Success) {
                 count++;
             }
 
             // Upgrades are counted only for the vehicle currently selected.
             if (garage.CurrentVehicle != null && garage.CurrentVehicle.Template == vehicle.id) {
-                foreach (UpgradeItem upgrade in vehicle.upgradeOptions) {
+                foreach (var upgrade in vehicle.upgradeOptions) {
                     if (garage.UnlockVehicleUpgrade( vehicle, upgrade.upgradeType, OpTypes.Fake) == UpgradeState.Purchased) {
                         count++;
                     }

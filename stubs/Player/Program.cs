@@ -1,11 +1,19 @@
 // The host program: it plays the Unity player's part for the game on this machine. It boots the scene
 // (a GameObject carrying App) on the stand-in engine, then reads commands from standard input, one per
 // line, until `quit`, the end of the input, or the game's own Application.Quit.
-//   frames N   runs N frames, paced at the frame time (1/60 s) like a running game, so that what the
-//              game waits for from outside (the server) can arrive
-//   quit       ends the program
+//   frames N              runs N frames, paced at the frame time (1/60 s) like a running game, so
+//                         that what the game waits for from outside (the server) can arrive
+//   screen                prints the open dialogs (top last) with their texts, buttons and inputs
+//   call Name.Method args calls a public method of a component (see Commands.cs for names)
+//   set Name.member value sets a field or property of a component
+//   tap                   pointer down and up on the top-most object that takes pointer events
+//   key KeyCode           the key is pressed for the next frame
+//   quit                  ends the program
 // Options: --data DIR (persistentDataPath), --resources DIR (default 001_com/Resources), --seed N.
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
 using UnityEngine.StandIn;
 
 public static class Program
@@ -33,7 +41,7 @@ public static class Program
         string line;
         while (!engine.QuitRequested && (line = Console.ReadLine()) != null)
         {
-            var words = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+            var words = Words(line);
             if (words.Length == 0) continue;
             switch (words[0])
             {
@@ -41,6 +49,30 @@ public static class Program
                     int frames;
                     if (words.Length > 1 && int.TryParse(words[1], out frames)) RunFrames(engine, frames);
                     else Console.Error.WriteLine("usage: frames N");
+                    break;
+                case "screen":
+                    Commands.Screen();
+                    break;
+                case "call":
+                    if (words.Length > 1) Commands.Call(words[1], words.Skip(2).ToArray());
+                    else Console.Error.WriteLine("usage: call Name.Method [args]");
+                    break;
+                case "set":
+                    if (words.Length > 2) Commands.Set(words[1], words[2]);
+                    else Console.Error.WriteLine("usage: set Name.member value");
+                    break;
+                case "tap":
+                    engine.Tap();
+                    RunFrames(engine, 1);
+                    break;
+                case "key":
+                    UnityEngine.KeyCode key;
+                    if (words.Length > 1 && Enum.TryParse(words[1], true, out key))
+                    {
+                        engine.PressKey(key);
+                        RunFrames(engine, 1);
+                    }
+                    else Console.Error.WriteLine("usage: key KeyCode");
                     break;
                 case "quit":
                     engine.Shutdown();
@@ -52,6 +84,35 @@ public static class Program
         }
         engine.Shutdown();
         return 0;
+    }
+
+    /// <summary>The words of a command line; "double quotes" keep spaces in one word.</summary>
+    private static string[] Words(string line)
+    {
+        var words = new List<string>();
+        var word = new StringBuilder();
+        bool quoted = false, any = false;
+        foreach (var c in line)
+        {
+            if (c == '"')
+            {
+                quoted = !quoted;
+                any = true;
+            }
+            else if (char.IsWhiteSpace(c) && !quoted)
+            {
+                if (any) words.Add(word.ToString());
+                word.Clear();
+                any = false;
+            }
+            else
+            {
+                word.Append(c);
+                any = true;
+            }
+        }
+        if (any) words.Add(word.ToString());
+        return words.ToArray();
     }
 
     private static void RunFrames(Engine engine, int frames)

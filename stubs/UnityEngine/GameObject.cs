@@ -16,7 +16,7 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool activeSelfValue = true;
         internal readonly bool isAsset;
-        private readonly Transform transformValue;
+        private Transform transformValue;
 
         public string tag = "Untagged";
         public int layer;
@@ -93,12 +93,52 @@ namespace UnityEngine
             return (T)AddComponent(typeof(T));
         }
 
+        /// <summary>
+        /// Adds the component and first those it requires ([RequireComponent]); a RectTransform takes
+        /// the place of the plain Transform.
+        /// </summary>
         public Component AddComponent(Type componentType)
         {
+            foreach (RequireComponent require in componentType.GetCustomAttributes(typeof(RequireComponent), true))
+            {
+                foreach (var required in require.Types)
+                {
+                    if (GetComponent(required) == null) AddComponent(required);
+                }
+            }
+            if (componentType == typeof(RectTransform))
+            {
+                return UseRectTransform();
+            }
             var c = (Component)Activator.CreateInstance(componentType, true);
             Attach(c);
             if (activeInHierarchy) Engine.Current.Enliven(c);
             return c;
+        }
+
+        private RectTransform UseRectTransform()
+        {
+            var old = transformValue;
+            var rect = new RectTransform();
+            rect.gameObjectValue = this;
+            components[components.IndexOf(old)] = rect;
+            rect.localPosition = old.localPosition;
+            rect.localRotation = old.localRotation;
+            rect.localScale = old.localScale;
+            if (old.parentValue != null)
+            {
+                var siblings = old.parentValue.children;
+                siblings[siblings.IndexOf(old)] = rect;
+                rect.parentValue = old.parentValue;
+            }
+            foreach (var child in old.children)
+            {
+                child.parentValue = rect;
+                rect.children.Add(child);
+            }
+            old.destroyed = true;
+            transformValue = rect;
+            return rect;
         }
 
         public T GetComponent<T>()

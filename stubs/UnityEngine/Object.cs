@@ -258,7 +258,7 @@ namespace UnityEngine
                 Component cc;
                 if (c is Transform)
                 {
-                    cc = copy.transform;
+                    cc = c is RectTransform ? copy.AddComponent(typeof(RectTransform)) : copy.transform;
                 }
                 else
                 {

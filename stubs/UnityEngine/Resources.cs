@@ -5,7 +5,8 @@
 // object named after the path). On a built prefab or placeholder, a null serialized reference field of
 // a GameObject or concrete component type gets a blank child of that type named after the field (the
 // prefab's sub-objects; there is no art); null arrays and lists become empty. A loaded asset is the
-// same object on every load. Left out: asset bundles, unloading, asynchronous loads.
+// same object on every load. prefabs.txt names a component by its full name, or by its name alone when
+// no other component type has it. Left out: asset bundles, unloading, asynchronous loads.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -180,13 +181,17 @@ namespace UnityEngine
             return prefabs;
         }
 
+        /// <summary>A component type by its full name, or by its name alone when only one has it.</summary>
         private static Type FindType(string name)
         {
-            foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
+            var assemblies = AppDomain.CurrentDomain.GetAssemblies();
+            foreach (var assembly in assemblies)
             {
                 var type = assembly.GetType(name);
                 if (type != null) return type;
             }
+            var named = assemblies.SelectMany(a => a.GetExportedTypes()).Where(t => t.Name == name && typeof(Component).IsAssignableFrom(t)).ToArray();
+            if (named.Length == 1) return named[0];
             throw new InvalidOperationException("prefabs.txt names an unknown component type: " + name);
         }
     }

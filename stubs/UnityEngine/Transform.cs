@@ -21,6 +21,16 @@ namespace UnityEngine
             set { SetParent(value); }
         }
 
+        public int childCount
+        {
+            get { return children.Count; }
+        }
+
+        public Transform GetChild(int index)
+        {
+            return children[index];
+        }
+
         public void SetParent(Transform newParent)
         {
             SetParent(newParent, true);

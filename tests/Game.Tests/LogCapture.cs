@@ -65,6 +65,32 @@ namespace Game.Tests
         }
     }
 
+    public static class TestResources
+    {
+        /// <summary>A copy of the game's resources whose login settings point at the port.</summary>
+        public static string WithServerPort(int port)
+        {
+            var dir = TempDir.Create();
+            foreach (var file in Directory.GetFiles(Repo.Resources))
+            {
+                File.Copy(file, Path.Combine(dir, Path.GetFileName(file)));
+            }
+            var settings = File.ReadAllText(Path.Combine(dir, "LoginSettings.json")).Replace("7777", port.ToString());
+            File.WriteAllText(Path.Combine(dir, "LoginSettings.json"), settings);
+            return dir;
+        }
+
+        /// <summary>A loopback port nothing listens on.</summary>
+        public static int ClosedPort()
+        {
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+    }
+
     public static class TempDir
     {
         public static string Create()

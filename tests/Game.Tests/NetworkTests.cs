@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using com.torvinex.pangolin.commands;
 using com.torvinex.pangolin.config;
 using com.torvinex.pangolin.model;
@@ -24,31 +22,9 @@ namespace Game.Tests
             if (server != null) server.Dispose();
         }
 
-        /// <summary>The game's resources, with the login settings pointing at the port.</summary>
-        private static string ResourcesFor(int port)
-        {
-            var dir = TempDir.Create();
-            foreach (var file in Directory.GetFiles(Repo.Resources, "*.json"))
-            {
-                File.Copy(file, Path.Combine(dir, Path.GetFileName(file)));
-            }
-            var settings = File.ReadAllText(Path.Combine(dir, "LoginSettings.json")).Replace("7777", port.ToString());
-            File.WriteAllText(Path.Combine(dir, "LoginSettings.json"), settings);
-            return dir;
-        }
-
-        private static int ClosedPort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
-
         private void Boot(int port, Action beforeBoot = null)
         {
-            engine = new Engine(data, ResourcesFor(port));
+            engine = new Engine(data, TestResources.WithServerPort(port));
             if (beforeBoot != null) beforeBoot();
             engine.Boot("App", typeof(App));
         }
@@ -132,7 +108,7 @@ namespace Game.Tests
             string output;
             using (var console = new ConsoleCapture())
             {
-                Boot(ClosedPort());
+                Boot(TestResources.ClosedPort());
                 engine.Step(5);
                 output = console.Out.ToString();
             }
@@ -145,7 +121,7 @@ namespace Game.Tests
         [Fact]
         public void QueuedRequestsSupersedeEachOtherAndSurviveARestart()
         {
-            int port = ClosedPort();
+            int port = TestResources.ClosedPort();
             using (new ConsoleCapture())
             {
                 Boot(port);

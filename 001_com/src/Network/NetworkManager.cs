@@ -40,7 +40,7 @@ public class NetworkManager
     public readonly Data.LeagueRoomModel LeagueRoom = new Data.LeagueRoomModel();
 
     /// <summary>Told whether the server says the player is banned.</summary>
-    public Action<bool> OnBanInfo = banned => { };
+    public Action<bool> OnBanInfo = banned => PlayerPrefKeys.IsHackerValue = banned;
 
     public NetworkManager(MonoBehaviour coroutineHost)
     {

@@ -81,6 +81,49 @@ namespace UnityEngine.StandIn
             input.PressMouseButton(button, position);
         }
 
+        /// <summary>
+        /// Next frame the pointer goes down and up on the top-most active object that takes pointer
+        /// events (the last such object in hierarchy order, as later UI is drawn over earlier).
+        /// </summary>
+        public void Tap()
+        {
+            tapPending = true;
+            input.PressMouseButton(0, new Vector3(Screen.width / 2f, Screen.height / 2f, 0f));
+        }
+
+        private bool tapPending;
+
+        private void DeliverTap()
+        {
+            if (!tapPending) return;
+            tapPending = false;
+            EventSystems.IEventSystemHandler target = null;
+            foreach (var go in sceneObjects.Where(g => g.transform.parentValue == null).ToArray())
+            {
+                target = TopHandler(go) ?? target;
+            }
+            if (target == null) return;
+            var data = new EventSystems.PointerEventData { position = new Vector2(Screen.width / 2f, Screen.height / 2f) };
+            var down = target as EventSystems.IPointerDownHandler;
+            var up = target as EventSystems.IPointerUpHandler;
+            var click = target as EventSystems.IPointerClickHandler;
+            if (down != null) down.OnPointerDown(data);
+            if (up != null) up.OnPointerUp(data);
+            if (click != null) click.OnPointerClick(data);
+        }
+
+        private static EventSystems.IEventSystemHandler TopHandler(GameObject go)
+        {
+            if (!go.activeInHierarchy) return null;
+            EventSystems.IEventSystemHandler found = go.components.OfType<EventSystems.IEventSystemHandler>()
+                .LastOrDefault(c => !(c is Behaviour) || ((Behaviour)c).enabled);
+            foreach (var child in go.transform.children.ToArray())
+            {
+                found = TopHandler(child.gameObject) ?? found;
+            }
+            return found;
+        }
+
         /// <summary>Runs frames until they are done or the game asked to quit.</summary>
         public void Step(int frames = 1)
         {
@@ -95,6 +138,7 @@ namespace UnityEngine.StandIn
             Time.Advance(FrameTime);
             input.BeginFrame();
             RunMainThreadQueue();
+            DeliverTap();
             foreach (var b in pendingStart.ToArray())
             {
                 if (b.destroyed) pendingStart.Remove(b);

@@ -1,0 +1,94 @@
+using System.Collections.Generic;
+using System.Globalization;
+using UnityEngine;
+
+/// <summary>
+/// Loads resources once and keeps them: the same path gives the same object. A sprite can be loaded
+/// straight into an image.
+/// </summary>
+public static class ResourceCache
+{
+    public enum Scope
+    {
+        Scene,
+        Permanent
+    }
+
+    private static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
+    private static UnityEngine.StandIn.Engine cachedFor;
+
+    public static T Load<T>(string path) where T : Object
+    {
+        if (cachedFor != UnityEngine.StandIn.Engine.Current)
+        {
+            cache.Clear();
+            cachedFor = UnityEngine.StandIn.Engine.Current;
+        }
+        if (string.IsNullOrEmpty(path))
+        {
+            return null;
+        }
+        var key = typeof(T).FullName + ":" + path;
+        Object loaded;
+        if (!cache.TryGetValue(key, out loaded) || loaded == null)
+        {
+            loaded = Resources.Load<T>(path);
+            cache[key] = loaded;
+        }
+        return loaded as T;
+    }
+
+    /// <summary>The scope says how long the sprite is kept; there is one scene here, so it lasts either way.</summary>
+    public static void LoadSpriteIntoImage(string path, UnityEngine.UI.Image image, Scope scope = Scope.Scene)
+    {
+        if (image != null)
+        {
+            image.sprite = Load<Sprite>(path);
+        }
+    }
+}
+
+public static class GameObjectUtils
+{
+    public static void SetActiveIfExists(this GameObject gameObject, bool active)
+    {
+        if (gameObject != null)
+        {
+            gameObject.SetActive(active);
+        }
+    }
+
+    public static void SetActiveIfExists(this Component component, bool active)
+    {
+        if (component != null)
+        {
+            component.gameObject.SetActive(active);
+        }
+    }
+
+    public static void SetAllActive(bool active, GameObject[] gameObjects)
+    {
+        if (gameObjects == null)
+        {
+            return;
+        }
+        foreach (var gameObject in gameObjects)
+        {
+            SetActiveIfExists(gameObject, active);
+        }
+    }
+}
+
+public static class StringUtils
+{
+    /// <summary>The number with thousands separated by commas, e.g. 1234567 as "1,234,567".</summary>
+    public static string AddCommasToNumber(long number)
+    {
+        return number.ToString("#,0", CultureInfo.InvariantCulture);
+    }
+
+    public static string AddCommasToInt(int number)
+    {
+        return AddCommasToNumber(number);
+    }
+}
