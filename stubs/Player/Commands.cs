@@ -1,4 +1,4 @@
-// The player's commands about what is on screen: screen prints the open dialogs and their texts,
+// The player's commands about what is on screen: screen prints the open dialogs and their active texts,
 // labelled buttons and input fields; call and set reach a component the way a prefab's wiring would.
 // An object is named by its type, its game object's name, or its path in its dialog as screen prints
 // it; "#N" picks the N-th of several with the same path.
@@ -71,7 +71,7 @@ public static class Commands
                 {
                     Console.WriteLine("  [input] " + entry.Path + ": " + input.text);
                 }
-                else if (text != null && text.enabled && !string.IsNullOrEmpty(text.text))
+                else if (text != null && text.enabled)
                 {
                     Console.WriteLine("  " + entry.Path + ": " + text.text);
                 }
