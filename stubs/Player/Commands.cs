@@ -130,8 +130,16 @@ public static class Commands
             {
                 object[] values;
                 if (!Convert(m.GetParameters(), args, out values)) continue;
-                var result = m.Invoke(component, values);
-                if (m.ReturnType != typeof(void)) Console.WriteLine(result == null ? "null" : result.ToString());
+                try
+                {
+                    var result = m.Invoke(component, values);
+                    if (m.ReturnType != typeof(void)) Console.WriteLine(result == null ? "null" : result.ToString());
+                }
+                catch (TargetInvocationException e)
+                {
+                    // As Unity does with an exception in a button's handler: logged, and the game goes on.
+                    Debug.LogException(e.InnerException);
+                }
                 return;
             }
         }
