@@ -141,5 +141,24 @@ namespace Game.Tests
             Assert.Equal(new[] { "UpdateLeagueRoomRpcCommand tier=2 beingPromoted=True", "StartEventMissionRpcCommand eventId: summer missionId: m1" },
                 App.Instance.Network.NetworkRequests.Select(r => r.ToString()));
         }
+
+        [Fact]
+        public void FailedRequestsReturnToTheFrontOfTheQueueInTheOrderSent()
+        {
+            using (new ConsoleCapture())
+            {
+                Boot(TestResources.ClosedPort());
+                var network = App.Instance.Network;
+                var failed = new com.torvinex.network.NetworkCall { Status = com.torvinex.network.NetworkCallStatus.Failed };
+                network.Queue(new StartEventMissionRpcCommand("winter", "m3"));
+                foreach (var id in new[] { "m1", "m2" })
+                {
+                    network.AwaitingResponses.Add(new StartEventMissionRpcCommand("summer", id) { CallStatus = failed });
+                }
+                engine.Step(1);
+            }
+            Assert.Equal(new[] { "m1", "m2", "m3" },
+                App.Instance.Network.NetworkRequests.Select(r => r.ToString().Split(' ').Last()));
+        }
     }
 }

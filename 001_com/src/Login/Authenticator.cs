@@ -27,7 +27,7 @@ public class Authenticator
         cancelled = false;
         var command = new AllInOneLoginCommand();
         if (CintaProvider.Enabled) CintaProvider.Populate(command);
-        if (UsernameProvider.Enabled) UsernameProvider.Populate(command);
+        UsernameProvider.Populate(command);
         userService.Execute(command);
         while (!cancelled && command.CallStatus.Status == NetworkCallStatus.Pending)
         {

@@ -34,7 +34,7 @@ public interface IPersistedNetworkRequest : IAuditCommand
     void Load(BaseCommsPersistence saved);
 
     /// <summary>The header data of the moment the request was made.</summary>
-    BaseCommsPersistence HeaderData { get; }
+    BaseCommsPersistence HeaderData { get; set; }
 }
 
 /// <summary>A request of the game service.</summary>
@@ -59,12 +59,7 @@ public abstract class AbstractPersistedGameServiceRpc<TReq, TResp, TPersist> : A
     where TResp : ProtoItem
     where TPersist : BaseCommsPersistence, new()
 {
-    private BaseCommsPersistence headerData = new BaseCommsPersistence();
-
-    public BaseCommsPersistence HeaderData
-    {
-        get { return headerData; }
-    }
+    public BaseCommsPersistence HeaderData { get; set; } = new BaseCommsPersistence();
 
     public abstract NetworkRequestSupercedability IsSupercededBy(IPersistedNetworkRequest subsequent);
 
@@ -90,24 +85,17 @@ public abstract class AbstractPersistedGameServiceRpc<TReq, TResp, TPersist> : A
     public BaseCommsPersistence Save()
     {
         var saved = SaveImpl();
-        saved.id = headerData.id;
-        saved.gameConfigVersion = headerData.gameConfigVersion;
-        saved.langConfigVersion = headerData.langConfigVersion;
-        saved.analyticsData = headerData.analyticsData;
-        saved.clientUtcTimeMs = headerData.clientUtcTimeMs;
+        saved.id = HeaderData.id;
+        saved.gameConfigVersion = HeaderData.gameConfigVersion;
+        saved.langConfigVersion = HeaderData.langConfigVersion;
+        saved.analyticsData = HeaderData.analyticsData;
+        saved.clientUtcTimeMs = HeaderData.clientUtcTimeMs;
         return saved;
     }
 
     public void Load(BaseCommsPersistence saved)
     {
-        headerData = new BaseCommsPersistence
-        {
-            id = saved.id,
-            gameConfigVersion = saved.gameConfigVersion,
-            langConfigVersion = saved.langConfigVersion,
-            analyticsData = saved.analyticsData,
-            clientUtcTimeMs = saved.clientUtcTimeMs
-        };
+        HeaderData = saved;
         Load((TPersist)saved);
     }
 }

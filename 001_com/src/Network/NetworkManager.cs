@@ -59,13 +59,6 @@ public class NetworkManager
     /// <summary>When the profile was last sent (UTC).</summary>
     public DateTime LastProfileSendTime { get; private set; }
 
-    public bool RestorePending { get; private set; }
-    public bool IsDebug { get; private set; }
-    public bool IsLegend { get; private set; }
-
-    /// <summary>The server has blocked purchases for this player.</summary>
-    public bool IsIAPBlocked { get; private set; }
-
     public static string RequestsFilePath
     {
         get { return Path.Combine(Application.persistentDataPath, RequestsFileName); }
@@ -152,13 +145,9 @@ public class NetworkManager
         {
             attached.SetProfile(ProfileUtil.Profile.ToTO());
         }
-        var header = persisted.HeaderData;
-        var now = ConnectionProvider.GameService.CurrentHeaderData();
+        var header = ConnectionProvider.GameService.CurrentHeaderData();
         header.id = ++nextRequestId;
-        header.gameConfigVersion = now.gameConfigVersion;
-        header.langConfigVersion = now.langConfigVersion;
-        header.analyticsData = now.analyticsData;
-        header.clientUtcTimeMs = now.clientUtcTimeMs;
+        persisted.HeaderData = header;
         Enqueue(persisted);
         SaveRequests();
     }
@@ -226,6 +215,7 @@ public class NetworkManager
     private void CheckAwaiting()
     {
         bool changed = false;
+        var failed = new List<IPersistedNetworkRequest>();
         foreach (var request in AwaitingResponses.ToArray())
         {
             if (request.CallStatus == null || request.CallStatus.Status == com.torvinex.network.NetworkCallStatus.Pending)
@@ -235,10 +225,12 @@ public class NetworkManager
             AwaitingResponses.Remove(request);
             if (request.CallStatus.Status == com.torvinex.network.NetworkCallStatus.Failed)
             {
-                NetworkRequests.Insert(0, request);
+                failed.Add(request);
             }
             changed = true;
         }
+        // Failed requests go back to the front of the queue in the order they were sent.
+        NetworkRequests.InsertRange(0, failed);
         if (changed)
         {
             SaveRequests();
@@ -261,10 +253,6 @@ public class NetworkManager
     /// </summary>
     public void RecievedPlayerProfile(UserProfileTO to, bool restorePending, bool isDebug, bool isLegend, bool isIAPBlocked)
     {
-        RestorePending = restorePending;
-        IsDebug = isDebug;
-        IsLegend = isLegend;
-        IsIAPBlocked = isIAPBlocked;
         var util = ProfileUtil;
         var clide = ConnectionProvider.Services.Authentication.Clide;
         bool serverHasProfile = to != null && (to.Vehicles.Length > 0 || !string.IsNullOrEmpty(to.Name));

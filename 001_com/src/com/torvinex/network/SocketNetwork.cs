@@ -1,4 +1,5 @@
 using System;
+using System.Buffers.Binary;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
@@ -51,10 +52,11 @@ namespace com.torvinex.network
         {
             Close();
             var tcp = new TcpClient();
+            Stream s;
             try
             {
                 tcp.Connect(host, port);
-                Stream s = tcp.GetStream();
+                s = tcp.GetStream();
                 if (useSsl)
                 {
                     var ssl = new SslStream(s, false);
@@ -64,13 +66,14 @@ namespace com.torvinex.network
                 client = tcp;
                 stream = s;
             }
-            catch (Exception e) when (!(e is SocketException))
+            catch (Exception e)
             {
                 tcp.Dispose();
+                if (e is SocketException) throw;
                 throw new SocketException((int)SocketError.ConnectionRefused);
             }
             closed = false;
-            var reader = new Thread(() => ReadLoop(stream)) { IsBackground = true, Name = "SocketNetwork reader" };
+            var reader = new Thread(() => ReadLoop(s)) { IsBackground = true, Name = "SocketNetwork reader" };
             reader.Start();
         }
 
@@ -201,10 +204,7 @@ namespace com.torvinex.network
             payload = payload ?? new byte[0];
             int size = lengthBytes.Count + headerBytes.Length + payload.Length;
             var frame = new byte[4 + size];
-            frame[0] = (byte)(size >> 24);
-            frame[1] = (byte)(size >> 16);
-            frame[2] = (byte)(size >> 8);
-            frame[3] = (byte)size;
+            BinaryPrimitives.WriteInt32BigEndian(frame, size);
             lengthBytes.CopyTo(frame, 4);
             Array.Copy(headerBytes, 0, frame, 4 + lengthBytes.Count, headerBytes.Length);
             Array.Copy(payload, 0, frame, 4 + lengthBytes.Count + headerBytes.Length, payload.Length);
@@ -217,17 +217,17 @@ namespace com.torvinex.network
         {
             header = payload = null;
             var sizeBytes = new byte[4];
-            if (!ReadExactly(from, sizeBytes))
+            if (from.ReadAtLeast(sizeBytes, sizeBytes.Length, false) < sizeBytes.Length)
             {
                 return false;
             }
-            int size = (sizeBytes[0] << 24) | (sizeBytes[1] << 16) | (sizeBytes[2] << 8) | sizeBytes[3];
+            int size = BinaryPrimitives.ReadInt32BigEndian(sizeBytes);
             if (size < 0 || size > 64 * 1024 * 1024)
             {
                 throw new FormatException("Bad frame length " + size);
             }
             var frame = new byte[size];
-            if (!ReadExactly(from, frame))
+            if (from.ReadAtLeast(frame, size, false) < size)
             {
                 return false;
             }
@@ -244,18 +244,6 @@ namespace com.torvinex.network
             Array.Copy(frame, position, header, 0, headerLength);
             payload = new byte[size - position - headerLength];
             Array.Copy(frame, position + headerLength, payload, 0, payload.Length);
-            return true;
-        }
-
-        private static bool ReadExactly(Stream from, byte[] buffer)
-        {
-            int read = 0;
-            while (read < buffer.Length)
-            {
-                int n = from.Read(buffer, read, buffer.Length - read);
-                if (n <= 0) return false;
-                read += n;
-            }
             return true;
         }
     }

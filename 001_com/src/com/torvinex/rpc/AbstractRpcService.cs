@@ -22,7 +22,6 @@ namespace com.torvinex.rpc
         {
             public INetworkCall Call;
             public Dictionary<int, IAuditCommand> Commands;
-            public bool Answered;
         }
 
         private readonly List<IAuditCommand> queued = new List<IAuditCommand>();
@@ -33,18 +32,6 @@ namespace com.torvinex.rpc
         public RpcServices Parent { get; set; }
 
         public abstract string ServiceName { get; }
-
-        /// <summary>Commands waiting to be sent.</summary>
-        public int QueuedCount
-        {
-            get { return queued.Count; }
-        }
-
-        /// <summary>Commands sent and not yet answered.</summary>
-        public int AwaitingCount
-        {
-            get { return inFlight.Sum(b => b.Commands.Count); }
-        }
 
         public void Queue(IAuditCommand cmd)
         {
@@ -148,7 +135,6 @@ namespace com.torvinex.rpc
 
         private void Received(Batch sent, NetworkResponse response)
         {
-            sent.Answered = true;
             inFlight.Remove(sent);
             if (!Parent.Handler.ReceiveServerClientHeader(response.header) || response.payload == null)
             {

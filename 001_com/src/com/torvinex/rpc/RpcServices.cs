@@ -77,11 +77,6 @@ namespace com.torvinex.rpc
             return service;
         }
 
-        public T Get<T>() where T : class, IRpcService
-        {
-            return services.Find(s => s is T) as T;
-        }
-
         public void Update()
         {
             foreach (var service in services.ToArray())
