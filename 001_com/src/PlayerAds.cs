@@ -27,11 +27,17 @@ public class PlayerAds
     public void CheckAllEventDurations()
     {
         var entry = ActiveVideoEntry;
-        if (entry != null && entry.HasTimer && ServerTime.Now >= PlayerStats.FromMs(entry.StartMs).AddSeconds(entry.DurationSeconds))
+        if (entry != null && entry.HasTimer && ServerTime.Now >= EndTime(entry))
         {
             ActiveVideoEntry = null;
             profile.MarkDirty();
         }
+    }
+
+    /// <summary>When the offer's timer runs out.</summary>
+    internal static DateTime EndTime(VideoEntryTO entry)
+    {
+        return PlayerStats.FromMs(entry.StartMs).AddSeconds(entry.DurationSeconds);
     }
 
     internal void Load(UserProfileTO to)

@@ -82,7 +82,7 @@ public class PlayerGarage
         return CheckRequirements(drone.requireOtherVehicle, drone.requirePlayerLevel, drone.requireStat);
     }
 
-    private List<object> CheckRequirements(VehicleUnlockRequirementOtherVehicle otherVehicle, VehicleUnlockRequirementPlayerLevel playerLevel, VehicleUnlockRequirementStat stat)
+    internal List<object> CheckRequirements(VehicleUnlockRequirementOtherVehicle otherVehicle, VehicleUnlockRequirementPlayerLevel playerLevel, VehicleUnlockRequirementStat stat)
     {
         var unmet = new List<object>();
         if (otherVehicle != null && otherVehicle.vehicle != null && GetVehicleTO(otherVehicle.vehicle) == null)
@@ -261,14 +261,24 @@ public class PlayerGarage
 
     internal static int LevelOf(ponshared.proto.UpgradeItem[] upgrades, UpgradeType type)
     {
-        var upgrade = upgrades == null ? null : upgrades.FirstOrDefault(u => u != null && u.upgradeType == type);
+        var upgrade = UpgradeOf(upgrades, type);
         return upgrade == null ? 0 : upgrade.level;
+    }
+
+    private static ponshared.proto.UpgradeItem UpgradeOf(ponshared.proto.UpgradeItem[] upgrades, UpgradeType type)
+    {
+        return upgrades == null ? null : upgrades.FirstOrDefault(u => u != null && u.upgradeType == type);
+    }
+
+    internal static UpgradeItem OptionOf(UpgradeItem[] options, UpgradeType type)
+    {
+        return options == null ? null : options.FirstOrDefault(o => o != null && o.upgradeType == type);
     }
 
     /// <summary>Unlocks an upgrade option at level 1 for its first level's cost.</summary>
     internal UpgradeState Unlock(UpgradeItem[] options, ref ponshared.proto.UpgradeItem[] upgrades, UpgradeType type, OpTypes op)
     {
-        var option = options == null ? null : options.FirstOrDefault(o => o != null && o.upgradeType == type);
+        var option = OptionOf(options, type);
         if (option == null || option.maxLevel < 1)
         {
             return UpgradeState.NotAvailable;
@@ -285,9 +295,8 @@ public class PlayerGarage
         if (op == OpTypes.Real)
         {
             profile.Resources.Spend(cost);
-            var list = (upgrades ?? new ponshared.proto.UpgradeItem[0]).ToList();
-            list.Add(new ponshared.proto.UpgradeItem { upgradeType = type, level = 1 });
-            upgrades = list.ToArray();
+            upgrades = upgrades ?? new ponshared.proto.UpgradeItem[0];
+            ArrayUtils.AddToArray(ref upgrades, new ponshared.proto.UpgradeItem { upgradeType = type, level = 1 });
             profile.MarkDirty();
         }
         return UpgradeState.Purchased;
@@ -296,12 +305,12 @@ public class PlayerGarage
     /// <summary>Raises an unlocked upgrade one level for the cost of the next level.</summary>
     internal UpgradeState Upgrade(UpgradeItem[] options, ponshared.proto.UpgradeItem[] upgrades, UpgradeType type, OpTypes op)
     {
-        var option = options == null ? null : options.FirstOrDefault(o => o != null && o.upgradeType == type);
+        var option = OptionOf(options, type);
         if (option == null)
         {
             return UpgradeState.NotAvailable;
         }
-        var upgrade = upgrades == null ? null : upgrades.FirstOrDefault(u => u != null && u.upgradeType == type);
+        var upgrade = UpgradeOf(upgrades, type);
         if (upgrade == null || upgrade.level < 1)
         {
             return UpgradeState.NotUnlocked;

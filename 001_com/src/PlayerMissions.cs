@@ -10,6 +10,7 @@ using com.torvinex.pangolin.model;
 public class ActiveMission
 {
     public readonly MissionEntryTO Entry;
+    private MissionTemplate template;
 
     public ActiveMission(MissionEntryTO entry)
     {
@@ -18,7 +19,7 @@ public class ActiveMission
 
     public MissionTemplate Template
     {
-        get { return GameConfigHandler.Instance.Data.GetMissionDatabaseList(new[] { Entry.Mission }).FirstOrDefault(); }
+        get { return template ?? (template = GameConfigHandler.Instance.Data.GetMissionDatabaseList(new[] { Entry.Mission }).FirstOrDefault()); }
     }
 
     internal void StatAdded(PlayerStats stats, StatType stat, long amount)
@@ -93,28 +94,26 @@ public class PlayerMissions
         }
     }
 
+    /// <summary>The active missions and the event's mission, if there is one.</summary>
+    private IEnumerable<ActiveMission> AllMissions()
+    {
+        var eventMission = profile.Events.ActiveMission;
+        return eventMission == null ? ActiveMissions : ActiveMissions.Concat(new[] { eventMission });
+    }
+
     internal void StatAdded(StatType stat, long amount)
     {
-        foreach (var mission in ActiveMissions)
+        foreach (var mission in AllMissions())
         {
             mission.StatAdded(profile.Stats, stat, amount);
-        }
-        var eventMission = profile.Events.ActiveMission;
-        if (eventMission != null)
-        {
-            eventMission.StatAdded(profile.Stats, stat, amount);
         }
     }
 
     internal void ScopeStarted(StatScopeType scope)
     {
-        foreach (var mission in ActiveMissions)
+        foreach (var mission in AllMissions())
         {
             mission.ScopeStarted(scope);
-        }
-        if (profile.Events.ActiveMission != null)
-        {
-            profile.Events.ActiveMission.ScopeStarted(scope);
         }
     }
 

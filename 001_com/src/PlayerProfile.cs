@@ -14,7 +14,7 @@ using com.torvinex.pangolin.model;
 public class PlayerProfile
 {
     private bool dirty;
-    private List<ponshared.proto.UpgradeItem> upgrades = new List<ponshared.proto.UpgradeItem>();
+    private ponshared.proto.UpgradeItem[] upgrades = new ponshared.proto.UpgradeItem[0];
     private readonly HashSet<string> completedTutorials = new HashSet<string>();
 
     public PlayerProfile(EventBus eventBus)
@@ -132,7 +132,7 @@ public class PlayerProfile
 
     public int GetUpgradeLevel(UpgradeType type)
     {
-        return PlayerGarage.LevelOf(upgrades.ToArray(), type);
+        return PlayerGarage.LevelOf(upgrades, type);
     }
 
     public bool IsUpgradeUnlocked(UpgradeType type)
@@ -143,21 +143,20 @@ public class PlayerProfile
     /// <summary>Unlocks one of the player's own upgrades (of the set) at level 1.</summary>
     public UpgradeState UnlockUpgrade(PlayerUpgrades set, UpgradeType type, OpTypes op)
     {
-        var owned = upgrades.ToArray();
-        var state = Garage.Unlock(set == null ? null : set.upgradeOptions, ref owned, type, op);
-        upgrades = owned.ToList();
-        return state;
+        return Garage.Unlock(set == null ? null : set.upgradeOptions, ref upgrades, type, op);
     }
 
     public UpgradeState Upgrade(PlayerUpgrades set, UpgradeType type, OpTypes op)
     {
-        return Garage.Upgrade(set == null ? null : set.upgradeOptions, upgrades.ToArray(), type, op);
+        return Garage.Upgrade(set == null ? null : set.upgradeOptions, upgrades, type, op);
     }
 
-    /// <summary>The unmet requirements of one of the player's own upgrades; they have none.</summary>
+    /// <summary>The unmet requirements of one of the player's own upgrades (of the set).</summary>
     public List<object> CheckUnlockValidation(PlayerUpgrades set, UpgradeType type)
     {
-        return new List<object>();
+        var option = PlayerGarage.OptionOf(set == null ? null : set.upgradeOptions, type);
+        return option == null ? new List<object>()
+            : Garage.CheckRequirements(option.requireOtherVehicle, option.requirePlayerLevel, option.requireStat);
     }
 
     /// <summary>Whether giving the rewards would change anything for the player.</summary>
@@ -273,7 +272,7 @@ public class PlayerProfile
         {
             profile.LocalClide = to.LocalClide;
         }
-        profile.upgrades = to.Upgrades.Where(u => u != null).ToList();
+        profile.upgrades = to.Upgrades.Where(u => u != null).ToArray();
         profile.completedTutorials.UnionWith(to.CompletedTutorials);
         profile.Stats.Load(to);
         profile.Resources.Load(to.Resources);

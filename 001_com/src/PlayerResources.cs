@@ -103,8 +103,7 @@ public class PlayerResources
 
     private static int LevelFor(int xp)
     {
-        var reached = GameConfigHandler.Instance.Data.PlayerLevels.Where(l => l != null && l.XpRequired <= xp).Select(l => l.Level);
-        return reached.Any() ? reached.Max() : 1;
+        return GameConfigHandler.Instance.Data.PlayerLevels.Where(l => l != null && l.XpRequired <= xp).Select(l => l.Level).DefaultIfEmpty(1).Max();
     }
 
     private void UpdateLevel()

@@ -33,7 +33,7 @@ public class PlayerStats
     /// <summary>The record of the latest purchase, or null before the first.</summary>
     public PurchaseRecord LastPurchaseStat
     {
-        get { return purchases.OrderByDescending(p => p.LastPurchaseTime).FirstOrDefault(); }
+        get { return purchases.MaxBy(p => p.LastPurchaseTime); }
     }
 
     /// <summary>The day of the latest purchase.</summary>

@@ -24,8 +24,7 @@ public class VideoNotification : MonoBehaviour
         {
             return null;
         }
-        var end = raksha.RakshaConstants.Epoch.AddMilliseconds(entry.StartMs).AddSeconds(entry.DurationSeconds);
-        var left = end - ServerTime.Now;
+        var left = PlayerAds.EndTime(entry) - ServerTime.Now;
         return left > TimeSpan.Zero ? string.Format("{0}:{1:00}:{2:00}", (int)left.TotalHours, left.Minutes, left.Seconds) : null;
     }
 
