@@ -10,11 +10,6 @@ public class SoundManager
 
     public string Music { get; private set; }
 
-    public bool IsPlaying(string soundEvent)
-    {
-        return playing.Contains(soundEvent);
-    }
-
     public void Play(string soundEvent)
     {
         if (string.IsNullOrEmpty(soundEvent))

@@ -29,10 +29,10 @@ public class UIAnimSequence : MonoBehaviour
         }
     }
 
-    /// <summary>Plays the animation from the start.</summary>
+    /// <summary>Plays the animation from the start (a played sequence is done, so a new one is built).</summary>
     public Sequence OnTriggerSequence()
     {
-        PreloadSequence();
+        Reset();
         sequence.Play();
         return sequence;
     }

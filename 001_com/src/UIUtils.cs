@@ -1,10 +1,9 @@
-using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine;
 
 /// <summary>
-/// Loads resources once and keeps them: the same path gives the same object. A sprite can be loaded
-/// straight into an image.
+/// Loads resources by path (Resources keeps what it has loaded: the same path gives the same object).
+/// A sprite can be loaded straight into an image.
 /// </summary>
 public static class ResourceCache
 {
@@ -14,28 +13,9 @@ public static class ResourceCache
         Permanent
     }
 
-    private static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
-    private static UnityEngine.StandIn.Engine cachedFor;
-
     public static T Load<T>(string path) where T : Object
     {
-        if (cachedFor != UnityEngine.StandIn.Engine.Current)
-        {
-            cache.Clear();
-            cachedFor = UnityEngine.StandIn.Engine.Current;
-        }
-        if (string.IsNullOrEmpty(path))
-        {
-            return null;
-        }
-        var key = typeof(T).FullName + ":" + path;
-        Object loaded;
-        if (!cache.TryGetValue(key, out loaded) || loaded == null)
-        {
-            loaded = Resources.Load<T>(path);
-            cache[key] = loaded;
-        }
-        return loaded as T;
+        return string.IsNullOrEmpty(path) ? null : Resources.Load<T>(path);
     }
 
     /// <summary>The scope says how long the sprite is kept; there is one scene here, so it lasts either way.</summary>
