@@ -37,7 +37,6 @@ namespace DG.Tweening
         internal bool playing = true;
         internal bool killed;
         internal bool started;
-        internal bool inSequence;
 
         public bool IsPlaying()
         {
@@ -66,7 +65,6 @@ namespace DG.Tweening
         {
             if (killed) return;
             Begin();
-            elapsed = delay + duration;
             Apply(1f);
             killed = true;
             if (withCallbacks && onComplete != null) onComplete();
@@ -97,7 +95,7 @@ namespace DG.Tweening
             return true;
         }
 
-        private float Eased(float t)
+        internal float Eased(float t)
         {
             switch (ease)
             {
@@ -152,7 +150,6 @@ namespace DG.Tweening
 
         public Sequence Append(Tween tween)
         {
-            tween.inSequence = true;
             DOTween.Remove(tween);
             steps.Add(tween);
             duration += tween.delay + tween.duration;
@@ -175,9 +172,8 @@ namespace DG.Tweening
                 if (i >= current && time >= stepStart)
                 {
                     float local = time - stepStart;
-                    step.elapsed = 0f;
                     step.Begin();
-                    step.Apply(stepLength <= 0f ? 1f : Mathf.Clamp01((local - step.delay) / Math.Max(step.duration, 1e-6f)));
+                    step.Apply(step.Eased(stepLength <= 0f ? 1f : Mathf.Clamp01((local - step.delay) / Math.Max(step.duration, 1e-6f))));
                     if (local >= stepLength)
                     {
                         current = i + 1;
@@ -236,22 +232,32 @@ namespace DG.Tweening
             return Add(new Sequence(), null);
         }
 
-        public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
+        /// <summary>A tween from the value get reads when it starts to the end value.</summary>
+        internal static Tweener FromTo(Func<float> get, Action<float> set, float endValue, float duration, object target)
         {
             float from = 0f;
-            return Add(new Tweener(() => from = getter(), t => setter(from + (endValue - from) * t), duration), setter.Target);
+            return Add(new Tweener(() => from = get(), t => set(from + (endValue - from) * t), duration), target);
+        }
+
+        internal static Tweener FromTo(Func<Vector3> get, Action<Vector3> set, Vector3 endValue, float duration, object target)
+        {
+            Vector3 from = Vector3.zero;
+            return Add(new Tweener(() => from = get(), t => set(from + (endValue - from) * t), duration), target);
+        }
+
+        public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
+        {
+            return FromTo(() => getter(), v => setter(v), endValue, duration, setter.Target);
         }
 
         public static Tweener To(DOGetter<int> getter, DOSetter<int> setter, int endValue, float duration)
         {
-            int from = 0;
-            return Add(new Tweener(() => from = getter(), t => setter((int)Math.Round(from + (endValue - from) * t)), duration), setter.Target);
+            return FromTo(() => getter(), v => setter((int)Math.Round(v)), endValue, duration, setter.Target);
         }
 
         public static Tweener To(DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration)
         {
-            Vector3 from = Vector3.zero;
-            return Add(new Tweener(() => from = getter(), t => setter(from + (endValue - from) * t), duration), setter.Target);
+            return FromTo(() => getter(), v => setter(v), endValue, duration, setter.Target);
         }
 
         /// <summary>A tween of a value that lives only in the setter, from start to end.</summary>
@@ -266,7 +272,7 @@ namespace DG.Tweening
             int count = 0;
             foreach (var tween in tweens.ToArray())
             {
-                if (tween.target == target || (target is Component && tween.target is Component && (Component)tween.target == (Component)target))
+                if (ReferenceEquals(tween.target, target))
                 {
                     tween.Kill(complete);
                     tweens.Remove(tween);
@@ -307,14 +313,12 @@ namespace DG.Tweening
     {
         public static Tweener DOFade(this CanvasGroup target, float endValue, float duration)
         {
-            float from = 0f;
-            return DOTween.Add(new Tweener(() => from = target.alpha, t => target.alpha = from + (endValue - from) * t, duration), target);
+            return DOTween.FromTo(() => target.alpha, v => target.alpha = v, endValue, duration, target);
         }
 
         public static Tweener DOMove(this Transform target, Vector3 endValue, float duration)
         {
-            Vector3 from = Vector3.zero;
-            return DOTween.Add(new Tweener(() => from = target.position, t => target.position = from + (endValue - from) * t, duration), target);
+            return DOTween.FromTo(() => target.position, v => target.position = v, endValue, duration, target);
         }
 
         public static Tweener DORotate(this Transform target, Vector3 endValue, float duration)
@@ -343,8 +347,7 @@ namespace DG.Tweening
     {
         public static Tweener DOFillAmount(this Image target, float endValue, float duration)
         {
-            float from = 0f;
-            return DOTween.Add(new Tweener(() => from = target.fillAmount, t => target.fillAmount = from + (endValue - from) * t, duration), target);
+            return DOTween.FromTo(() => target.fillAmount, v => target.fillAmount = v, endValue, duration, target);
         }
 
         /// <summary>Types the text in, character by character.</summary>

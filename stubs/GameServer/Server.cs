@@ -128,6 +128,10 @@ namespace GameServer
             catch (Exception e) when (e is IOException || e is ObjectDisposedException || e is FormatException)
             {
             }
+            lock (gate)
+            {
+                clients.Remove(client);
+            }
             client.Dispose();
         }
 

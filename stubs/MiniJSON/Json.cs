@@ -73,7 +73,7 @@ namespace MiniJSON
             }
         }
 
-        private static void WriteString(StringBuilder sb, string s)
+        internal static void WriteString(StringBuilder sb, string s)
         {
             sb.Append('"');
             foreach (var c in s)

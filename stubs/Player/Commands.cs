@@ -192,7 +192,7 @@ public static class Commands
             else
             {
                 values[i] = type.IsValueType ? Activator.CreateInstance(type)
-                    : type.GetConstructor(Type.EmptyTypes) != null && type != typeof(string) ? Activator.CreateInstance(type) : null;
+                    : type.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(type) : null;
             }
         }
         return true;
@@ -205,7 +205,6 @@ public static class Commands
         {
             if (type == typeof(string)) value = text;
             else if (type.IsEnum) value = Enum.Parse(type, text, true);
-            else if (type == typeof(bool)) value = bool.Parse(text);
             else if (type.IsPrimitive) value = System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
             else return false;
             return true;

@@ -20,12 +20,17 @@ namespace UnityEngine
 
         private static void WriteObject(StringBuilder sb, object obj, int depth)
         {
+            if (depth > 10)
+            {
+                sb.Append("{}");
+                return;
+            }
             sb.Append('{');
             bool first = true;
             foreach (var field in Cloner.SerializedFields(obj.GetType()))
             {
                 var value = field.GetValue(obj);
-                if (!Writable(field.FieldType, value) || depth > 10) continue;
+                if (!Writable(field.FieldType)) continue;
                 if (!first) sb.Append(',');
                 first = false;
                 sb.Append('"').Append(field.Name).Append("\":");
@@ -34,12 +39,12 @@ namespace UnityEngine
             sb.Append('}');
         }
 
-        private static bool Writable(Type type, object value)
+        /// <summary>A serialized field (see Cloner.SerializedFields) other than a reference to engine objects.</summary>
+        private static bool Writable(Type type)
         {
-            if (typeof(Object).IsAssignableFrom(type)) return false;
-            if (type.IsArray) return Writable(type.GetElementType(), null);
-            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>)) return Writable(type.GetGenericArguments()[0], null);
-            return type.IsPrimitive || type.IsEnum || type == typeof(string) || type.IsValueType || (type.Attributes & System.Reflection.TypeAttributes.Serializable) != 0;
+            if (type.IsArray) return Writable(type.GetElementType());
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>)) return Writable(type.GetGenericArguments()[0]);
+            return !typeof(Object).IsAssignableFrom(type);
         }
 
         private static void WriteValue(StringBuilder sb, object value, int depth)
@@ -50,7 +55,7 @@ namespace UnityEngine
             }
             else if (value is string)
             {
-                sb.Append('"').Append(((string)value).Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("\n", "\\n")).Append('"');
+                MiniJSON.Json.WriteString(sb, (string)value);
             }
             else if (value is bool)
             {

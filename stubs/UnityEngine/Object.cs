@@ -5,6 +5,7 @@
 // Resources builds, scenes, hide flags.
 using System;
 using System.Collections;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -194,15 +195,15 @@ namespace UnityEngine
     /// </summary>
     internal static class Cloner
     {
-        private static readonly Dictionary<Type, FieldInfo[]> serializedFields = new Dictionary<Type, FieldInfo[]>();
+        private static readonly ConcurrentDictionary<Type, FieldInfo[]> serializedFields = new ConcurrentDictionary<Type, FieldInfo[]>();
 
         internal static FieldInfo[] SerializedFields(Type type)
         {
-            FieldInfo[] fields;
-            lock (serializedFields)
-            {
-                if (serializedFields.TryGetValue(type, out fields)) return fields;
-            }
+            return serializedFields.GetOrAdd(type, FindSerializedFields);
+        }
+
+        private static FieldInfo[] FindSerializedFields(Type type)
+        {
             var list = new List<FieldInfo>();
             for (var t = type; t != null && t != typeof(object) && t != typeof(Object); t = t.BaseType)
             {
@@ -214,12 +215,7 @@ namespace UnityEngine
                     list.Add(f);
                 }
             }
-            fields = list.ToArray();
-            lock (serializedFields)
-            {
-                serializedFields[type] = fields;
-            }
-            return fields;
+            return list.ToArray();
         }
 
         private static bool IsSerializableType(Type t)
@@ -286,11 +282,11 @@ namespace UnityEngine
         {
             foreach (var f in SerializedFields(from.GetType()))
             {
-                f.SetValue(to, CopyValue(f.GetValue(from), f.FieldType, map, 0));
+                f.SetValue(to, CopyValue(f.GetValue(from), map, 0));
             }
         }
 
-        private static object CopyValue(object value, Type declared, Dictionary<Object, Object> map, int depth)
+        private static object CopyValue(object value, Dictionary<Object, Object> map, int depth)
         {
             if (value == null) return null;
             var obj = value as Object;
@@ -308,7 +304,7 @@ namespace UnityEngine
                 var copy = Array.CreateInstance(type.GetElementType(), array.Length);
                 for (int i = 0; i < array.Length; i++)
                 {
-                    copy.SetValue(CopyValue(array.GetValue(i), type.GetElementType(), map, depth + 1), i);
+                    copy.SetValue(CopyValue(array.GetValue(i), map, depth + 1), i);
                 }
                 return copy;
             }
@@ -316,10 +312,9 @@ namespace UnityEngine
             if (list != null && type.IsGenericType)
             {
                 var copy = (IList)Activator.CreateInstance(type);
-                var elementType = type.GetGenericArguments()[0];
                 foreach (var item in list)
                 {
-                    copy.Add(CopyValue(item, elementType, map, depth + 1));
+                    copy.Add(CopyValue(item, map, depth + 1));
                 }
                 return copy;
             }
@@ -327,7 +322,7 @@ namespace UnityEngine
             var fresh = type.IsValueType ? value : CreateBlank(type);
             foreach (var f in SerializedFields(type))
             {
-                f.SetValue(fresh, CopyValue(f.GetValue(value), f.FieldType, map, depth + 1));
+                f.SetValue(fresh, CopyValue(f.GetValue(value), map, depth + 1));
             }
             return fresh;
         }

@@ -5,6 +5,7 @@
 // fixed-update physics.
 using System;
 using System.Collections;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -479,26 +480,20 @@ namespace UnityEngine.StandIn
     /// </summary>
     internal static class Messages
     {
-        private static readonly Dictionary<KeyValuePair<Type, string>, MethodInfo> cache = new Dictionary<KeyValuePair<Type, string>, MethodInfo>();
+        private static readonly ConcurrentDictionary<(Type, string, int), MethodInfo> cache = new ConcurrentDictionary<(Type, string, int), MethodInfo>();
 
         internal static MethodInfo Find(Type type, string name, int parameterCount)
         {
-            var key = new KeyValuePair<Type, string>(type, name + "/" + parameterCount);
-            MethodInfo method;
-            lock (cache)
+            return cache.GetOrAdd((type, name, parameterCount), key =>
             {
-                if (cache.TryGetValue(key, out method)) return method;
-            }
-            for (var t = type; t != null && method == null; t = t.BaseType)
-            {
-                method = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                    .FirstOrDefault(m => m.Name == name && m.GetParameters().Length == parameterCount && !m.IsGenericMethodDefinition);
-            }
-            lock (cache)
-            {
-                cache[key] = method;
-            }
-            return method;
+                MethodInfo method = null;
+                for (var t = type; t != null && method == null; t = t.BaseType)
+                {
+                    method = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                        .FirstOrDefault(m => m.Name == name && m.GetParameters().Length == parameterCount && !m.IsGenericMethodDefinition);
+                }
+                return method;
+            });
         }
 
         internal static object Send(Component target, string name, params object[] args)
