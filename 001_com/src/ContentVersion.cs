@@ -1,3 +1,4 @@
+using System;
 using System.Security.Cryptography;
 using System.Text;
 
@@ -6,12 +7,6 @@ public static class ContentVersion
 {
     public static string Of(string content)
     {
-        var hash = SHA1.HashData(Encoding.UTF8.GetBytes(content ?? string.Empty));
-        var sb = new StringBuilder();
-        for (int i = 0; i < 4; i++)
-        {
-            sb.Append(hash[i].ToString("x2"));
-        }
-        return sb.ToString();
+        return Convert.ToHexStringLower(SHA1.HashData(Encoding.UTF8.GetBytes(content ?? string.Empty)), 0, 4);
     }
 }

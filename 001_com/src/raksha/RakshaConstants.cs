@@ -9,7 +9,7 @@ namespace raksha
         public const int ReservedFieldNumberPolymorphicContent = 2;
 
         /// <summary>Times are written as milliseconds since this moment.</summary>
-        public static readonly System.DateTime Epoch = new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc);
+        public static readonly System.DateTime Epoch = System.DateTime.UnixEpoch;
     }
 
     /// <summary>
