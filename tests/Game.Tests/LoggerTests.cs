@@ -154,27 +154,37 @@ namespace Game.Tests
                 {
                     Host = "localhost",
                     Port = ((IPEndPoint)listener.LocalEndpoint).Port,
-                    JsonSerializer = fields => JsonSerializer.Serialize(fields)
+                    JsonSerializer = fields => JsonSerializer.Serialize(fields),
+                    LogSendWaitBeforeClosing = TimeSpan.Zero,
+                    InitialReconnectDelay = TimeSpan.Zero
                 };
-                using (new ConsoleCapture())
+                using (var console = new ConsoleCapture())
                 {
                     Logger.Install(new LogstashLogger(settings));
                     Logger.InfoCh("ui", "opened shop");
                     Logger.ErrorCh("net", 42, "lost connection");
-                }
 
-                listener.Server.ReceiveTimeout = 20000;
-                using (var client = listener.AcceptTcpClient())
-                using (var reader = new StreamReader(client.GetStream()))
-                {
-                    client.ReceiveTimeout = 20000;
-                    var json = JsonDocument.Parse(reader.ReadLine()).RootElement;
-                    Assert.Equal("lost connection", json.GetProperty("@message").GetString());
-                    var fields = json.GetProperty("@fields");
-                    Assert.Equal("net", fields.GetProperty("channel").GetString());
-                    Assert.Equal("Error", fields.GetProperty("level").GetString());
-                    Assert.Equal("42", fields.GetProperty("errorCode").GetString());
-                    Assert.Contains("opened shop", fields.GetProperty("previousLogMessages").GetString());
+                    listener.Server.ReceiveTimeout = 20000;
+                    using (var client = listener.AcceptTcpClient())
+                    using (var reader = new StreamReader(client.GetStream()))
+                    {
+                        client.ReceiveTimeout = 20000;
+                        var json = JsonDocument.Parse(reader.ReadLine()).RootElement;
+                        Assert.Equal("lost connection", json.GetProperty("@message").GetString());
+                        var fields = json.GetProperty("@fields");
+                        Assert.Equal("net", fields.GetProperty("channel").GetString());
+                        Assert.Equal("Error", fields.GetProperty("level").GetString());
+                        Assert.Equal("42", fields.GetProperty("errorCode").GetString());
+                        Assert.Contains("opened shop", fields.GetProperty("previousLogMessages").GetString());
+                    }
+
+                    // The sender's thread writes to the console until it sleeps again; later tests read the console.
+                    Assert.True(System.Threading.SpinWait.SpinUntil(() =>
+                    {
+                        var text = console.Out.ToString();
+                        int sent = text.LastIndexOf("deleted log", StringComparison.Ordinal);
+                        return sent >= 0 && text.IndexOf("Sleeping until something happens", sent, StringComparison.Ordinal) >= 0;
+                    }, 20000));
                 }
             }
             finally
