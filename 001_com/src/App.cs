@@ -7,7 +7,7 @@ using UnityEngine;
 /// The game's root object. There is one App in the scene, reached as App.Instance; it lives for the
 /// whole run and starts the game's services.
 /// </summary>
-public class App : MonoBehaviour
+public partial class App : MonoBehaviour
 {
     public const string MainMenuPrefab = "UIPrefabs/MainMenu";
     public const string ShopMenuPrefab = "UIPrefabs/ShopMenu";
@@ -153,12 +153,6 @@ public class App : MonoBehaviour
         }
     }
 
-    /// <summary>Starts a race; overrides, when given, replace the usual settings.</summary>
-    public void StartNewGame(RaceSettingOverrides overrides)
-    {
-        Logger.WarnCh("App", "The race is not part of this build yet");
-    }
-
     /// <summary>Opens the shop; source says where from, for analytics.</summary>
     public void OpenShopMenu(string source)
     {
@@ -180,6 +174,10 @@ public class App : MonoBehaviour
     private void Update()
     {
         Network.Update();
+        if (IsGameActive)
+        {
+            TickRace(Time.deltaTime);
+        }
         if (Input.GetKeyDown(KeyCode.Escape) && RootUI.Dialogs.CurrentDialog != null)
         {
             RootUI.Dialogs.CurrentDialog.CloseFromEscKey();
@@ -188,6 +186,10 @@ public class App : MonoBehaviour
 
     private void LateUpdate()
     {
+        if (IsGameActive)
+        {
+            GameSession.DestroyDeferred();
+        }
         ProfileUtil.SaveIfDirty();
     }
 

@@ -1,9 +1,7 @@
 using System;
 using DG.Tweening;
-using PolyAndCode.UI;
 using com.torvinex.pangolin.config;
 using UnityEngine;
-using UnityEngine.Rendering;
 
 public class BaseVehicleController : IVehicleController
 {
@@ -262,7 +260,7 @@ public class BaseVehicleController : IVehicleController
 				GameSession.CreateDroneModel(droneToAdd, GameSession.ActiveVehicle, availableSlot);
 		}
 
-		if (pickup.pickupLevels[pickupLevel].randomOwnedDrone && GameSession.ActiveVehicle.CanAddDrone())
+		if (pickup.pickupLevels[pickupLevel].randomOwnedDrone && GameSession.Player.Garage.Drones.Count > 0 && GameSession.ActiveVehicle.CanAddDrone())
 		{
 			var dronesOwned = GameSession.Player.Garage.Drones;
 			// Every owned drone has equal weight.

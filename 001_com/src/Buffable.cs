@@ -292,17 +292,14 @@ public class Buffable : IModelComponent, ITickable
         }
     }
 
-    /// <summary>
-    /// Unlike the other modifiers, this is a sum starting at 0, so with no buffs it is 0, not 1.
-    /// </summary>
     public float ScoreModifier
     {
         get
         {
-            float modifier = 0.0f;
+            float modifier = 1.0f;
             for (int i = 0; i < ActiveBuffs.Count; i++)
             {
-                modifier += ActiveBuffs[i].Template.scoreModifier;
+                modifier *= ActiveBuffs[i].Template.scoreModifier;
             }
             return modifier;
         }

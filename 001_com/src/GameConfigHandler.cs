@@ -60,6 +60,34 @@ public class GameConfigHandler
         return Data.LeagueRoomDatabase.FirstOrDefault(room => room != null && room.Tier == tier);
     }
 
+    /// <summary>The room of the player's league tier; null when the config has none.</summary>
+    public LeagueRoomTemplate GetLeagueRoom(PlayerProfile profile)
+    {
+        return GetLeagueRoom(profile.LeagueTier);
+    }
+
+    /// <summary>The entry of the player's place in the league room; the last one past its end, null when the room has none.</summary>
+    public LeagueRoomEntryTemplate GetLeagueRoomEntry(PlayerProfile profile)
+    {
+        var room = GetLeagueRoom(profile);
+        if (room == null || room.Entries.Length == 0)
+        {
+            return null;
+        }
+        return room.Entries[System.Math.Clamp(profile.LeaguePosition, 0, room.Entries.Length - 1)];
+    }
+
+    /// <summary>The player's own record of the vehicle, or null when the player does not own it.</summary>
+    public com.torvinex.pangolin.model.VehicleProfileTO GetVehicleIfOwned(PlayerGarage garage, VehicleTemplate vehicle)
+    {
+        return garage.GetVehicleTO(vehicle);
+    }
+
+    public com.torvinex.pangolin.model.DroneProfileTO GetDroneIfOwned(PlayerGarage garage, DroneTemplate drone)
+    {
+        return garage.GetDroneTO(drone);
+    }
+
     public PlayerLevelTemplate GetPlayerLevel(int level)
     {
         return Data.PlayerLevels.FirstOrDefault(template => template != null && template.Level == level);

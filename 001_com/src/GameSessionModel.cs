@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using pangolin.Utility;
 using UnityEngine;
 using com.torvinex.eventbus;
 using com.torvinex.pangolin.config;
 using com.torvinex.pangolin.model;
+using Data;
 
 /// <summary>
 /// Holds all per-race state for one race and owns the pools behind every spawned road piece,
@@ -106,6 +106,7 @@ public class GameSessionModel : ITickable
 		set
 		{
 			activeZoneTemplate = value;
+			ActiveZoneFaunaFilteredEnemies = value.Fauna.Enemies.FindAll(e => CheckSpawnRestrictionLoadTime(e.spawnRestriction));
 		}
 	}
 
@@ -501,8 +502,13 @@ public class GameSessionModel : ITickable
 			return;
 		}
 
-		// Marking HasCollided keeps the entry from ever being claimed, while the id stays tracked.
+		// Marking HasCollided keeps the entry from ever being claimed, while the id stays tracked. Only
+		// a dodge still pending leaves the pending count.
 		var tracker = DodgeTracking[other.InstanceId];
+		if (tracker.HasCollided || tracker.HasClaimed)
+		{
+			return;
+		}
 		tracker.HasCollided = true;
 		DodgeTracking[other.InstanceId] = tracker;
 		PendingDodges--;

@@ -6,11 +6,6 @@ using Random = UnityEngine.Random;
 
 using com.torvinex.pangolin.events;
 using com.torvinex.pangolin.config;
-using com.torvinex.pangolin.coroutine;
-using com.torvinex.pangolin.entity.effects;
-using com.torvinex.pangolin.util;
-using com.torvinex.spacecore;
-using pangolin.commands;
 using com.torvinex.pangolin;
 
 

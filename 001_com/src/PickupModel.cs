@@ -1,6 +1,5 @@
 using UnityEngine;
 using com.torvinex.pangolin.config;
-using com.torvinex.pangolin.entity.effects;
 
 /// <summary>
 /// Pooled pickup state. The controller reads and writes these fields every tick.

@@ -2,10 +2,7 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 
-using com.torvinex.pangolin.coroutine;
-using com.torvinex.spacecore;
 using com.torvinex.utils;
-using com.torvinex.pangolin.collections;
 using com.torvinex.pangolin.config;
 using UnityEngine;
 
@@ -216,7 +213,7 @@ public class PickupSpawnerStrategy : IPickupSpawnerStrategy, IRoadRunner, ITicka
             // past the stored threshold.
             return GameSession.BossVehicle == null &&
             false == GameSession.IsSpawningOrPending &&
-            GameSession.Player.Stats.Get(StatType.DistanceToTransformation, StatScopeType.Global) < GameSession.DistanceTravelled;
+            GameSession.Player.Stats.Get(StatType.DistanceToTransformation, StatScopeType.Race) < GameSession.DistanceTravelled;
         }
     }
 

@@ -102,6 +102,12 @@ public class PlayerBuffs
         return left > TimeSpan.Zero ? left : TimeSpan.Zero;
     }
 
+    /// <summary>The templates of the buffs the player holds that still have time or races left.</summary>
+    public PlayerBuffTemplate[] GetActiveBuffs()
+    {
+        return buffs.Where(b => Remaining(b) > TimeSpan.Zero || b.RemainingRacesCount > 0).Select(TemplateOf).Where(t => t != null).ToArray();
+    }
+
     public bool HasActiveBuff(Tag tag)
     {
         return WithTag(tag).Any(b => Remaining(b) > TimeSpan.Zero || b.RemainingRacesCount > 0);

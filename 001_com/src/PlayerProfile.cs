@@ -103,6 +103,17 @@ public class PlayerProfile
         EventBus.Fire(new LeaguePromotionEvent { League = tier });
     }
 
+    /// <summary>A race ended with this score: it becomes the high score (the player's league score) when higher.</summary>
+    public void UpdateScoreStats(long score)
+    {
+        long highScore = Stats.Get(StatType.HighScore, StatScopeType.Global);
+        if (score > highScore)
+        {
+            Stats.Add(StatType.HighScore, score - highScore);
+            MarkDirty();
+        }
+    }
+
     public void MarkDirty()
     {
         MarkDirty(false, false);

@@ -189,8 +189,8 @@ public class ProjectileController : IPoolableModel, IController, ICollidable, II
             return;
         }
 
-        // Don't allow multiple hits on the same vehicle
-        if (registeredHitTargets.Contains(vehicle.InstanceId))
+        // Don't allow multiple hits on the same vehicle, nor any once the projectile is spent
+        if (registeredHitTargets.Contains(vehicle.InstanceId) || !GameSession.Projectiles.Contains(Model))
         {
             return;
         }

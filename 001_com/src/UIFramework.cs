@@ -29,7 +29,12 @@ public class IMonoBehaviour : MonoBehaviour
     }
 }
 
-/// <summary>Keeps copies of prefabs ready to be shown, under its own object.</summary>
-public class GameObjectPool : MonoBehaviour
+public static class ProfiledCoroutines
 {
+    /// <summary>Runs a coroutine on the behaviour; the name says what runs, for the log.</summary>
+    public static Coroutine StartProfiledCoroutine(this MonoBehaviour behaviour, string name, IEnumerator routine)
+    {
+        Logger.DebugCh("UI", "Starting", name);
+        return behaviour.StartCoroutine(routine);
+    }
 }

@@ -30,6 +30,13 @@ public static class ResourceCache
 
 public static class GameObjectUtils
 {
+    /// <summary>The object's component of the type, added first when it has none.</summary>
+    public static T AddMissingComponent<T>(this GameObject gameObject) where T : Component
+    {
+        var component = gameObject.GetComponent<T>();
+        return component != null ? component : gameObject.AddComponent<T>();
+    }
+
     public static void SetActiveIfExists(this GameObject gameObject, bool active)
     {
         if (gameObject != null)

@@ -1,17 +1,8 @@
 using System;
 using com.torvinex.pangolin.config;
 using com.torvinex.pangolin.model;
-using com.torvinex.pangolin.messaging;
 using com.torvinex.pangolin.events;
-using com.torvinex.pangolin.utils;
 using UnityEngine;
-
-using CarouselInfo = com.torvinex.pangolin.config.LevelTemplate.CarouselInfo;
-using CarouselVehicleInfo = com.torvinex.pangolin.config.LevelTemplate.CarouselVehicleInfo;
-using WallDef = com.torvinex.pangolin.config.LevelTemplate.WallDef;
-using LaneSpawn = com.torvinex.pangolin.config.LevelTemplate.LaneSpawn;
-using ZoneVehicle = com.torvinex.pangolin.config.ZoneTemplate.ZoneVehicle;
-using com.torvinex.pangolin.service;
 
 /// <summary>
 /// Pooled in-match vehicle state. PoolReset has to undo everything Init sets up, because instances

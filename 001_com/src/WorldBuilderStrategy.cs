@@ -93,6 +93,10 @@ public class WorldBuilderStrategy : IWorldBuilderStrategy, ITickable {
             zone = GameSessionModel.SelectWeighted(zones.Length,
                     (i) => zones[i].weighting, (i) => zones[i],
                     (template) => !template.specialZone && !template.Equals(GameSession.ActiveZoneTemplate));
+            // With no other ordinary zone the road stays in the one it is in.
+            if (zone == null) {
+                return;
+            }
         }
 
         PrevZoneTemplate = GameSession.ActiveZoneTemplate;

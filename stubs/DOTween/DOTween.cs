@@ -1,8 +1,9 @@
 // Stand-in for the DOTween library (not served by NuGet): tweens that move a value from where it is
 // to an end value over a duration with an ease, advanced every frame by the engine loop (scaled
 // time), then call OnComplete. A sequence runs its tweens and intervals one after another. An
-// exception in a tween's setter ends only that tween. Left out: loops, paths, speed-based tweens,
-// DOTween's settings and pooling (SetRecyclable is accepted and ignored).
+// exception in a tween's setter ends only that tween, with a warning, as DOTween's safe mode does.
+// Left out: loops, paths, speed-based tweens, DOTween's settings and pooling (SetRecyclable is
+// accepted and ignored).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -219,9 +220,10 @@ namespace DG.Tweening
                 }
                 catch (Exception e)
                 {
+                    // As DOTween's safe mode does: the tween is killed and the game goes on.
                     tween.killed = true;
                     done = true;
-                    Debug.LogException(e);
+                    Debug.LogWarning("DOTween's safe mode captured an error: " + e.Message);
                 }
                 if (done) tweens.Remove(tween);
             }
@@ -314,6 +316,11 @@ namespace DG.Tweening
         public static Tweener DOFade(this CanvasGroup target, float endValue, float duration)
         {
             return DOTween.FromTo(() => target.alpha, v => target.alpha = v, endValue, duration, target);
+        }
+
+        public static Tweener DOFade(this Graphic target, float endValue, float duration)
+        {
+            return DOTween.FromTo(() => target.color.a, v => { var c = target.color; c.a = v; target.color = c; }, endValue, duration, target);
         }
 
         public static Tweener DOMove(this Transform target, Vector3 endValue, float duration)

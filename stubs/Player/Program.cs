@@ -6,12 +6,16 @@
 //   screen                prints the open dialogs (top last) with their texts, buttons and inputs
 //   call Name.Method args calls a public method of a component (see Commands.cs for names)
 //   set Name.member value sets a field or property of a component
-//   tap                   pointer down and up on the top-most object that takes pointer events
+//   tap [X Y]             pointer down and up on the top-most object that takes pointer events, with
+//                         the pointer at screen point X Y when given (else the screen's centre); one frame
+//   press X Y             the pointer goes down at screen point X Y and stays down; one frame
+//   release               the held pointer goes up; one frame
 //   key KeyCode           the key is pressed for the next frame
 //   quit                  ends the program
 // Options: --data DIR (persistentDataPath), --resources DIR (default 001_com/Resources), --seed N.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using UnityEngine.StandIn;
@@ -62,7 +66,27 @@ public static class Program
                     else Console.Error.WriteLine("usage: set Name.member value");
                     break;
                 case "tap":
-                    engine.Tap();
+                    UnityEngine.Vector3 tapAt;
+                    if (words.Length == 1) engine.Tap();
+                    else if (Point(words, out tapAt)) engine.Tap(tapAt);
+                    else
+                    {
+                        Console.Error.WriteLine("usage: tap [X Y]");
+                        break;
+                    }
+                    RunFrames(engine, 1);
+                    break;
+                case "press":
+                    UnityEngine.Vector3 pressAt;
+                    if (Point(words, out pressAt))
+                    {
+                        engine.PressPointer(pressAt);
+                        RunFrames(engine, 1);
+                    }
+                    else Console.Error.WriteLine("usage: press X Y");
+                    break;
+                case "release":
+                    engine.ReleasePointer();
                     RunFrames(engine, 1);
                     break;
                 case "key":
@@ -84,6 +108,17 @@ public static class Program
         }
         engine.Shutdown();
         return 0;
+    }
+
+    /// <summary>The screen point X Y given as the command's two arguments.</summary>
+    private static bool Point(string[] words, out UnityEngine.Vector3 point)
+    {
+        float x = 0f, y = 0f;
+        bool ok = words.Length == 3
+            && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
+            && float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out y);
+        point = new UnityEngine.Vector3(x, y, 0f);
+        return ok;
     }
 
     /// <summary>The words of a command line; "double quotes" keep spaces in one word.</summary>

@@ -1,6 +1,8 @@
 // Stand-in for more of Unity's engine types, state only: RectTransform (the transform of UI objects),
-// CanvasGroup, ParticleSystem, assets (Sprite, Texture, Material) as blank objects, Gradient, and the
-// attributes the game puts on its components. Left out: rendering and everything drawn.
+// CanvasGroup, ParticleSystem, Renderer and SpriteRenderer (an enabled flag, a sprite, a colour, and the
+// sprite's bounds in the world), assets (Sprite, Texture, Material) as blank objects (a sprite is blank
+// art of unit size), Gradient, and the attributes the game puts on its components.
+// Left out: rendering and everything drawn; sorting layers; rotation in a renderer's bounds.
 using System;
 
 namespace UnityEngine
@@ -108,11 +110,64 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>A sprite here is blank art of unit size.</summary>
     public class Sprite : Object
     {
+        public Bounds bounds
+        {
+            get { return new Bounds(Vector3.zero, new Vector3(1f, 1f, 0f)); }
+        }
+    }
+
+    public class Renderer : Component
+    {
+        [SerializeField] private bool enabledValue = true;
+
+        public bool enabled
+        {
+            get { return enabledValue; }
+            set { enabledValue = value; }
+        }
+    }
+
+    /// <summary>Draws nothing; its sprite starts as blank unit art, standing for the prefab's.</summary>
+    public class SpriteRenderer : Renderer
+    {
+        [SerializeField] private Sprite spriteValue = new Sprite();
+        [SerializeField] private Color colorValue = Color.white;
+
+        public Sprite sprite
+        {
+            get { return spriteValue; }
+            set { spriteValue = value; }
+        }
+
+        public Color color
+        {
+            get { return colorValue; }
+            set { colorValue = value; }
+        }
+
+        /// <summary>The sprite's bounds in the world, scaled by the transform (rotation is ignored).</summary>
+        public Bounds bounds
+        {
+            get
+            {
+                var t = transform;
+                var scale = t.lossyScale;
+                if (spriteValue == null) return new Bounds(t.position, Vector3.zero);
+                var local = spriteValue.bounds;
+                var size = Vector3.Scale(local.size, scale);
+                return new Bounds(t.position + Vector3.Scale(local.center, scale), new Vector3(Math.Abs(size.x), Math.Abs(size.y), Math.Abs(size.z)));
+            }
+        }
     }
 
     public class Texture : Object
+    {
+    }
+
+    public class Texture2D : Texture
     {
     }
 

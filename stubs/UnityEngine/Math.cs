@@ -1,5 +1,6 @@
-// Stand-in for Unity's math types: Mathf, Vector2, Vector3, Quaternion, Color, Rect, with the members
-// the game calls, computed for real. Left out: the rest of Unity's math API.
+// Stand-in for Unity's math types: Mathf, Vector2, Vector3, Quaternion, Color, Rect, Bounds (an
+// axis-aligned box), with the members the game calls, computed for real. Left out: the rest of Unity's
+// math API.
 using System;
 
 namespace UnityEngine
@@ -18,6 +19,7 @@ namespace UnityEngine
         public static float Abs(float value) { return Math.Abs(value); }
         public static float Sin(float f) { return (float)Math.Sin(f); }
         public static float Atan(float f) { return (float)Math.Atan(f); }
+        public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
         public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
         public static int RoundToInt(float f) { return (int)Math.Round(f); }
         public static int FloorToInt(float f) { return (int)Math.Floor(f); }
@@ -80,6 +82,24 @@ namespace UnityEngine
         public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0f); }
         public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
 
+        public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
+        public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
+        public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
+        public static Vector2 operator *(float d, Vector2 a) { return a * d; }
+
+        public float sqrMagnitude { get { return x * x + y * y; } }
+        public float magnitude { get { return (float)Math.Sqrt(sqrMagnitude); } }
+
+        /// <summary>The vector with length 1, or zero when it is (nearly) zero, as Unity does.</summary>
+        public Vector2 normalized
+        {
+            get
+            {
+                float m = magnitude;
+                return m > 1e-5f ? new Vector2(x / m, y / m) : new Vector2(0f, 0f);
+            }
+        }
+
         public override string ToString()
         {
             return string.Format("({0:F2}, {1:F2})", x, y);
@@ -125,6 +145,16 @@ namespace UnityEngine
 
         public float sqrMagnitude { get { return x * x + y * y + z * z; } }
         public float magnitude { get { return (float)Math.Sqrt(sqrMagnitude); } }
+
+        /// <summary>The vector with length 1, or zero when it is (nearly) zero, as Unity does.</summary>
+        public Vector3 normalized
+        {
+            get
+            {
+                float m = magnitude;
+                return m > 1e-5f ? this / m : zero;
+            }
+        }
 
         public static Vector3 Scale(Vector3 a, Vector3 b)
         {
@@ -243,6 +273,56 @@ namespace UnityEngine
             this.y = y;
             this.width = width;
             this.height = height;
+        }
+    }
+
+    /// <summary>An axis-aligned box: its centre and its size (extents are half the size).</summary>
+    [Serializable]
+    public struct Bounds
+    {
+        private Vector3 centerValue;
+        private Vector3 sizeValue;
+
+        public Bounds(Vector3 center, Vector3 size)
+        {
+            centerValue = center;
+            sizeValue = size;
+        }
+
+        public Vector3 center
+        {
+            get { return centerValue; }
+            set { centerValue = value; }
+        }
+
+        public Vector3 size
+        {
+            get { return sizeValue; }
+            set { sizeValue = value; }
+        }
+
+        public Vector3 extents
+        {
+            get { return sizeValue * 0.5f; }
+        }
+
+        public Vector3 min
+        {
+            get { return centerValue - extents; }
+        }
+
+        public Vector3 max
+        {
+            get { return centerValue + extents; }
+        }
+
+        /// <summary>True when the boxes overlap or touch on every axis.</summary>
+        public bool Intersects(Bounds bounds)
+        {
+            Vector3 aMin = min, aMax = max, bMin = bounds.min, bMax = bounds.max;
+            return aMin.x <= bMax.x && aMax.x >= bMin.x
+                && aMin.y <= bMax.y && aMax.y >= bMin.y
+                && aMin.z <= bMax.z && aMax.z >= bMin.z;
         }
     }
 }

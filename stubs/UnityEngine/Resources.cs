@@ -2,11 +2,15 @@
 // What it really does: loads from the resources root that the host names (the game's Resources
 // folder): a TextAsset from <path>.json|.txt|.bytes; else a prefab listed in prefabs.txt
 // ("path: TypeName TypeName …") built with those components; else a blank placeholder (an inactive
-// object named after the path). On a built prefab or placeholder, a null serialized reference field of
-// a GameObject or concrete component type gets a blank child of that type named after the field (the
-// prefab's sub-objects; there is no art); null arrays and lists become empty. A loaded asset is the
-// same object on every load. prefabs.txt names a component by its full name, or by its name alone when
-// no other component type has it. Left out: asset bundles, unloading, asynchronous loads.
+// object named after the path). In prefabs.txt a line "path/Child: …" under a listed path makes a child
+// object of it, and a word "TypeName.member=value" sets a serialized member of the object's component of
+// that type (a bool, number, enum name, string, or "x,y" / "x,y,z" vector). On a built prefab or
+// placeholder, a null serialized reference field whose type is a component of an ancestor refers to
+// that component; any other null one of a GameObject or concrete component type gets a blank child of
+// that type named after the field (the prefab's sub-objects; there is no art); null arrays and lists
+// become empty. A loaded asset is the same object on every load. prefabs.txt names a component by its
+// full name, or by its name alone when no other component type has it. Left out: asset bundles,
+// unloading, asynchronous loads.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -105,9 +109,10 @@ namespace UnityEngine
             if (!wantsObject) return null;
             string[] typeNames;
             GameObject go;
-            if (Prefabs().TryGetValue(path, out typeNames))
+            var prefabs = Prefabs();
+            if (prefabs.TryGetValue(path, out typeNames))
             {
-                go = BuildAsset(Path.GetFileName(path), typeNames.Select(FindType).ToArray(), true);
+                go = BuildPrefab(path, prefabs);
             }
             else
             {
@@ -135,7 +140,92 @@ namespace UnityEngine
             }
         }
 
-        private static void FillPlaceholders(GameObject go, int depth)
+        /// <summary>A listed prefab: its root and its listed children, with their members set, then the placeholders.</summary>
+        private static GameObject BuildPrefab(string path, Dictionary<string, string[]> prefabs)
+        {
+            var engine = Engine.Current;
+            engine.assetDepth++;
+            try
+            {
+                var go = BuildListed(path, prefabs);
+                FillListed(go);
+                return go;
+            }
+            finally
+            {
+                engine.assetDepth--;
+            }
+        }
+
+        private static GameObject BuildListed(string path, Dictionary<string, string[]> prefabs)
+        {
+            var words = prefabs[path];
+            var go = new GameObject(Path.GetFileName(path), words.Where(w => !w.Contains('=')).Select(FindType).ToArray());
+            foreach (var child in prefabs.Keys.Where(p => p.StartsWith(path + "/") && p.IndexOf('/', path.Length + 1) < 0))
+            {
+                BuildListed(child, prefabs).transform.AttachTo(go.transform);
+            }
+            foreach (var word in words.Where(w => w.Contains('=')))
+            {
+                SetMember(go, word);
+            }
+            return go;
+        }
+
+        private static void FillListed(GameObject go)
+        {
+            var listedChildren = go.transform.children.ToArray();
+            FillPlaceholders(go, PlaceholderDepth, true);
+            foreach (var child in listedChildren)
+            {
+                FillListed(child.gameObject);
+            }
+        }
+
+        /// <summary>"TypeName.member=value": a serialized field or a settable property of the object's component.</summary>
+        private static void SetMember(GameObject go, string word)
+        {
+            int eq = word.IndexOf('='), dot = word.LastIndexOf('.', eq);
+            var type = FindType(word.Substring(0, dot));
+            var component = go.GetComponent(type);
+            var name = word.Substring(dot + 1, eq - dot - 1);
+            var text = word.Substring(eq + 1);
+            var field = type.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+            var property = field == null ? type.GetProperty(name) : null;
+            if (component == null || (field == null && (property == null || !property.CanWrite)))
+            {
+                throw new InvalidOperationException("prefabs.txt sets an unknown member: " + word);
+            }
+            var value = ParseValue(field != null ? field.FieldType : property.PropertyType, text);
+            if (field != null) field.SetValue(component, value);
+            else property.SetValue(component, value);
+        }
+
+        private static object ParseValue(Type type, string text)
+        {
+            var culture = System.Globalization.CultureInfo.InvariantCulture;
+            if (type.IsEnum) return Enum.Parse(type, text, true);
+            if (type == typeof(Vector2) || type == typeof(Vector3))
+            {
+                var parts = text.Split(',').Select(p => float.Parse(p, culture)).ToArray();
+                var v = new Vector3(parts[0], parts[1], parts.Length > 2 ? parts[2] : 0f);
+                return type == typeof(Vector2) ? (object)(Vector2)v : v;
+            }
+            return Convert.ChangeType(text, type, culture);
+        }
+
+        private static Component OfAncestor(GameObject go, Type type)
+        {
+            for (var t = go.transform.parentValue; t != null; t = t.parentValue)
+            {
+                var found = t.gameObject.GetComponent(type);
+                if (found != null) return found;
+            }
+            return null;
+        }
+
+        /// <summary>fromAncestors: the object is listed in prefabs.txt, so its fields may refer to its ancestors' components.</summary>
+        private static void FillPlaceholders(GameObject go, int depth, bool fromAncestors = false)
         {
             foreach (var c in go.components.ToArray())
             {
@@ -143,6 +233,12 @@ namespace UnityEngine
                 {
                     if (f.GetValue(c) != null) continue;
                     var t = f.FieldType;
+                    var ancestor = fromAncestors && typeof(Component).IsAssignableFrom(t) ? OfAncestor(go, t) : null;
+                    if (ancestor != null)
+                    {
+                        f.SetValue(c, ancestor);
+                        continue;
+                    }
                     if (t.IsArray)
                     {
                         f.SetValue(c, Array.CreateInstance(t.GetElementType(), 0));

@@ -1,7 +1,9 @@
 // Stand-in for Unity's run-time statics: Time (a fixed step a frame, repeatable), Application (the
 // editor's play mode on Linux; persistentDataPath from the host; Quit ends the host; log callbacks),
 // Debug (prints to the console and raises the log callbacks), PlayerPrefs (kept in a JSON file under
-// persistentDataPath), a seedable Random, Input set by the host for one frame, and Screen.
+// persistentDataPath), a seedable Random, Input set by the host (keys and mouse buttons for one frame;
+// the pointer, mouse button 0, also held down from frame to frame until the host lets go), and Screen
+// (1920x1080). Input.mousePosition is the last point the host put the pointer at.
 // Left out: everything these types have that the game does not call.
 using System;
 using System.Collections.Generic;
@@ -331,13 +333,19 @@ namespace UnityEngine
 
     public static class Input
     {
-        /// <summary>The keys and pointer the host sets: pressed for the next frame, released after it.</summary>
+        /// <summary>
+        /// The keys and pointer the host sets: pressed for the next frame, released after it; or the
+        /// pointer (button 0) held from the next frame on until it is let go.
+        /// </summary>
         internal sealed class State
         {
             private readonly HashSet<KeyCode> pressedNext = new HashSet<KeyCode>();
             private readonly HashSet<int> buttonsNext = new HashSet<int>();
+            private bool pointerHeldNext;
+            private bool pointerHeld;
             internal readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
             internal readonly HashSet<int> buttonsDown = new HashSet<int>();
+            internal readonly HashSet<int> buttonsHeld = new HashSet<int>();
             internal Vector3 mousePosition;
 
             internal void PressKey(KeyCode key)
@@ -351,18 +359,40 @@ namespace UnityEngine
                 mousePosition = position;
             }
 
+            /// <summary>Button 0 goes down (or, when already held, moves) and stays down.</summary>
+            internal void PressPointer(Vector3 position)
+            {
+                pointerHeldNext = true;
+                mousePosition = position;
+            }
+
+            internal void ReleasePointer()
+            {
+                pointerHeldNext = false;
+            }
+
             internal void BeginFrame()
             {
                 down.UnionWith(pressedNext);
                 pressedNext.Clear();
                 buttonsDown.UnionWith(buttonsNext);
+                buttonsHeld.UnionWith(buttonsNext);
                 buttonsNext.Clear();
+                if (pointerHeldNext)
+                {
+                    if (!pointerHeld) buttonsDown.Add(0);
+                    buttonsHeld.Add(0);
+                }
+                pointerHeld = pointerHeldNext;
             }
 
+            /// <summary>One-frame presses end; a held pointer stays held between frames (what the host does then sees it).</summary>
             internal void EndFrame()
             {
                 down.Clear();
                 buttonsDown.Clear();
+                buttonsHeld.Clear();
+                if (pointerHeld) buttonsHeld.Add(0);
             }
         }
 
@@ -383,7 +413,7 @@ namespace UnityEngine
 
         public static bool GetMouseButton(int button)
         {
-            return Engine.Current.input.buttonsDown.Contains(button);
+            return Engine.Current.input.buttonsHeld.Contains(button);
         }
 
         public static Vector3 mousePosition

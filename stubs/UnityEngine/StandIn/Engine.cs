@@ -1,8 +1,14 @@
 // The Unity stand-in's engine loop: what the Unity player does for a scene, driven by a host (the
 // player program or a test). It boots scene objects, steps frames at a fixed time step (Start, Update,
-// coroutines, frame hooks, LateUpdate, end-of-frame coroutines, destruction), carries the input the
-// host sets for one frame, and ends the game on Application.Quit. Left out: scenes, rendering,
-// fixed-update physics.
+// the trigger pass, coroutines, frame hooks, LateUpdate, end-of-frame coroutines, destruction), carries
+// the input the host sets (keys and buttons for one frame, a tap at a screen point, the pointer held
+// down until released), and ends the game on Application.Quit. The trigger pass stands for Unity's 2D
+// physics as far as triggers go: every pair of live colliders (enabled, on active scene objects, on
+// different objects) that overlaps now and did not in the last pass calls OnTriggerEnter2D on every
+// MonoBehaviour of both objects, the pairs taken in the order the colliders came alive. Left out:
+// scenes, rendering, fixed-update physics, Rigidbody2D (Unity needs one on a side; here none is needed),
+// isTrigger as a filter, collisions, OnTriggerStay2D/OnTriggerExit2D, hit-testing a tap (the top-most
+// handler takes it wherever the point is).
 using System;
 using System.Collections;
 using System.Collections.Concurrent;
@@ -20,6 +26,8 @@ namespace UnityEngine.StandIn
         private readonly List<GameObject> sceneObjects = new List<GameObject>();
         private readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         private readonly List<MonoBehaviour> pendingStart = new List<MonoBehaviour>();
+        private readonly List<Collider2D> colliders = new List<Collider2D>();
+        private HashSet<(int, int)> touching = new HashSet<(int, int)>();
         private readonly List<Coroutine> coroutines = new List<Coroutine>();
         private readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
         private readonly Queue<Action> mainThreadQueue = new Queue<Action>();
@@ -82,17 +90,37 @@ namespace UnityEngine.StandIn
             input.PressMouseButton(button, position);
         }
 
+        /// <summary>Next frame the pointer (button 0) goes down at the screen point and stays down until released.</summary>
+        public void PressPointer(Vector3 position)
+        {
+            input.PressPointer(position);
+        }
+
+        /// <summary>Next frame the held pointer is up.</summary>
+        public void ReleasePointer()
+        {
+            input.ReleasePointer();
+        }
+
         /// <summary>
         /// Next frame the pointer goes down and up on the top-most active object that takes pointer
         /// events (the last such object in hierarchy order, as later UI is drawn over earlier).
         /// </summary>
         public void Tap()
         {
+            Tap(new Vector3(Screen.width / 2f, Screen.height / 2f, 0f));
+        }
+
+        /// <summary>As Tap(), with the pointer at the screen point.</summary>
+        public void Tap(Vector3 position)
+        {
             tapPending = true;
-            input.PressMouseButton(0, new Vector3(Screen.width / 2f, Screen.height / 2f, 0f));
+            tapPosition = position;
+            input.PressMouseButton(0, position);
         }
 
         private bool tapPending;
+        private Vector3 tapPosition;
 
         private void DeliverTap()
         {
@@ -104,7 +132,7 @@ namespace UnityEngine.StandIn
                 target = TopHandler(go) ?? target;
             }
             if (target == null) return;
-            var data = new EventSystems.PointerEventData { position = new Vector2(Screen.width / 2f, Screen.height / 2f) };
+            var data = new EventSystems.PointerEventData { position = tapPosition };
             var down = target as EventSystems.IPointerDownHandler;
             var up = target as EventSystems.IPointerUpHandler;
             var click = target as EventSystems.IPointerClickHandler;
@@ -146,6 +174,7 @@ namespace UnityEngine.StandIn
                 else if (b.isActiveAndEnabled) RunStart(b);
             }
             RunMessage("Update");
+            RunTriggers();
             RunCoroutines();
             foreach (var hook in FrameHooks.ToArray())
             {
@@ -173,6 +202,56 @@ namespace UnityEngine.StandIn
             {
                 if (b.started && !b.destroyed && b.isActiveAndEnabled) Messages.Send(b, message);
             }
+        }
+
+        private static bool Live(Collider2D c)
+        {
+            return !c.destroyed && c.isActiveAndEnabled;
+        }
+
+        /// <summary>
+        /// The trigger pass: OnTriggerEnter2D on both sides of every pair of live colliders that overlaps
+        /// now and did not in the last pass, each pair checked again just before it is delivered.
+        /// </summary>
+        private void RunTriggers()
+        {
+            var live = colliders.Where(Live).ToArray();
+            var shapes = live.Select(c => c.WorldShape()).ToArray();
+            var now = new HashSet<(int, int)>();
+            var entering = new List<KeyValuePair<Collider2D, Collider2D>>();
+            for (int i = 0; i < live.Length; i++)
+            {
+                for (int j = i + 1; j < live.Length; j++)
+                {
+                    if (ReferenceEquals(live[i].gameObject, live[j].gameObject) || !Collider2D.Overlap(shapes[i], shapes[j])) continue;
+                    var key = (live[i].GetInstanceID(), live[j].GetInstanceID());
+                    if (touching.Contains(key)) now.Add(key);
+                    else entering.Add(new KeyValuePair<Collider2D, Collider2D>(live[i], live[j]));
+                }
+            }
+            touching = now;
+            foreach (var pair in entering)
+            {
+                if (!Live(pair.Key) || !Live(pair.Value)) continue;
+                touching.Add((pair.Key.GetInstanceID(), pair.Value.GetInstanceID()));
+                SendTrigger(pair.Key.gameObject, pair.Value);
+                SendTrigger(pair.Value.gameObject, pair.Key);
+            }
+        }
+
+        private static void SendTrigger(GameObject go, Collider2D other)
+        {
+            foreach (var b in go.components.OfType<MonoBehaviour>().ToArray())
+            {
+                if (!b.destroyed) Messages.Send(b, "OnTriggerEnter2D", other);
+            }
+        }
+
+        /// <summary>A collider that goes out of play loses its contacts, so touching again later is a new contact.</summary>
+        private void DropContacts(Collider2D c)
+        {
+            int id = c.GetInstanceID();
+            touching.RemoveWhere(key => key.Item1 == id || key.Item2 == id);
         }
 
         internal void RunOnMainThread(Action action)
@@ -245,6 +324,8 @@ namespace UnityEngine.StandIn
                     behaviours.Add(mb);
                     pendingStart.Add(mb);
                 }
+                var collider = c as Collider2D;
+                if (collider != null) colliders.Add(collider);
                 Messages.Send(c, "Awake");
             }
             var b = c as Behaviour;
@@ -260,6 +341,8 @@ namespace UnityEngine.StandIn
         internal void CallDisable(Behaviour b)
         {
             b.enabledState = false;
+            var collider = b as Collider2D;
+            if (collider != null) DropContacts(collider);
             Messages.Send(b, "OnDisable");
         }
 
@@ -353,6 +436,12 @@ namespace UnityEngine.StandIn
             {
                 behaviours.Remove(mb);
                 pendingStart.Remove(mb);
+            }
+            var collider = c as Collider2D;
+            if (collider != null)
+            {
+                colliders.Remove(collider);
+                DropContacts(collider);
             }
         }
 

@@ -64,8 +64,50 @@ namespace com.torvinex.unityui
         }
     }
 
-    /// <summary>UI that follows an object of the world on screen.</summary>
+    /// <summary>
+    /// UI that follows an object of the world on screen: each frame (after the world has moved) it
+    /// goes to TrackingWorldPosition, which follows TrackingTransform while that is there. When the
+    /// transform is gone (destroyed or switched off) OnTrackingTransformLost runs once.
+    /// </summary>
     public class SAUIWorldTracker : MonoBehaviour
     {
+        private bool tracking;
+
+        public Transform TrackingTransform { get; set; }
+
+        public Vector3 TrackingWorldPosition { get; set; }
+
+        protected virtual void Awake()
+        {
+        }
+
+        protected virtual void OnEnable()
+        {
+            tracking = TrackingTransform != null;
+        }
+
+        protected virtual void LateUpdate()
+        {
+            UpdateTracking();
+        }
+
+        public virtual void UpdateTracking()
+        {
+            if (TrackingTransform != null && TrackingTransform.gameObject.activeInHierarchy)
+            {
+                tracking = true;
+                TrackingWorldPosition = TrackingTransform.position;
+            }
+            else if (tracking)
+            {
+                tracking = false;
+                OnTrackingTransformLost();
+            }
+            transform.position = TrackingWorldPosition;
+        }
+
+        protected virtual void OnTrackingTransformLost()
+        {
+        }
     }
 }

@@ -33,9 +33,10 @@ namespace com.torvinex.pangolin.config
 
     public enum VideoEventType { None, AfterFirstRace, OnMainMenu, OnRaceResults, Interstitial }
 
-    public enum VerticalPickupMotionType { Physics, Random, Relative, Fixed }
+    /// <summary>Random is the older name of Physics.</summary>
+    public enum VerticalPickupMotionType { Physics, Random = Physics, Relative, Fixed }
 
-    public enum HorizontalPickupMotionType { Physics, Random, Curve, Fixed }
+    public enum HorizontalPickupMotionType { Physics, Random = Physics, Curve, Fixed }
 
     public enum UpgradeCategoryType { NA, Vehicles, Drones, Pickups }
 

@@ -215,6 +215,11 @@ namespace com.torvinex.pangolin.config
             return ListByIds(NpcVehicleDatabase, ids, x => x.id);
         }
 
+        public ObstacleTemplate[] GetObstacleDatabaseList(string[] ids)
+        {
+            return ListByIds(ObstacleDatabase, ids, x => x.id);
+        }
+
         public ObstacleSequenceTemplate[] GetObstacleSequenceDatabaseList(string[] ids)
         {
             return ListByIds(ObstacleSequenceDatabase, ids, x => x.id);

@@ -18,6 +18,18 @@ namespace com.torvinex.pangolin.config
         private LootTableTemplate _lootTable;
         [DefaultValue(0F)]
         public float lockOffset = 0F;
+        /// <summary>How fast it comes down the road on top of the road's own speed.</summary>
+        [DefaultValue(0F)]
+        public float speed = 0F;
+        /// <summary>The damage it does to the vehicle it hits.</summary>
+        [DefaultValue(0)]
+        public int damage = 0;
+        [DefaultValue(0)]
+        public int health = 0;
+        [DefaultValue(HealthType.Scaling)]
+        public HealthType healthType = HealthType.Scaling;
+        [DefaultValue(0F)]
+        public float worldSize = 0F;
 
         public ObstacleTemplate()
         {
@@ -64,6 +76,21 @@ namespace com.torvinex.pangolin.config
                 case 5:
                     this.lockOffset = _input.ReadFloat();
                     break;
+                case 6:
+                    this.speed = _input.ReadFloat();
+                    break;
+                case 7:
+                    this.damage = _input.ReadInt();
+                    break;
+                case 8:
+                    this.health = _input.ReadInt();
+                    break;
+                case 9:
+                    this.healthType = (HealthType)_input.ReadUint();
+                    break;
+                case 10:
+                    this.worldSize = _input.ReadFloat();
+                    break;
                 default:
                     _input.Skip();
                     break;
@@ -88,6 +115,26 @@ namespace com.torvinex.pangolin.config
             if (this.lockOffset != 0F)
             {
                 _output.Write(5U, this.lockOffset);
+            }
+            if (this.speed != 0F)
+            {
+                _output.Write(6U, this.speed);
+            }
+            if (this.damage != 0)
+            {
+                _output.Write(7U, this.damage);
+            }
+            if (this.health != 0)
+            {
+                _output.Write(8U, this.health);
+            }
+            if (this.healthType != HealthType.Scaling)
+            {
+                _output.Write(9U, (uint)this.healthType);
+            }
+            if (this.worldSize != 0F)
+            {
+                _output.Write(10U, this.worldSize);
             }
         }
     }

@@ -457,6 +457,8 @@ namespace com.torvinex.pangolin.config {
             [JsonIgnore]
             public Tag Tag { get { if (_IsPropertyDirty(_Tag, Tag_id)) { _Tag = GetDb<GameConfig>().GetTagById( Tag_id ); } return _Tag; } set { Tag_id = (value == null) ? System.String.Empty : value.id; _Tag = value; } }
             public PlayerBuffTemplate() : base() {}
+            /// <summary>A buff that adds a share of what a race earned when the race ends.</summary>
+            public bool IsEndOfRaceBuff() { return EndOfRaceSoftCurrency1BonusPercent > 0 || EndOfRacePremiumBonusPercent > 0 || EndOfRaceXPBonusPercent > 0; }
             public PlayerBuffTemplate(RakshaRoot root) : base(root) { }
             protected override void ReadKey(int _key, ProtoInput _input) {
       switch (_key) {

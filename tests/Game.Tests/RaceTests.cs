@@ -1,0 +1,287 @@
+using System;
+using System.IO;
+using System.Linq;
+using com.torvinex.pangolin.config;
+using com.torvinex.pangolin.model;
+using com.torvinex.unityui;
+using raksha;
+using UnityEngine;
+using UnityEngine.StandIn;
+
+namespace Game.Tests
+{
+    public class RaceTests : IDisposable
+    {
+        /// <summary>The pointer's x on the 1920 wide screen for the lane at -187 across the track.</summary>
+        private const float SecondLaneX = 576f;
+
+        private readonly string data = TempDir.Create();
+        private readonly ConsoleCapture console = new ConsoleCapture();
+        private GameServer.Server server;
+        private Engine engine;
+
+        public void Dispose()
+        {
+            if (engine != null) engine.Shutdown();
+            if (server != null) server.Dispose();
+            console.Dispose();
+        }
+
+        private void Boot(int port, int seed = 3)
+        {
+            engine = new Engine(data, TestResources.WithServerPort(port), seed);
+            engine.Boot("App", typeof(App));
+            engine.Step(2);
+        }
+
+        private void StepUntil(Func<bool> done, int maxFrames = 5000)
+        {
+            for (int frame = 0; !done(); frame++)
+            {
+                Assert.True(frame < maxFrames, "timed out");
+                engine.Step(1);
+                if (server != null) System.Threading.Thread.Sleep(1);
+            }
+        }
+
+        private static SABaseDialog Top
+        {
+            get { return App.Instance.RootUI.Dialogs.CurrentDialog; }
+        }
+
+        private static void Click(SABaseDialog dialog, string label)
+        {
+            dialog.GetComponentsInChildren<UITextSymbol>().First(t => t.Text == label).GetComponent<UnityEngine.UI.Button>().OnPointerClick(null);
+        }
+
+        /// <summary>The Play button, then a tap on the starting screen.</summary>
+        private GameSessionModel StartRace()
+        {
+            Assert.IsType<MainMenu>(Top).OnPlayButtonPressed();
+            engine.Step(5);
+            var session = App.Instance.GameSession;
+            Assert.Equal(GameSessionModel.GameState.Starting, session.State);
+            engine.Tap();
+            engine.Step(1);
+            Assert.Equal(GameSessionModel.GameState.Playing, session.State);
+            return session;
+        }
+
+        [Fact]
+        public void ARaceRunsFromThePlayButtonToItsResultsAndBackToTheMenu()
+        {
+            Boot(TestResources.ClosedPort());
+            var session = StartRace();
+            int enemies = 0, hits = 0, pickups = 0;
+            session.OnVehicleCreated.AddListener(v => enemies++);
+            session.OnBulletHitsVehicle.AddListener(e => hits++);
+            session.PickupSpawnStrategy.OnPickupCollected.AddListener((p, v) => pickups++);
+            engine.PressPointer(new Vector3(SecondLaneX, 900f, 0f));
+
+            StepUntil(() => session.State == GameSessionModel.GameState.Continue);
+            Assert.True(enemies > 0 && hits > 0 && pickups > 0, enemies + " enemies, " + hits + " hits, " + pickups + " pickups");
+            engine.Step(2);
+            var offer = Assert.IsType<BasicDialog>(Top);
+            Assert.Contains(offer.GetComponentsInChildren<UnityEngine.UI.Text>(), t => t.text == "Continue the race for 5 premium currency?");
+
+            engine.ReleasePointer();
+            Click(offer, "No, finish");
+            Assert.Equal(GameSessionModel.GameState.Finished, session.State);
+            long score = session.TotalScore;
+            int coins = session.SessionResources.Get(ResourceType.SoftCurrency1);
+            StepUntil(() => !App.Instance.IsGameActive);
+            engine.Step(2);
+            Assert.IsType<MainMenu>(Top);
+
+            var saved = ProtoItem.FromBytes<UserProfileTO>(File.ReadAllBytes(Path.Combine(data, PlayerProfileUtil.FileName)));
+            Assert.True(saved.Resources.Single(r => r.type == ResourceType.Xp).amount > 0);
+            Assert.True(saved.Resources.Single(r => r.type == ResourceType.SoftCurrency1).amount >= coins && coins > 0);
+            Assert.Equal(score, saved.Stats.Single(s => s.Stat == StatType.HighScore).Value);
+            Assert.True(saved.Stats.Single(s => s.Stat == StatType.ShotsHit).Value > 0);
+        }
+
+        [Fact]
+        public void AContinueIsBoughtWithItsCostOrSendsThePlayerToTheShop()
+        {
+            Boot(TestResources.ClosedPort());
+            var session = StartRace();
+            var profile = App.Instance.Profile;
+            var firstVehicle = session.PlayerVehicle;
+            firstVehicle.Health.Kill(new DamageSource(), true);
+            StepUntil(() => Top is BasicDialog);
+            Assert.Equal(GameSessionModel.GameState.Continue, session.State);
+            Assert.DoesNotContain(firstVehicle, session.Vehicles);
+
+            Click(Top, "Continue");
+            engine.Step(1);
+            Assert.Contains("Shop opened from continue", console.Out.ToString());
+            Assert.Equal(GameSessionModel.GameState.Continue, session.State);
+            Assert.IsType<BasicDialog>(Top);
+
+            profile.Resources.Add(ResourceType.PremiumCurrency, 7);
+            Click(Top, "Continue");
+            engine.Step(1);
+            Assert.Equal(GameSessionModel.GameState.Playing, session.State);
+            Assert.Equal(2, profile.Resources.Get(ResourceType.PremiumCurrency));
+            Assert.True(session.PlayerVehicle.Health.IsAlive);
+            Assert.Contains(session.PlayerVehicle, session.Vehicles);
+            Assert.Equal(10, session.GetCurrentContinueCost().amount);
+            Assert.Null(Top);
+        }
+
+        /// <summary>Buffs on a health of 100, as a vehicle has them.</summary>
+        private static Buffable NewBuffable(out Health health)
+        {
+            health = new Health();
+            health.Init();
+            health.MaxHealth = health.CurrentHealth = 100;
+            var buffs = new Buffable();
+            buffs.Init(health);
+            return buffs;
+        }
+
+        [Fact]
+        public void HealthSpendsShieldsFirstAndKeepsInvulnerabilityAsACount()
+        {
+            Boot(TestResources.ClosedPort());
+            Health health;
+            var buffs = NewBuffable(out health);
+            var config = GameConfigHandler.Instance.Data;
+            int deaths = 0;
+            health.OnDeath.AddListener(source => deaths++);
+
+            buffs.AddBuff(config.GetBuffDatabaseById("shield-buff"));
+            Assert.Equal(20f, health.TakeDamage(50, new DamageSource(), false));
+            Assert.Equal(80f, health.CurrentHealth);
+            Assert.Equal(-20f, health.TakeDamage(-45, new DamageSource(), true));
+
+            var invulnerable = config.GetBuffDatabaseById("invulnerable");
+            buffs.AddBuff(invulnerable);
+            buffs.AddBuff(invulnerable);
+            buffs.RemoveBuff(invulnerable);
+            Assert.Equal(0f, health.TakeDamage(30, new DamageSource(), false));
+            health.Kill(new DamageSource(), false);
+            Assert.True(health.IsAlive);
+            Assert.Equal(30f, health.TakeDamage(30, new DamageSource(), true));
+            buffs.RemoveBuff(invulnerable);
+
+            Assert.Equal(0f, health.TakeDamage(100, new DamageSource { type = "explosion" }, false, 3));
+            health.Tick(0.1f);
+            health.Tick(0.1f);
+            Assert.Equal(70f, health.CurrentHealth);
+            health.Tick(0.1f);
+            Assert.False(health.IsAlive);
+            health.Kill(new DamageSource(), true);
+            Assert.Equal(1, deaths);
+
+            health.PoolReset();
+            health.Init();
+            health.MaxHealth = health.CurrentHealth = 10;
+            health.TakeDamage(10, new DamageSource(), false);
+            Assert.Equal(1, deaths);
+        }
+
+        [Fact]
+        public void TimedBuffsStackToTheirCapRefreshAndExpire()
+        {
+            Boot(TestResources.ClosedPort());
+            Health health;
+            var buffs = NewBuffable(out health);
+            var rage = new BuffTemplate { id = "rage", lifeTimeType = BuffLifetimeType.Time, duration = 1f, stacks = 2, refreshDurationOnStack = true, damageModifier = 2f, scoreModifier = 1.5f };
+            var plain = new BuffTemplate { id = "plain", lifeTimeType = BuffLifetimeType.Permanent };
+
+            buffs.AddBuff(plain);
+            buffs.AddBuff(rage);
+            buffs.AddBuff(rage);
+            buffs.AddBuff(rage);
+            Assert.Equal(2, buffs.GetStackCount(rage));
+            Assert.Equal(4f, buffs.DamageModifier);
+            Assert.Equal(2.25f, buffs.ScoreModifier);
+
+            buffs.Tick(0.8f);
+            buffs.AddBuff(rage);
+            buffs.Tick(0.8f);
+            Assert.Equal(2, buffs.GetStackCount(rage));
+            buffs.Tick(0.3f);
+            Assert.Equal(0, buffs.GetStackCount(rage));
+            Assert.Equal(1f, buffs.DamageModifier);
+            Assert.Equal(1f, buffs.ScoreModifier);
+        }
+
+        [Fact]
+        public void DodgesAreAwardedAfterTheirDelayUnlessTheVehicleIsHit()
+        {
+            Boot(TestResources.ClosedPort());
+            Assert.IsType<MainMenu>(Top).OnPlayButtonPressed();
+            engine.Step(2);
+            var session = App.Instance.GameSession;
+            GameConfigHandler.Instance.GetVehicleById("bandit").DodgedStat = StatType.DronesUnlocked;
+            var player = (PlayerVehicleController)session.PlayerVehicle.Controller;
+            Func<VehicleModel> enemy = () =>
+            {
+                var vehicle = session.CreateVehicleModel(false, false, new VehicleProfileTO { id = "bandit", Template = "bandit" });
+                vehicle.Runner.Distance = 1000f;
+                return vehicle;
+            };
+            Func<long> dodges = () => session.Player.Stats.Get(StatType.DronesUnlocked, StatScopeType.Race);
+
+            var first = enemy();
+            player.HandleDodge(first, Vector3.zero);
+            engine.Step(20);
+            var second = enemy();
+            player.HandleDodge(second, Vector3.zero);
+            var crashed = enemy();
+            player.HandleDodge(crashed, Vector3.zero);
+            player.HandleCollision(crashed);
+            engine.Step(15);
+            Assert.Equal(1, dodges());
+
+            player.HandleCollision(first);
+            engine.Step(20);
+            Assert.Equal(2, dodges());
+        }
+
+        [Fact]
+        public void AZoneStepWithNoOtherOrdinaryZoneStaysInTheZone()
+        {
+            Boot(TestResources.ClosedPort());
+            var session = StartRace();
+            var zones = GameConfigHandler.Instance.Data.ZoneDatabase;
+            var builder = session.WorldBuilderStrategy;
+
+            zones.Single(z => z.id == "desert").specialZone = true;
+            builder.OnZoneChanged.Fire(null, WorldBuilderStrategy.ZoneNotifyTypes.Difficulty);
+            engine.Step(1);
+            Assert.Equal("city", session.ActiveZoneTemplate.id);
+
+            zones.Single(z => z.id == "desert").specialZone = false;
+            builder.OnZoneChanged.Fire(null, WorldBuilderStrategy.ZoneNotifyTypes.Difficulty);
+            Assert.Equal("desert", session.ActiveZoneTemplate.id);
+            StepUntil(() => session.RoadChunks.Any(c => c.IsTransition), 200);
+            var boundary = session.RoadChunks.Single(c => c.IsTransition);
+            Assert.Equal("desert", boundary.Zone.id);
+            Assert.Contains(boundary.PreviousTemplate, zones.Single(z => z.id == "city").chunks);
+        }
+
+        [Fact]
+        public void BeatingTheLeagueBossPromotesThePlayerThroughTheServer()
+        {
+            server = new GameServer.Server(0);
+            Boot(server.Port);
+            StepUntil(() => App.Instance.Network.HaveDoneInitialSync);
+            var session = StartRace();
+            Assert.Equal(1, App.Instance.Profile.LeagueTier);
+
+            session.DistanceTravelled += 60000f;
+            StepUntil(() => session.BossVehicle != null);
+            Assert.True(session.IsLeaguePromotionBoss);
+            Assert.Equal("boss1", session.BossVehicle.Template.id);
+            session.BossVehicle.Health.Kill(new DamageSource(), true);
+
+            StepUntil(() => App.Instance.Profile.LeagueTier == 2);
+            Assert.True(session.LeagueBossKilledThisSession);
+            StepUntil(() => !App.Instance.IsGameActive);
+            Assert.Equal(1, App.Instance.Profile.Stats.Get(StatType.LeagueBossesKilled, StatScopeType.Global));
+        }
+    }
+}
