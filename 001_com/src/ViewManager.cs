@@ -45,7 +45,7 @@ public class ViewManager : MonoBehaviour, ITickable
 	{
 		GameSessionModel = gameSessionModel;
 		// Passing false to SetParent keeps each parent's local transform, so it sits at this
-		// object's origin.
+		// object's origin. The pool hangs under this object too, so it goes with the race.
 		RoadParent = new GameObject("Roads");
 		RoadParent.transform.SetParent(base.transform, false);
 		VehicleParent = new GameObject("Vehicles");
@@ -59,6 +59,7 @@ public class ViewManager : MonoBehaviour, ITickable
 		ObstacleParent = new GameObject("Obstacles");
 		ObstacleParent.transform.SetParent(base.transform, false);
 		Pool = new GameObject("Pool", typeof(GameObjectPool)).GetComponent<GameObjectPool>();
+		Pool.transform.SetParent(base.transform, false);
 		Pool.transform.localPosition = new Vector3(-5000f, 0f, 0f);
 		// Debug mode is off only while prewarming and is left on afterwards, whatever it was
 		// before Init.

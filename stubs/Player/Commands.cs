@@ -1,5 +1,5 @@
-// The player's commands about what is on screen: screen prints the open dialogs and their active texts,
-// labelled buttons and input fields; call and set reach a component the way a prefab's wiring would.
+// The player's commands about what is on screen: screen prints the shown HUDs of a race and the open
+// dialogs with their active texts, labelled buttons and input fields; call and set reach a component the way a prefab's wiring would.
 // An object is named by its type, its game object's name, or its path in its dialog as screen prints
 // it; "#N" picks the N-th of several with the same path.
 using System;
@@ -53,28 +53,38 @@ public static class Commands
         }
     }
 
+    /// <summary>The shown HUDs of a race (they are not in the dialog stack) first, then the open dialogs.</summary>
     public static void Screen()
     {
+        foreach (var hud in UnityEngine.Object.FindObjectsOfType<BaseHUD>())
+        {
+            Print("HUD", hud);
+        }
         foreach (var dialog in OpenDialogs())
         {
-            Console.WriteLine("Dialog " + dialog.GetType().Name + " (" + dialog.name + ")");
-            foreach (var entry in Entries(dialog))
+            Print("Dialog", dialog);
+        }
+    }
+
+    private static void Print(string kind, SABaseDialog dialog)
+    {
+        Console.WriteLine(kind + " " + dialog.GetType().Name + " (" + dialog.name + ")");
+        foreach (var entry in Entries(dialog))
+        {
+            var button = entry.Object.GetComponent<Button>();
+            var input = entry.Object.GetComponent<InputField>();
+            var text = entry.Object.GetComponent<Text>();
+            if (button != null && button.enabled && text != null && text.enabled)
             {
-                var button = entry.Object.GetComponent<Button>();
-                var input = entry.Object.GetComponent<InputField>();
-                var text = entry.Object.GetComponent<Text>();
-                if (button != null && button.enabled && text != null && text.enabled)
-                {
-                    Console.WriteLine("  [button] " + entry.Path + ": " + text.text);
-                }
-                else if (input != null && input.enabled)
-                {
-                    Console.WriteLine("  [input] " + entry.Path + ": " + input.text);
-                }
-                else if (text != null && text.enabled)
-                {
-                    Console.WriteLine("  " + entry.Path + ": " + text.text);
-                }
+                Console.WriteLine("  [button] " + entry.Path + ": " + text.text);
+            }
+            else if (input != null && input.enabled)
+            {
+                Console.WriteLine("  [input] " + entry.Path + ": " + input.text);
+            }
+            else if (text != null && text.enabled)
+            {
+                Console.WriteLine("  " + entry.Path + ": " + text.text);
             }
         }
     }
