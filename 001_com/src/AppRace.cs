@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using com.torvinex.pangolin.config;
 using com.torvinex.pangolin.events;
 using UnityEngine;
@@ -30,6 +31,7 @@ public partial class App
 	private readonly List<BaseHUD> raceHUDs = new List<BaseHUD>();
 	private BaseResults raceResults;
 	private BasicDialog continueDialog;
+	private PlayerBuffTemplate[] raceBuffs;
 
 	/// <summary>Starts a race; overrides, when given, replace the usual settings.</summary>
 	public void StartNewGame(RaceSettingOverrides overrides)
@@ -38,7 +40,6 @@ public partial class App
 		{
 			return;
 		}
-		IsGameActive = true;
 		if (RootUI.Transitions == null)
 		{
 			RootUI.Transitions = RootUI.AddPrefabToLayer(Resources.Load<UIAnimSequenceTransition>(TransitionPrefab), RootUI.TransitionLayer);
@@ -50,14 +51,24 @@ public partial class App
 		}
 
 		var profile = Profile;
+		var balance = GameConfigHandler.Instance.BalanceConstants;
 		profile.Stats.AddScope(StatScopeType.Race);
-		var session = new GameSessionModel(profile, profile.Buffs.GetActiveBuffs(), overrides);
+		// The first transformation comes after a random stretch of this race's road.
+		profile.Stats.Add(StatType.DistanceToTransformation, (long)Random.Range((float)balance.TransformationMinSpawnInterval, balance.TransformationMaxSpawnInterval));
+		raceBuffs = profile.Buffs.GetActiveBuffs();
+		var session = new GameSessionModel(profile, raceBuffs, overrides);
 		GameSession = session;
 		session.InputController = raceInput = new TouchInputController();
-		session.WorldBuilderStrategy = new WorldBuilderStrategy();
-		session.WorldBuilderStrategy.Init(session, CoroutineRunner);
 		session.PickupSpawnStrategy = new PickupSpawnerStrategy();
 		session.PickupSpawnStrategy.Init(session, CoroutineRunner);
+		raceViews = new GameObject("Race", typeof(ViewManager)).GetComponent<ViewManager>();
+		raceViews.transform.SetParent(transform, false);
+		raceViews.Init(session);
+		// The player's vehicle comes before the zone: the zone's enemies are filtered by restrictions
+		// that read it.
+		session.SpawnPlayer();
+		session.WorldBuilderStrategy = new WorldBuilderStrategy();
+		session.WorldBuilderStrategy.Init(session, CoroutineRunner);
 		session.ScoreTracking = new ScoreTracker();
 		session.ScoreTracking.Init(session);
 		session.RivalTracking = new RivalTracker();
@@ -70,10 +81,6 @@ public partial class App
 		session.EnemyPowerMultiplier = 1f;
 		session.VehicleWeightingScale = 1f;
 		session.SessionResources.EventBus.AddListener<ResourceAddedEvent>(SessionResourceAdded);
-
-		raceViews = new GameObject("Race", typeof(ViewManager)).GetComponent<ViewManager>();
-		raceViews.transform.SetParent(transform, false);
-		raceViews.Init(session);
 		raceHUDs.Add(RootUI.AddPrefabToLayer(Resources.Load<StartingHUD>(StartingHUDPrefab), RootUI.UnderlayLayer));
 		raceHUDs.Add(RootUI.AddPrefabToLayer(Resources.Load<StageClearedHUD>(StageClearedHUDPrefab), RootUI.UnderlayLayer));
 		foreach (var hud in raceHUDs)
@@ -82,7 +89,7 @@ public partial class App
 		}
 		session.OnStateChanged.AddListener(RaceStateChanged);
 
-		session.SpawnPlayer();
+		IsGameActive = true;
 		session.StartTime = Time.time;
 		session.State = GameSessionModel.GameState.Starting;
 		RootUI.Transitions.FadeOut();
@@ -152,6 +159,11 @@ public partial class App
 
 	private void RaceStateChanged(GameSessionModel.GameState state)
 	{
+		// The race went on without the offer (the boss fell to shots already fired).
+		if (state != GameSessionModel.GameState.Continue && continueDialog != null)
+		{
+			continueDialog.Close();
+		}
 		switch (state)
 		{
 			case GameSessionModel.GameState.Playing:
@@ -179,6 +191,10 @@ public partial class App
 
 	private void ContinueRace()
 	{
+		if (GameSession == null || GameSession.State != GameSessionModel.GameState.Continue)
+		{
+			return;
+		}
 		var result = GameSession.ContinueRace(OpTypes.Real);
 		Logger.InfoCh("Race", "Continue:", result);
 		if (result == GameSessionModel.ContinueRaceResult.Error_CantAfford)
@@ -193,20 +209,33 @@ public partial class App
 
 	private void DeclineContinue()
 	{
-		GameSession.State = GameSessionModel.GameState.Finished;
+		if (GameSession != null && GameSession.State == GameSessionModel.GameState.Continue)
+		{
+			GameSession.State = GameSessionModel.GameState.Finished;
+		}
 	}
 
-	/// <summary>What the race earned goes into the profile, which is saved and sent; then the results show.</summary>
+	/// <summary>
+	/// What the race earned (what it picked up and its experience, with the share the end-of-race
+	/// buffs the race began with add) goes into the profile, which is saved and sent; a race-limited
+	/// buff has one race fewer. Then the results show.
+	/// </summary>
 	private void FinishRace()
 	{
 		var session = GameSession;
 		var profile = session.Player;
 		int xp = session.RivalTracking.TotalXP;
+		session.SessionResources.Add(ResourceType.Xp, xp);
 		foreach (var resource in session.SessionResources.All)
 		{
 			profile.Resources.Add(resource);
 		}
-		profile.Resources.Add(ResourceType.Xp, xp);
+		var buffRewards = raceBuffs.Where(b => b.IsEndOfRaceBuff()).Select(b => (Reward)new PlayerBuffReward { Id = b.Id, PlayerBuff = b });
+		foreach (CurrencyReward bonus in session.EnumerateAndExpandRewards(buffRewards))
+		{
+			profile.Resources.Add(bonus.Currency);
+		}
+		profile.Buffs.UseRace();
 		profile.UpdateScoreStats(session.TotalScore);
 		profile.Stats.RemoveScope(StatScopeType.Race);
 		profile.MarkDirty(true, true);
@@ -225,6 +254,17 @@ public partial class App
 	/// <summary>The race is taken down and the main menu opens again.</summary>
 	private void EndRace()
 	{
+		// What the race was doing no longer counts for missions.
+		var stats = GameSession.Player.Stats;
+		stats.RemoveTag(GameSession.ActiveZoneTemplate.missionTag);
+		foreach (var vehicle in GameSession.Vehicles)
+		{
+			stats.RemoveTag(vehicle.Template.missionTag);
+		}
+		foreach (var buff in GameSession.ActiveVehicle.Buffs.GetActiveBuffs())
+		{
+			stats.RemoveTag(buff.Template.missionTag);
+		}
 		Destroy(raceResults.gameObject);
 		Destroy(raceViews.gameObject);
 		foreach (var hud in raceHUDs)

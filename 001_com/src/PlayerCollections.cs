@@ -123,6 +123,15 @@ public class PlayerBuffs
         return (int)WithTag(tag).Sum(b => b.RemainingRacesCount);
     }
 
+    /// <summary>A race was run: each buff that lasts a number of races has one fewer left.</summary>
+    public void UseRace()
+    {
+        foreach (var buff in buffs.Where(b => b.RemainingRacesCount > 0))
+        {
+            buff.RemainingRacesCount--;
+        }
+    }
+
     internal void Load(UserProfileTO to)
     {
         buffs.Clear();

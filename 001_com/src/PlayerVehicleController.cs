@@ -73,7 +73,11 @@ public class PlayerVehicleController : BaseVehicleController
 		}
 		GameSession.DestroyVehicleModel(Model);
 		App.Instance.Sound.Play("player_death");
-		GameSession.State = GameSessionModel.GameState.Continue;
+		// Only a race being played waits for a continue; one whose stage is done goes on to its end.
+		if (GameSession.State == GameSessionModel.GameState.Playing)
+		{
+			GameSession.State = GameSessionModel.GameState.Continue;
+		}
 	}
 
 	public override void HandleCollision(ICollidable other)

@@ -141,6 +141,32 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnEndOfRaceBoostAddsItsShareOfTheExperienceAndUsesARace()
+        {
+            var saved = new UserProfileTO
+            {
+                Vehicles = new[] { new VehicleProfileTO { id = "car1", Template = "car1" } },
+                CurrentVehicle = "car1",
+                ActiveBuffs = new[] { new ActiveBuffTO { PlayerBuffId = "xp-boost", RemainingRacesCount = 3 } }
+            };
+            File.WriteAllBytes(Path.Combine(data, PlayerProfileUtil.FileName), saved.ToBytes());
+            Boot(TestResources.ClosedPort());
+            var profile = App.Instance.Profile;
+            var boost = GameConfigHandler.Instance.Data.GetPlayerBuffTemplateById("xp-boost");
+            var session = StartRace();
+            session.DistanceTravelled += 20000f;
+            engine.Step(2);
+            session.PlayerVehicle.Health.Kill(new DamageSource(), true);
+            StepUntil(() => Top is BasicDialog);
+            int xp = session.RivalTracking.TotalXP;
+            Assert.True(xp > 0);
+
+            Click(Top, "No, finish");
+            Assert.Equal(xp + xp / 2, profile.Resources.Get(ResourceType.Xp));
+            Assert.Equal(2, profile.Buffs.GetRemainingRaceAmount(boost.Tag));
+        }
+
+        [Fact]
         public void HealthSpendsShieldsFirstAndKeepsInvulnerabilityAsACount()
         {
             Boot(TestResources.ClosedPort());
