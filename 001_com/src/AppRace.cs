@@ -16,6 +16,8 @@ public partial class App
 	public const string StartingHUDPrefab = "UIPrefabs/StartingHUD";
 	public const string StageClearedHUDPrefab = "UIPrefabs/StageClearedHUD";
 	public const string ResultsPrefab = "UIPrefabs/Results";
+	/// <summary>The overlays shown over a race: a boss comes, the league's boss comes, a transformation begins, it ends.</summary>
+	public static readonly string[] OverlayPrefabs = { "UIPrefabs/BossOverlay", "UIPrefabs/LeagueBossOverlay", "UIPrefabs/TransformationOverlay", "UIPrefabs/TransformationEndOverlay" };
 	public const string TransitionPrefab = "UIPrefabs/Transition";
 
 	/// <summary>Every DifficultyStepDistance of road the enemies grow stronger and the road faster, by the zone's factors.</summary>
@@ -29,6 +31,7 @@ public partial class App
 	private IInputController raceInput;
 	private ViewManager raceViews;
 	private readonly List<BaseHUD> raceHUDs = new List<BaseHUD>();
+	private readonly List<OverlayWidget> raceOverlays = new List<OverlayWidget>();
 	private BaseResults raceResults;
 	private BasicDialog continueDialog;
 	private PlayerBuffTemplate[] raceBuffs;
@@ -86,6 +89,12 @@ public partial class App
 		foreach (var hud in raceHUDs)
 		{
 			hud.Init(session);
+		}
+		foreach (var path in OverlayPrefabs)
+		{
+			var overlay = RootUI.AddPrefabToLayer(Resources.Load<OverlayWidget>(path), RootUI.UnderlayLayer);
+			overlay.Init(session);
+			raceOverlays.Add(overlay);
 		}
 		session.OnStateChanged.AddListener(RaceStateChanged);
 
@@ -272,6 +281,11 @@ public partial class App
 			Destroy(hud.gameObject);
 		}
 		raceHUDs.Clear();
+		foreach (var overlay in raceOverlays)
+		{
+			Destroy(overlay.gameObject);
+		}
+		raceOverlays.Clear();
 		GameSession = null;
 		IsGameActive = false;
 		Logger.InfoCh("Race", "Back to the main menu");

@@ -28,6 +28,15 @@ public static class Lang
         return Tran(id, new Dictionary<string, string> { { key, value } }, fallback);
     }
 
+    /// <summary>Puts the text of the id in the label, when there is a label.</summary>
+    public static void SetTran(UnityEngine.UI.Text text, string id, string fallback = null)
+    {
+        if (text != null)
+        {
+            text.text = Tran(id, fallback);
+        }
+    }
+
     /// <summary>Whether the translation has a text in the current language.</summary>
     public static bool HasTran(Translation translation)
     {

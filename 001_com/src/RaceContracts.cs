@@ -68,6 +68,17 @@ public interface IInputController : IRoadRunner, ITickable
 {
 }
 
+/// <summary>Something advanced after every frame's movement, as a camera following it.</summary>
+public interface ILateTickable
+{
+    void LateTick(float deltaTime);
+}
+
+/// <summary>Moves the race's camera.</summary>
+public interface ICameraController
+{
+}
+
 public interface IWorldBuilderStrategy
 {
     void Init(GameSessionModel gameSession, IPangolinCoroutineRunner coroutineRunner);

@@ -15,7 +15,7 @@ public class TransformationEndOverlay : OverlayWidget {
 	}
 
 	private void OnTransformationDestroyed(VehicleModel transformationModel) {
-		GameSession.OnScreenFlash.Fire();
+		// The session flashes the screen itself when the transformation ends.
 		ShowOverlay();
 	}
 

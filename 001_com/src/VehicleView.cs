@@ -4,11 +4,18 @@ using UnityEngine;
 /// <summary>
 /// Shows a race vehicle: its object (from the template's prefab, pooled) sits at the vehicle's place
 /// on the road, scaled so the sprite is worldSize tall. Its VehicleCollisionEvent children turn the
-/// triggers they touch into the vehicle's collisions and dodges. A dead vehicle explodes.
+/// triggers they touch into the vehicle's collisions and dodges. Any vehicle but the player's carries a
+/// health bar that follows it (a boss's own kind); a dead one explodes and an enemy leaves its points
+/// where it died.
 /// </summary>
 public class VehicleView : MonoBehaviour, ITickable, IPoolableGameObject
 {
+	public const string HealthBarPrefab = "UIPrefabs/HealthBarPrefab";
+	public const string HealthBarBossPrefab = "UIPrefabs/HealthBarPrefabBoss";
+	public const string ScorePrefab = "UIPrefabs/ScorePrefab";
+
 	private uint modelInstanceId;
+	private WorldTrackingUI healthBar;
 
 	public VehicleModel Model { get; private set; }
 	public GameObjectPool Pool { get; private set; }
@@ -30,7 +37,6 @@ public class VehicleView : MonoBehaviour, ITickable, IPoolableGameObject
 		}
 		var view = pool.TryGet(prefab.gameObject, parent.transform).GetComponent<VehicleView>();
 		view.Init(model, pool);
-		view.Tick(0);
 		return view;
 	}
 
@@ -52,6 +58,27 @@ public class VehicleView : MonoBehaviour, ITickable, IPoolableGameObject
 		float scale = ViewManager.CalculateWorldScale(Model.Template.worldSize, height);
 		transform.localScale = new Vector3(scale, scale, 1f);
 		transform.position = new Vector3(Model.Runner.Position, Model.Runner.Distance, 0f);
+		// Made on the first tick: by then the spawner has said whether the vehicle is a boss.
+		if (healthBar == null && !Model.IsPlayer)
+		{
+			healthBar = MakeTracker(Model == Model.GameSession.BossVehicle ? HealthBarBossPrefab : HealthBarPrefab);
+			var bar = healthBar.GetComponent<ValueBar>();
+			var health = Model.Health;
+			if (bar != null)
+			{
+				bar.SetValueGetter(() => health.MaxHealth > 0 ? health.CurrentHealth / health.MaxHealth : 0f);
+				bar.SetGradientSetter(() => 0);
+			}
+		}
+	}
+
+	/// <summary>A marker that follows this vehicle, from the pool.</summary>
+	private WorldTrackingUI MakeTracker(string prefab)
+	{
+		var tracker = Pool.TryGet(ResourceCache.Load<GameObject>(prefab), transform.parent).GetComponent<WorldTrackingUI>();
+		tracker.TrackingTransform = transform;
+		tracker.UpdateTracking();
+		return tracker;
 	}
 
 	/// <summary>The template's explosion where the vehicle was, and its sound.</summary>
@@ -59,16 +86,27 @@ public class VehicleView : MonoBehaviour, ITickable, IPoolableGameObject
 	{
 		App.Instance.Sound.Play(Model.Template.explosionSfx);
 		Pool.SpawnAt(Model.Template.explosionPrefab, transform.position, transform.parent);
+		if (Model.Team == Teams.Enemy && Model.Template.pointsValue > 0)
+		{
+			var points = MakeTracker(ScorePrefab).GetComponent<UnityEngine.UI.Text>();
+			points.text = "+" + Lang.Tran("number-points", "Number", Model.Template.pointsValue.ToString(), "[Number]pts");
+		}
 	}
 
 	public void OnPoolAwake()
 	{
 	}
 
+	/// <summary>The markers stay where the vehicle was and fade away.</summary>
 	public void OnPoolSleep()
 	{
 		Model = null;
 		modelInstanceId = 0;
+		if (healthBar != null)
+		{
+			healthBar.LoseTracking();
+			healthBar = null;
+		}
 	}
 
 	GameObject IPoolableGameObject.gameObject

@@ -318,6 +318,11 @@ namespace DG.Tweening
             return DOTween.FromTo(() => target.alpha, v => target.alpha = v, endValue, duration, target);
         }
 
+        public static Tweener DOOrthoSize(this Camera target, float endValue, float duration)
+        {
+            return DOTween.FromTo(() => target.orthographicSize, v => target.orthographicSize = v, endValue, duration, target);
+        }
+
         public static Tweener DOFade(this Graphic target, float endValue, float duration)
         {
             return DOTween.FromTo(() => target.color.a, v => { var c = target.color; c.a = v; target.color = c; }, endValue, duration, target);

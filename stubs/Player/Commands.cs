@@ -1,5 +1,5 @@
-// The player's commands about what is on screen: screen prints the shown HUDs of a race and the open
-// dialogs with their active texts, labelled buttons and input fields; call and set reach a component the way a prefab's wiring would.
+// The player's commands about what is on screen: screen prints the shown HUDs and overlays of a race and
+// the open dialogs with their active texts, labelled buttons and input fields; call and set reach a component the way a prefab's wiring would.
 // An object is named by its type, its game object's name, or its path in its dialog as screen prints
 // it; "#N" picks the N-th of several with the same path.
 using System;
@@ -26,7 +26,7 @@ public static class Commands
     }
 
     /// <summary>The active objects of the dialog in hierarchy order, with their paths ("#N" on repeats).</summary>
-    private static List<Entry> Entries(SABaseDialog dialog)
+    private static List<Entry> Entries(Component dialog)
     {
         var entries = new List<Entry>();
         Collect(dialog.transform, string.Empty, entries);
@@ -53,12 +53,16 @@ public static class Commands
         }
     }
 
-    /// <summary>The shown HUDs of a race (they are not in the dialog stack) first, then the open dialogs.</summary>
+    /// <summary>The shown HUDs and overlays of a race (they are not in the dialog stack) first, then the open dialogs.</summary>
     public static void Screen()
     {
         foreach (var hud in UnityEngine.Object.FindObjectsOfType<BaseHUD>())
         {
             Print("HUD", hud);
+        }
+        foreach (var overlay in UnityEngine.Object.FindObjectsOfType<OverlayWidget>())
+        {
+            Print("Overlay", overlay);
         }
         foreach (var dialog in OpenDialogs())
         {
@@ -66,7 +70,7 @@ public static class Commands
         }
     }
 
-    private static void Print(string kind, SABaseDialog dialog)
+    private static void Print(string kind, Component dialog)
     {
         Console.WriteLine(kind + " " + dialog.GetType().Name + " (" + dialog.name + ")");
         foreach (var entry in Entries(dialog))

@@ -3,8 +3,8 @@
 // line, until `quit`, the end of the input, or the game's own Application.Quit.
 //   frames N              runs N frames, paced at the frame time (1/60 s) like a running game, so
 //                         that what the game waits for from outside (the server) can arrive
-//   screen                prints the shown HUDs of a race and the open dialogs (top last) with their
-//                         texts, buttons and inputs
+//   screen                prints the shown HUDs and overlays of a race and the open dialogs (top last)
+//                         with their texts, buttons and inputs
 //   call Name.Method args calls a public method of a component (see Commands.cs for names)
 //   set Name.member value sets a field or property of a component
 //   tap [X Y]             pointer down and up on the top-most object that takes pointer events, with

@@ -1,7 +1,8 @@
 // Stand-in for more of Unity's engine types, state only: RectTransform (the transform of UI objects),
-// CanvasGroup, ParticleSystem, Renderer and SpriteRenderer (an enabled flag, a sprite, a colour, and the
-// sprite's bounds in the world), assets (Sprite, Texture, Material) as blank objects (a sprite is blank
-// art of unit size), Gradient, and the attributes the game puts on its components.
+// CanvasGroup, ParticleSystem, Camera (its orthographic size), Renderer and SpriteRenderer (an enabled
+// flag, a sprite, a colour, and the sprite's bounds in the world), assets (Sprite, Texture, Material) as
+// blank objects (a sprite is blank art of unit size), Gradient, and the attributes the game puts on its
+// components.
 // Left out: rendering and everything drawn; sorting layers; rotation in a renderer's bounds.
 using System;
 
@@ -160,6 +161,18 @@ namespace UnityEngine
                 var size = Vector3.Scale(local.size, scale);
                 return new Bounds(t.position + Vector3.Scale(local.center, scale), new Vector3(Math.Abs(size.x), Math.Abs(size.y), Math.Abs(size.z)));
             }
+        }
+    }
+
+    /// <summary>A camera's settings only (nothing is drawn): its orthographic size.</summary>
+    public class Camera : Behaviour
+    {
+        [SerializeField] private float orthographicSizeValue = 5f;
+
+        public float orthographicSize
+        {
+            get { return orthographicSizeValue; }
+            set { orthographicSizeValue = value; }
         }
     }
 

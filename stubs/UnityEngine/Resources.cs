@@ -4,13 +4,14 @@
 // ("path: TypeName TypeName …") built with those components; else a blank placeholder (an inactive
 // object named after the path). In prefabs.txt a line "path/Child: …" under a listed path makes a child
 // object of it, and a word "TypeName.member=value" sets a serialized member of the object's component of
-// that type (a bool, number, enum name, string, or "x,y" / "x,y,z" vector). On a built prefab or
-// placeholder, a null serialized reference field whose type is a component of an ancestor refers to
-// that component; any other null one of a GameObject or concrete component type gets a blank child of
-// that type named after the field (the prefab's sub-objects; there is no art); null arrays and lists
-// become empty. A loaded asset is the same object on every load. prefabs.txt names a component by its
-// full name, or by its name alone when no other component type has it. Left out: asset bundles,
-// unloading, asynchronous loads.
+// that type (a bool, number, enum name, string, "x,y" / "x,y,z" vector, or the path of a child object for
+// a reference to it or to its component of the member's type). On a listed object, a null
+// serialized reference field whose type is a component of the object itself or of an ancestor refers to
+// that component. Any other null serialized reference field of a GameObject or concrete component type,
+// on a built prefab or placeholder, gets a blank child of that type named after the field (the prefab's
+// sub-objects; there is no art); null arrays and lists become empty. A loaded asset is the same object
+// on every load. prefabs.txt names a component by its full name, or by its name alone when no other
+// component type has it. Left out: asset bundles, unloading, asynchronous loads.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -196,14 +197,20 @@ namespace UnityEngine
             {
                 throw new InvalidOperationException("prefabs.txt sets an unknown member: " + word);
             }
-            var value = ParseValue(field != null ? field.FieldType : property.PropertyType, text);
+            var value = ParseValue(go, field != null ? field.FieldType : property.PropertyType, text);
             if (field != null) field.SetValue(component, value);
             else property.SetValue(component, value);
         }
 
-        private static object ParseValue(Type type, string text)
+        private static object ParseValue(GameObject go, Type type, string text)
         {
             var culture = System.Globalization.CultureInfo.InvariantCulture;
+            if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+            {
+                var child = go.transform.Find(text);
+                if (child == null) throw new InvalidOperationException("prefabs.txt refers to no child " + text + " of " + go.name);
+                return type == typeof(GameObject) ? (object)child.gameObject : child.gameObject.GetComponent(type);
+            }
             if (type.IsEnum) return Enum.Parse(type, text, true);
             if (type == typeof(Vector2) || type == typeof(Vector3))
             {
@@ -214,17 +221,18 @@ namespace UnityEngine
             return Convert.ChangeType(text, type, culture);
         }
 
-        private static Component OfAncestor(GameObject go, Type type)
+        /// <summary>A component of the type on the object (other than the one asking) or else on its nearest ancestor.</summary>
+        private static Component OfAncestor(GameObject go, Type type, Component asking)
         {
-            for (var t = go.transform.parentValue; t != null; t = t.parentValue)
+            for (var t = go.transform; t != null; t = t.parentValue)
             {
-                var found = t.gameObject.GetComponent(type);
+                var found = t.gameObject.components.FirstOrDefault(c => c != asking && !c.destroyed && type.IsInstanceOfType(c));
                 if (found != null) return found;
             }
             return null;
         }
 
-        /// <summary>fromAncestors: the object is listed in prefabs.txt, so its fields may refer to its ancestors' components.</summary>
+        /// <summary>fromAncestors: the object is listed in prefabs.txt, so its fields may refer to its own or its ancestors' components.</summary>
         private static void FillPlaceholders(GameObject go, int depth, bool fromAncestors = false)
         {
             foreach (var c in go.components.ToArray())
@@ -233,7 +241,7 @@ namespace UnityEngine
                 {
                     if (f.GetValue(c) != null) continue;
                     var t = f.FieldType;
-                    var ancestor = fromAncestors && typeof(Component).IsAssignableFrom(t) ? OfAncestor(go, t) : null;
+                    var ancestor = fromAncestors && typeof(Component).IsAssignableFrom(t) ? OfAncestor(go, t, c) : null;
                     if (ancestor != null)
                     {
                         f.SetValue(c, ancestor);

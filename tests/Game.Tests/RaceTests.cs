@@ -141,6 +141,75 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ABossOnTheRoadBringsUpTheBossOverlayAndAHealthBar()
+        {
+            Boot(TestResources.ClosedPort());
+            var session = StartRace();
+            Assert.Empty(UnityEngine.Object.FindObjectsOfType<OverlayWidget>());
+
+            session.DistanceTravelled += 30000f;
+            StepUntil(() => session.BossVehicle != null, 10);
+            engine.Step(1);
+            Assert.Equal("brute", session.BossVehicle.Template.id);
+            var overlay = Assert.Single(UnityEngine.Object.FindObjectsOfType<OverlayWidget>());
+            Assert.IsType<BossOverlay>(overlay);
+            var bars = UnityEngine.Object.FindObjectsOfType<WorldTrackingUI>().Where(t => t.name.StartsWith("HealthBarPrefabBoss")).ToArray();
+            Assert.Equal(session.BossVehicle.Runner.Distance, Assert.Single(bars).transform.position.y);
+            engine.Step(130);
+            Assert.Empty(UnityEngine.Object.FindObjectsOfType<OverlayWidget>());
+        }
+
+        [Fact]
+        public void ATimedBoostsIndicatorCountsItsTimeDown()
+        {
+            var clock = new TestClock { Now = new DateTime(2026, 12, 14, 12, 0, 0, DateTimeKind.Utc) };
+            ServerTime.Instance = clock;
+            try
+            {
+                var saved = new UserProfileTO
+                {
+                    Vehicles = new[] { new VehicleProfileTO { id = "car1", Template = "car1" } },
+                    CurrentVehicle = "car1",
+                    ActiveBuffs = new[] { new ActiveBuffTO { PlayerBuffId = "cash-boost", StartTsMs = DateUtils.DateTimeToUnixMs(clock.Now), DurationTicks = TimeSpan.FromMinutes(5).Ticks } }
+                };
+                File.WriteAllBytes(Path.Combine(data, PlayerProfileUtil.FileName), saved.ToBytes());
+                Boot(TestResources.ClosedPort());
+                Assert.IsType<MainMenu>(Top).OnPlayButtonPressed();
+                clock.Now = clock.Now.AddSeconds(1);
+                engine.Step(2);
+                var indicators = UnityEngine.Object.FindObjectOfType<TimedPlayerBuffIndicators>();
+                var text = indicators.transform.Find("TimedBoost/Time").GetComponent<UnityEngine.UI.Text>();
+                Assert.Equal("4m 59s", text.text);
+
+                clock.Now = clock.Now.AddSeconds(240);
+                engine.Step(1);
+                Assert.Equal("59s", text.text);
+                clock.Now = clock.Now.AddSeconds(60);
+                engine.Step(1);
+                Assert.False(text.gameObject.activeInHierarchy);
+            }
+            finally
+            {
+                ServerTime.Instance = null;
+            }
+        }
+
+        private class TestClock : com.torvinex.servertime.IServerTime
+        {
+            public DateTime Now;
+
+            public DateTime GetCurrentTime()
+            {
+                return Now;
+            }
+
+            public long GetCurrentTimeLongMs()
+            {
+                return DateUtils.DateTimeToUnixMs(Now);
+            }
+        }
+
+        [Fact]
         public void AnEndOfRaceBoostAddsItsShareOfTheExperienceAndUsesARace()
         {
             var saved = new UserProfileTO
@@ -299,9 +368,15 @@ namespace Game.Tests
             Assert.Equal(1, App.Instance.Profile.LeagueTier);
 
             session.DistanceTravelled += 60000f;
-            StepUntil(() => session.BossVehicle != null);
-            Assert.True(session.IsLeaguePromotionBoss);
+            StepUntil(() =>
+            {
+                if (session.BossVehicle != null && !session.IsLeaguePromotionBoss) session.BossVehicle.Health.Kill(new DamageSource(), true);
+                return session.BossVehicle != null && session.IsLeaguePromotionBoss;
+            });
             Assert.Equal("boss1", session.BossVehicle.Template.id);
+            engine.Step(1);
+            var overlay = Assert.Single(UnityEngine.Object.FindObjectsOfType<LeagueBossOverlay>());
+            Assert.Equal("The Warlord", overlay.BossName.text);
             session.BossVehicle.Health.Kill(new DamageSource(), true);
 
             StepUntil(() => App.Instance.Profile.LeagueTier == 2);
