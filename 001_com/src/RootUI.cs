@@ -72,7 +72,6 @@ public class RootUI : MonoBehaviour, IPangolinCoroutineRunner
 
     public Coroutine StartProfiledCoroutine(string name, IEnumerator routine)
     {
-        Logger.DebugCh("UI", "Starting", name);
-        return StartCoroutine(routine);
+        return ProfiledCoroutines.StartProfiledCoroutine(this, name, routine);
     }
 }

@@ -118,22 +118,20 @@ namespace UnityEngine
             else
             {
                 bool concrete = typeof(Component).IsAssignableFrom(type) && !type.IsAbstract;
-                go = BuildAsset(path, concrete ? new[] { type } : new Type[0], false);
+                go = BuildPlaceholder(path, concrete ? new[] { type } : new Type[0]);
             }
             if (type == typeof(GameObject) || type == typeof(Object)) return go;
             return go.GetComponent(type);
         }
 
-        private static GameObject BuildAsset(string name, Type[] components, bool active)
+        /// <summary>Builds an asset (objects made while building are not scene objects).</summary>
+        private static GameObject AsAsset(Func<GameObject> build)
         {
             var engine = Engine.Current;
             engine.assetDepth++;
             try
             {
-                var go = new GameObject(name, components);
-                go.activeSelfValue = active;
-                FillPlaceholders(go, PlaceholderDepth);
-                return go;
+                return build();
             }
             finally
             {
@@ -141,21 +139,27 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>A blank, inactive object carrying the components, with its placeholders.</summary>
+        private static GameObject BuildPlaceholder(string name, Type[] components)
+        {
+            return AsAsset(() =>
+            {
+                var go = new GameObject(name, components);
+                go.activeSelfValue = false;
+                FillPlaceholders(go, PlaceholderDepth);
+                return go;
+            });
+        }
+
         /// <summary>A listed prefab: its root and its listed children, with their members set, then the placeholders.</summary>
         private static GameObject BuildPrefab(string path, Dictionary<string, string[]> prefabs)
         {
-            var engine = Engine.Current;
-            engine.assetDepth++;
-            try
+            return AsAsset(() =>
             {
                 var go = BuildListed(path, prefabs);
                 FillListed(go);
                 return go;
-            }
-            finally
-            {
-                engine.assetDepth--;
-            }
+            });
         }
 
         private static GameObject BuildListed(string path, Dictionary<string, string[]> prefabs)
