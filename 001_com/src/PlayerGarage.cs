@@ -7,8 +7,9 @@ using com.torvinex.pangolin.model;
 /// <summary>
 /// The vehicles and drones the player owns, the current vehicle, and their upgrades. Unlocking and
 /// upgrading check requirements and cost: OpTypes.Real charges the cost and applies the change,
-/// OpTypes.Fake only answers whether it would succeed. An upgrade is unlocked at level 1 for its
-/// first cost and then raised one level at a time, each level for its own cost, up to its maximum.
+/// OpTypes.Fake only answers whether it would succeed. An upgrade is unlocked at level 0 for its
+/// unlock cost once its requirements are met, and then raised one level at a time, each level for
+/// its own cost, up to its maximum; a locked upgrade has level -1.
 /// </summary>
 public class PlayerGarage
 {
@@ -162,13 +163,13 @@ public class PlayerGarage
 
     public bool IsUpgradeUnlocked(VehicleProfileTO vehicle, UpgradeType type)
     {
-        return GetUpgradeLevel(vehicle, type) > 0;
+        return GetUpgradeLevel(vehicle, type) >= 0;
     }
 
-    /// <summary>The upgrade's level on the vehicle; 0 while it is locked.</summary>
+    /// <summary>The upgrade's level on the vehicle; -1 while it is locked.</summary>
     public int GetUpgradeLevel(VehicleProfileTO vehicle, UpgradeType type)
     {
-        return vehicle == null ? 0 : LevelOf(vehicle.Upgrades, type);
+        return vehicle == null ? -1 : LevelOf(vehicle.Upgrades, type);
     }
 
     public UpgradeState UnlockVehicleUpgrade(VehicleTemplate vehicle, UpgradeType type, OpTypes op)
@@ -243,7 +244,7 @@ public class PlayerGarage
             return 0;
         }
         return drone.upgradeOptions.Where(o => o != null && o.levelsPerStar > 0)
-            .Sum(o => System.Math.Min(LevelOf(owned.Upgrades, o.upgradeType) / o.levelsPerStar, o.stars));
+            .Sum(o => System.Math.Min(System.Math.Max(LevelOf(owned.Upgrades, o.upgradeType), 0) / o.levelsPerStar, o.stars));
     }
 
     private void CheckRankUp(DroneTemplate drone, int starsBefore, UpgradeState state, OpTypes op)
@@ -262,7 +263,7 @@ public class PlayerGarage
     internal static int LevelOf(ponshared.proto.UpgradeItem[] upgrades, UpgradeType type)
     {
         var upgrade = UpgradeOf(upgrades, type);
-        return upgrade == null ? 0 : upgrade.level;
+        return upgrade == null ? -1 : upgrade.level;
     }
 
     private static ponshared.proto.UpgradeItem UpgradeOf(ponshared.proto.UpgradeItem[] upgrades, UpgradeType type)
@@ -270,24 +271,24 @@ public class PlayerGarage
         return upgrades == null ? null : upgrades.FirstOrDefault(u => u != null && u.upgradeType == type);
     }
 
-    internal static UpgradeItem OptionOf(UpgradeItem[] options, UpgradeType type)
+    internal static com.torvinex.pangolin.config.UpgradeItem OptionOf(com.torvinex.pangolin.config.UpgradeItem[] options, UpgradeType type)
     {
         return options == null ? null : options.FirstOrDefault(o => o != null && o.upgradeType == type);
     }
 
-    /// <summary>Unlocks an upgrade option at level 1 for its first level's cost.</summary>
-    internal UpgradeState Unlock(UpgradeItem[] options, ref ponshared.proto.UpgradeItem[] upgrades, UpgradeType type, OpTypes op)
+    /// <summary>Unlocks an upgrade option at level 0 for its unlock cost once its requirements are met.</summary>
+    internal UpgradeState Unlock(com.torvinex.pangolin.config.UpgradeItem[] options, ref ponshared.proto.UpgradeItem[] upgrades, UpgradeType type, OpTypes op)
     {
         var option = OptionOf(options, type);
-        if (option == null || option.maxLevel < 1)
+        if (option == null || CheckRequirements(option.requireOtherVehicle, option.requirePlayerLevel, option.requireStat).Count > 0)
         {
             return UpgradeState.NotAvailable;
         }
-        if (LevelOf(upgrades, type) > 0)
+        if (LevelOf(upgrades, type) >= 0)
         {
             return UpgradeState.AlreadyUnlocked;
         }
-        var cost = CostOf(option, 0);
+        var cost = option.unlockCost;
         if (!profile.Resources.CanAfford(cost))
         {
             return UpgradeState.CantAfford;
@@ -296,14 +297,14 @@ public class PlayerGarage
         {
             profile.Resources.Spend(cost);
             upgrades = upgrades ?? new ponshared.proto.UpgradeItem[0];
-            ArrayUtils.AddToArray(ref upgrades, new ponshared.proto.UpgradeItem { upgradeType = type, level = 1 });
+            ArrayUtils.AddToArray(ref upgrades, new ponshared.proto.UpgradeItem { upgradeType = type, level = 0 });
             profile.MarkDirty();
         }
         return UpgradeState.Purchased;
     }
 
     /// <summary>Raises an unlocked upgrade one level for the cost of the next level.</summary>
-    internal UpgradeState Upgrade(UpgradeItem[] options, ponshared.proto.UpgradeItem[] upgrades, UpgradeType type, OpTypes op)
+    internal UpgradeState Upgrade(com.torvinex.pangolin.config.UpgradeItem[] options, ponshared.proto.UpgradeItem[] upgrades, UpgradeType type, OpTypes op)
     {
         var option = OptionOf(options, type);
         if (option == null)
@@ -311,7 +312,7 @@ public class PlayerGarage
             return UpgradeState.NotAvailable;
         }
         var upgrade = UpgradeOf(upgrades, type);
-        if (upgrade == null || upgrade.level < 1)
+        if (upgrade == null || upgrade.level < 0)
         {
             return UpgradeState.NotUnlocked;
         }
@@ -333,8 +334,8 @@ public class PlayerGarage
         return UpgradeState.Purchased;
     }
 
-    /// <summary>The cost of reaching level index + 1; the last cost stands for the levels past it.</summary>
-    private static Resource CostOf(UpgradeItem option, int index)
+    /// <summary>The cost of going from level index to the next; the last cost stands for the levels past it.</summary>
+    private static Resource CostOf(com.torvinex.pangolin.config.UpgradeItem option, int index)
     {
         if (option.levelCost == null || option.levelCost.Length == 0)
         {

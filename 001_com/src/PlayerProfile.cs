@@ -141,17 +141,18 @@ public class PlayerProfile
         dirty = false;
     }
 
+    /// <summary>The level of one of the player's own upgrades; a locked one counts as level 0 (its first level's effects).</summary>
     public int GetUpgradeLevel(UpgradeType type)
     {
-        return PlayerGarage.LevelOf(upgrades, type);
+        return System.Math.Max(PlayerGarage.LevelOf(upgrades, type), 0);
     }
 
     public bool IsUpgradeUnlocked(UpgradeType type)
     {
-        return GetUpgradeLevel(type) > 0;
+        return PlayerGarage.LevelOf(upgrades, type) >= 0;
     }
 
-    /// <summary>Unlocks one of the player's own upgrades (of the set) at level 1.</summary>
+    /// <summary>Unlocks one of the player's own upgrades (of the set) at level 0.</summary>
     public UpgradeState UnlockUpgrade(PlayerUpgrades set, UpgradeType type, OpTypes op)
     {
         return Garage.Unlock(set == null ? null : set.upgradeOptions, ref upgrades, type, op);

@@ -41,6 +41,11 @@ public class SequenceRunner
         }
     }
 
+    public void QueueAppend(Func<IEnumerator> sequence)
+    {
+        queued.Add(sequence);
+    }
+
     public void QueueAppend<T>(Func<T, IEnumerator> sequence, T a)
     {
         queued.Add(() => sequence(a));

@@ -53,6 +53,15 @@ public static class GameObjectUtils
         }
     }
 
+    /// <summary>Destroys every child of the object (at the end of the frame, as Destroy does).</summary>
+    public static void DestroyChildren(this GameObject gameObject)
+    {
+        for (int i = gameObject.transform.childCount - 1; i >= 0; i--)
+        {
+            Object.Destroy(gameObject.transform.GetChild(i).gameObject);
+        }
+    }
+
     public static void SetAllActive(bool active, GameObject[] gameObjects)
     {
         if (gameObjects == null)

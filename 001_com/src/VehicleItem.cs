@@ -1,16 +1,7 @@
 using DG.Tweening;
-using com.torvinex.pangolin.az.front.services;
 using com.torvinex.pangolin.config;
 using com.torvinex.pangolin.events;
-using com.torvinex.pangolin.messaging;
 using com.torvinex.pangolin.model;
-
-using CarouselInfo = com.torvinex.pangolin.config.LevelTemplate.CarouselInfo;
-using CarouselVehicleInfo = com.torvinex.pangolin.config.LevelTemplate.CarouselVehicleInfo;
-using WallDef = com.torvinex.pangolin.config.LevelTemplate.WallDef;
-using LaneSpawn = com.torvinex.pangolin.config.LevelTemplate.LaneSpawn;
-using ZoneVehicle = com.torvinex.pangolin.config.ZoneTemplate.ZoneVehicle;
-using com.torvinex.pangolin.utils;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -225,7 +216,9 @@ public class VehicleItem : IMonoBehaviour {
 
     void SetupWeaponImage(Image image, UpgradeType upgradeType)
     {
-        var weaponHardpointTemplate = Template.weaponSystem.weaponHardpoints.Find(s => s.upgradeRef == upgradeType);
+        var weaponHardpointTemplate = Template.weaponSystem == null ? null : Template.weaponSystem.weaponHardpoints.Find(s => s.upgradeRef == upgradeType);
+        // A vehicle without this weapon shows no image for it.
+        if (weaponHardpointTemplate == null) { image.enabled = false; return; }
         var weaponProgression = weaponHardpointTemplate.weaponProgression;
         var vehicleProfile = GameConfigHandler.Instance.GetVehicleIfOwned(App.Instance.Profile.Garage, Template);
         

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using com.torvinex.pangolin.config;
 using UnityEngine;
 using UnityEngine.UI;
-using com.torvinex.pangolin.messaging;
 using System.Linq;
 
 public class VehicleSelector : IMonoBehaviour {

@@ -24,7 +24,8 @@ namespace DG.Tweening
         InOutQuad,
         InOutCubic,
         InOutSine,
-        OutQuad
+        OutQuad,
+        OutBack
     }
 
     public abstract class Tween
@@ -104,6 +105,7 @@ namespace DG.Tweening
                 case Ease.InOutQuad: return t < 0.5f ? 2f * t * t : 1f - (float)Math.Pow(-2f * t + 2f, 2) / 2f;
                 case Ease.InOutCubic: return t < 0.5f ? 4f * t * t * t : 1f - (float)Math.Pow(-2f * t + 2f, 3) / 2f;
                 case Ease.InOutSine: return -((float)Math.Cos(Math.PI * t) - 1f) / 2f;
+                case Ease.OutBack: return 1f + 2.70158f * (t - 1f) * (t - 1f) * (t - 1f) + 1.70158f * (t - 1f) * (t - 1f);
                 default: return 1f - (1f - t) * (1f - t);
             }
         }
@@ -331,6 +333,11 @@ namespace DG.Tweening
         public static Tweener DOMove(this Transform target, Vector3 endValue, float duration)
         {
             return DOTween.FromTo(() => target.position, v => target.position = v, endValue, duration, target);
+        }
+
+        public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
+        {
+            return DOTween.FromTo(() => target.localScale, v => target.localScale = v, endValue, duration, target);
         }
 
         public static Tweener DORotate(this Transform target, Vector3 endValue, float duration)

@@ -5,6 +5,7 @@
 // components.
 // Left out: rendering and everything drawn; sorting layers; rotation in a renderer's bounds.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -186,9 +187,23 @@ namespace UnityEngine
 
     public class Material : Object
     {
+        private readonly Dictionary<string, object> properties = new Dictionary<string, object>();
+
+        /// <summary>A copy of the source with its shader properties.</summary>
         public Material(Material source)
         {
             name = source != null ? source.name : string.Empty;
+            if (source != null) properties = new Dictionary<string, object>(source.properties);
+        }
+
+        public void SetColor(string property, Color value)
+        {
+            properties[property] = value;
+        }
+
+        public void SetFloat(string property, float value)
+        {
+            properties[property] = value;
         }
     }
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity's math types: Mathf, Vector2, Vector3, Quaternion, Color, Rect, Bounds (an
+// Stand-in for Unity's math types: Mathf, Vector2, Vector3, Quaternion, Color (with ColorUtility's hex colours), Rect, Bounds (an
 // axis-aligned box), with the members the game calls, computed for real. Left out: the rest of Unity's
 // math API.
 using System;
@@ -257,6 +257,21 @@ namespace UnityEngine
         }
 
         public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
+    }
+
+    public static class ColorUtility
+    {
+        /// <summary>"#RRGGBB" or "#RRGGBBAA" (hex); anything else is refused.</summary>
+        public static bool TryParseHtmlString(string html, out Color color)
+        {
+            color = default(Color);
+            if (html == null || !html.StartsWith("#") || (html.Length != 7 && html.Length != 9)) return false;
+            uint value;
+            if (!uint.TryParse(html.Substring(1), System.Globalization.NumberStyles.HexNumber, null, out value)) return false;
+            if (html.Length == 7) value = (value << 8) | 0xff;
+            color = new Color((value >> 24) / 255f, ((value >> 16) & 0xff) / 255f, ((value >> 8) & 0xff) / 255f, (value & 0xff) / 255f);
+            return true;
+        }
     }
 
     [Serializable]

@@ -5,7 +5,8 @@
 // object named after the path). In prefabs.txt a line "path/Child: …" under a listed path makes a child
 // object of it, and a word "TypeName.member=value" sets a serialized member of the object's component of
 // that type (a bool, number, enum name, string, "x,y" / "x,y,z" vector, or the path of a child object for
-// a reference to it or to its component of the member's type). On a listed object, a null
+// a reference to it or to its component of the member's type, or else the path of another listed
+// prefab for a reference to that prefab asset; "null" keeps a reference empty). On a listed object, a null
 // serialized reference field whose type is a component of the object itself or of an ancestor refers to
 // that component. Any other null serialized reference field of a GameObject or concrete component type,
 // on a built prefab or placeholder, gets a blank child of that type named after the field (the prefab's
@@ -201,6 +202,11 @@ namespace UnityEngine
             {
                 throw new InvalidOperationException("prefabs.txt sets an unknown member: " + word);
             }
+            if (text == "null" && field != null)
+            {
+                Engine.Current.keptEmpty.Add((component, name));
+                return;
+            }
             var value = ParseValue(go, field != null ? field.FieldType : property.PropertyType, text);
             if (field != null) field.SetValue(component, value);
             else property.SetValue(component, value);
@@ -212,7 +218,8 @@ namespace UnityEngine
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
                 var child = go.transform.Find(text);
-                if (child == null) throw new InvalidOperationException("prefabs.txt refers to no child " + text + " of " + go.name);
+                if (child == null && Prefabs().ContainsKey(text)) return Load(text, type);
+                if (child == null) throw new InvalidOperationException("prefabs.txt refers to no child or prefab " + text + " of " + go.name);
                 return type == typeof(GameObject) ? (object)child.gameObject : child.gameObject.GetComponent(type);
             }
             if (type.IsEnum) return Enum.Parse(type, text, true);
@@ -243,7 +250,7 @@ namespace UnityEngine
             {
                 foreach (var f in Cloner.SerializedFields(c.GetType()))
                 {
-                    if (f.GetValue(c) != null) continue;
+                    if (f.GetValue(c) != null || Engine.Current.keptEmpty.Contains((c, f.Name))) continue;
                     var t = f.FieldType;
                     var ancestor = fromAncestors && typeof(Component).IsAssignableFrom(t) ? OfAncestor(go, t, c) : null;
                     if (ancestor != null)

@@ -73,7 +73,7 @@ namespace Game.Tests
             Assert.Equal(UpgradeState.Purchased, profile.Garage.UpgradeVehicle(car1, UpgradeType.MainWeapon1, OpTypes.Real));
             Assert.Equal(UpgradeState.MaxLevel, profile.Garage.UpgradeVehicle(car1, UpgradeType.MainWeapon1, OpTypes.Real));
 
-            Assert.Equal(2, profile.Garage.GetUpgradeLevel(owned, UpgradeType.MainWeapon1));
+            Assert.Equal(1, profile.Garage.GetUpgradeLevel(owned, UpgradeType.MainWeapon1));
             Assert.Equal(1000 - 150 - 300, profile.Resources.Get(ResourceType.SoftCurrency1));
             Assert.Equal(new[] { UpgradeType.MainWeapon1 }, upgraded);
             Assert.Equal(UpgradeState.NotAvailable, profile.Garage.UnlockVehicleUpgrade(car1, UpgradeType.SideWeapon1, OpTypes.Real));

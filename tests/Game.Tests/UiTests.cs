@@ -1,6 +1,10 @@
+using System;
+using System.IO;
 using System.Linq;
 using com.torvinex.pangolin.config;
+using com.torvinex.pangolin.model;
 using com.torvinex.unityui;
+using raksha;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -81,6 +85,136 @@ namespace Game.Tests
                 Assert.IsType<MainMenu>(Top);
             }
             Assert.Equal(1, confirmed);
+        }
+
+        private static PlayerProfile Profile
+        {
+            get { return App.Instance.Profile; }
+        }
+
+        /// <summary>Opens a menu from the main menu and waits for its upgrade rows.</summary>
+        private MenuDialog Open(Action<MainMenu> press)
+        {
+            press(Assert.IsType<MainMenu>(Top));
+            engine.Step(3);
+            return Assert.IsType<MenuDialog>(Top);
+        }
+
+        private static UpgradeItem Row(MenuDialog menu, string name)
+        {
+            return menu.GetComponentsInChildren<UpgradeItem>().Single(r => r.Name.text == name);
+        }
+
+        [Fact]
+        public void TheGarageBuysAnAffordableVehicleAndSendsThePlayerToTheShopOtherwise()
+        {
+            Profile.Resources.Add(ResourceType.Xp, 250);
+            var garage = Open(m => m.OnGarageButtonPressed());
+            var selector = garage.GetComponent<VehicleSelector>();
+            Assert.Equal("Street Racer", selector.VehicleName.text);
+            selector.NextVehicle();
+            engine.Step(1);
+            Assert.Equal("Interceptor", selector.VehicleName.text);
+
+            ButtonLabelled(garage, "Buy").OnPointerClick(null);
+            engine.Step(2);
+            var prompt = Assert.IsType<BasicDialog>(Top);
+            Assert.Contains(prompt.GetComponentsInChildren<Text>(), t => t.text == "You can't afford this item.");
+            ButtonLabelled(prompt, "Go to shop").OnPointerClick(null);
+            engine.Step(2);
+            Assert.Contains("Shop opened from car2", console.Out.ToString());
+            Assert.Same(garage, Top);
+
+            var car2 = GameConfigHandler.Instance.GetVehicleById("car2");
+            Profile.Resources.Add(ResourceType.SoftCurrency1, 200);
+            ButtonLabelled(garage, "Buy").OnPointerClick(null);
+            engine.Step(3);
+            Assert.Equal(0, Profile.Resources.Get(ResourceType.SoftCurrency1));
+            Assert.Equal("car2", Profile.Garage.CurrentVehicle.Template);
+            Assert.False(garage.GetComponentInChildren<PurchasePanel>(true).gameObject.activeSelf);
+            Assert.Equal(new[] { "Armour" }, garage.GetComponentsInChildren<UpgradeItem>().Select(r => r.Name.text));
+            var saved = ProtoItem.FromBytes<UserProfileTO>(File.ReadAllBytes(PlayerProfileUtil.FilePath));
+            Assert.Equal("car2", saved.CurrentVehicle);
+            Assert.Contains(saved.Vehicles, v => v.Template == "car2");
+
+            engine.PressKey(KeyCode.Escape);
+            engine.Step(30);
+            Assert.IsType<MainMenu>(Top);
+        }
+
+        [Fact]
+        public void AVehicleUpgradeUnlocksRaisesAndIsRefusedPastItsMaxLevel()
+        {
+            Profile.Resources.Add(ResourceType.SoftCurrency1, 450);
+            engine.Step(1);
+            var menu = Assert.IsType<MainMenu>(Top);
+            Assert.Equal("2", menu.GarageRooster.Count.text);
+            var garage = Open(m => m.OnGarageButtonPressed());
+            var gun = Row(garage, "Main gun");
+            Assert.Equal(UpgradeItem.ButtonTypes.Unlock, gun.ButtonType);
+            Assert.Equal("150 SoftCurrency1", gun.Cost.Amount.text);
+
+            gun.Button.OnClick.Invoke();
+            engine.Step(1);
+            Assert.Equal("Level 1/2", gun.Level.text);
+            Assert.Equal("300 SoftCurrency1", gun.Cost.Amount.text);
+            gun.Button.OnClick.Invoke();
+            engine.Step(1);
+            Assert.Equal("Level 2/2", gun.Level.text);
+            Assert.Equal(UpgradeItem.ButtonTypes.MaxLevel, gun.ButtonType);
+            Assert.False(gun.Button.Interactable);
+
+            gun.OnUpgradeButtonPressed();
+            Assert.Contains("MainWeapon1 of car1 MaxLevel", console.Out.ToString());
+            Assert.Equal(1, Profile.Garage.GetUpgradeLevel(Profile.Garage.CurrentVehicle, UpgradeType.MainWeapon1));
+            Assert.Equal(0, Profile.Resources.Get(ResourceType.SoftCurrency1));
+            Assert.False(menu.GarageRooster.Badge.activeSelf);
+
+            gun.OnHelpButtonPressed();
+            engine.Step(60);
+            Assert.Equal("A stronger main gun.", garage.GetComponentInChildren<UpgradePanel>().HelpLabel.text);
+        }
+
+        [Fact]
+        public void TheDroneMenuSendsPurchasesToTheShopAndUpgradesAnOwnedDrone()
+        {
+            var menu = Open(m => m.OnDronesButtonPressed());
+            var row = Row(menu, "Main gun");
+            Assert.Equal(UpgradeItem.ButtonTypes.Locked, row.ButtonType);
+            ButtonLabelled(menu, "Shop").OnPointerClick(null);
+            Assert.Contains("Shop opened from garage_purchase_panel", console.Out.ToString());
+
+            var drone = GameConfigHandler.Instance.GetDroneById("drone1");
+            Profile.Resources.Add(ResourceType.PremiumCurrency, 40);
+            Assert.Equal(PlayerGarage.UnlockDroneResult.Success, Profile.Garage.UnlockDrone(drone, OpTypes.Real));
+            engine.Step(40);
+            Assert.Equal(UpgradeItem.ButtonTypes.Unlock, row.ButtonType);
+
+            row.OnUpgradeButtonPressed();
+            row.OnUpgradeButtonPressed();
+            engine.Step(40);
+            Assert.Equal(1, Profile.Garage.GetStarLevel(drone));
+            Assert.Equal(UpgradeItem.ButtonTypes.MaxLevel, row.ButtonType);
+            Assert.Equal(0, Profile.Resources.Get(ResourceType.PremiumCurrency));
+        }
+
+        [Fact]
+        public void ThePickupMenuUpgradesThePlayersPickupsAndCloses()
+        {
+            Profile.Resources.Add(ResourceType.SoftCurrency1, 250);
+            var menu = Open(m => m.OnPickupsButtonPressed());
+            var shield = Row(menu, "Shield pickups");
+            ButtonLabelled(menu, "Unlock").OnPointerClick(null);
+            engine.Step(1);
+            ButtonLabelled(menu, "Upgrade").OnPointerClick(null);
+            engine.Step(1);
+            Assert.Equal(1, Profile.GetUpgradeLevel(UpgradeType.Buff));
+            Assert.Equal(UpgradeItem.ButtonTypes.MaxLevel, shield.ButtonType);
+            Assert.False(Assert.IsType<MainMenu>(App.Instance.RootUI.Dialogs.All.First()).PickupsRooster.Badge.activeSelf);
+
+            ButtonLabelled(menu, "Close").OnPointerClick(null);
+            engine.Step(30);
+            Assert.IsType<MainMenu>(Top);
         }
     }
 }

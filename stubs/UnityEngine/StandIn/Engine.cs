@@ -37,6 +37,8 @@ namespace UnityEngine.StandIn
         internal readonly Input.State input = new Input.State();
         internal readonly PlayerPrefs.Store prefs;
         internal readonly Dictionary<string, Object> resourceCache = new Dictionary<string, Object>();
+        /// <summary>The references prefabs.txt keeps empty ("member=null"): no placeholder fills them.</summary>
+        internal readonly HashSet<(Object, string)> keptEmpty = new HashSet<(Object, string)>();
 
         /// <summary>Called every frame after the coroutines (tweens and the like hook in here).</summary>
         public readonly List<Action> FrameHooks = new List<Action>();

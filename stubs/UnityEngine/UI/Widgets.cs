@@ -195,6 +195,7 @@ namespace UnityEngine.UI
         [SerializeField] private RectTransform viewportValue;
         [SerializeField] private bool verticalValue = true;
         [SerializeField] private float verticalNormalizedPositionValue = 1f;
+        [SerializeField] private float horizontalNormalizedPositionValue;
 
         public RectTransform viewport
         {
@@ -206,6 +207,13 @@ namespace UnityEngine.UI
         {
             get { return verticalValue; }
             set { verticalValue = value; }
+        }
+
+        /// <summary>Where the view is scrolled to sideways: 0 at the left, 1 at the right.</summary>
+        public float horizontalNormalizedPosition
+        {
+            get { return horizontalNormalizedPositionValue; }
+            set { horizontalNormalizedPositionValue = Mathf.Clamp01(value); }
         }
 
         /// <summary>Where the view is scrolled to: 1 at the top, 0 at the bottom.</summary>

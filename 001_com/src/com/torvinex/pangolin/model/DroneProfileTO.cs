@@ -14,7 +14,7 @@ namespace com.torvinex.pangolin.model
 		/// <summary>
 		/// A list of all upgrades a player has
 		/// </summary>
-		public UpgradeItem[] Upgrades = new UpgradeItem[0];
+		public ponshared.proto.UpgradeItem[] Upgrades = new ponshared.proto.UpgradeItem[0];
 		/// <summary>
 		/// A link the the template which this drone config profile is based from.
 		/// Making this link allows us to keep track of any changes to the template and patch
@@ -43,7 +43,7 @@ namespace com.torvinex.pangolin.model
 				Template = _input.ReadString();
 				break;
 			case 10:
-				Upgrades = (UpgradeItem[]) (object) (_input.ReadObjects(typeof(UpgradeItem)));
+				Upgrades = (ponshared.proto.UpgradeItem[]) (object) (_input.ReadObjects(typeof(ponshared.proto.UpgradeItem)));
 				break;
 			default:
 				 _input.Skip();

@@ -1,5 +1,6 @@
 using System;
 using com.torvinex.pangolin.model;
+using Data;
 
 namespace com.torvinex.pangolin.util
 {
