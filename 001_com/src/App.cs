@@ -48,6 +48,10 @@ public partial class App : MonoBehaviour
 
     public SoundManager Sound { get; private set; }
 
+    /// <summary>The radio and the resources bar that some screens hide while open; this game's scene has neither.</summary>
+    public GameObject RadioView { get; private set; }
+    public GameObject ResourcesView { get; private set; }
+
     public AdService Ads { get; private set; }
 
     /// <summary>A race is running.</summary>
@@ -166,9 +170,22 @@ public partial class App : MonoBehaviour
         RootUI.AddDialogPrefab(shop);
     }
 
+    /// <summary>The developers' login list: a button per saved login, which logs in as it, and one that logs in as a new install.</summary>
     private void ShowDevLogin()
     {
-        Logger.InfoCh("App", "Quick logins:", string.Join(", ", System.Array.ConvertAll(LoginManager.QuickLogins, l => l.GetDescription())));
+        var buttons = new System.Collections.Generic.List<BasicDialog.Button>();
+        foreach (var login in LoginManager.QuickLogins)
+        {
+            var chosen = login;
+            buttons.Add(new BasicDialog.Button
+            {
+                Text = (chosen.GetDescription() + " " + chosen.GetSubDescription()).Trim(),
+                Action = () => Network.Connect(callback => LoginManager.UsernameLogin(chosen, callback), OnLoginResult),
+                IsClose = true
+            });
+        }
+        buttons.Add(new BasicDialog.Button { Text = Lang.Tran("devlogin-newinstall", "New install"), Action = () => Network.Connect(LoginManager.NewInstall, OnLoginResult), IsClose = true });
+        BasicDialog.AppendSequence(Lang.Tran("devlogin-title", "Log in as"), false, buttons.ToArray());
     }
 
     private void Update()

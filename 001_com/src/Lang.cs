@@ -37,6 +37,15 @@ public static class Lang
         }
     }
 
+    /// <summary>Puts the text of the id with one placeholder in the label, when there is a label.</summary>
+    public static void SetTran(UnityEngine.UI.Text text, string id, string key, string value, string fallback)
+    {
+        if (text != null)
+        {
+            text.text = Tran(id, key, value, fallback);
+        }
+    }
+
     /// <summary>Whether the translation has a text in the current language.</summary>
     public static bool HasTran(Translation translation)
     {

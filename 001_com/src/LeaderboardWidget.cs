@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using com.torvinex.pangolin.config;
 using com.torvinex.pangolin.events;
 using com.torvinex.pangolin.util;
+using Data;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;

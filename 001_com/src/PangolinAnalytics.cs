@@ -6,4 +6,10 @@ public static class PangolinAnalytics
     {
         Logger.DebugCh("Analytics", "app view", appViewName);
     }
+
+    /// <summary>The player's properties (such as the language) changed.</summary>
+    public static void TrackUserProperties()
+    {
+        Logger.DebugCh("Analytics", "user properties, language", DeviceSettings.Language);
+    }
 }

@@ -45,6 +45,7 @@ public class ProfileWidget : MonoBehaviour
 	{
 		App.Instance.ProfileUtil.CurrentProfileBus.RemoveListener<LoadEvent>(OnLoad);
 		App.Instance.ProfileUtil.CurrentProfileBus.RemoveListener<PlayerDetailsChangedEvent>(OnPlayerDetailsChanged);
+		Profile.Resources.Changed.Remove(HandleResourcesChanged);
 	}
 
 	private void OnPlayerDetailsChanged(PlayerDetailsChangedEvent change)

@@ -3,8 +3,9 @@
 // (it uses the game's message classes): the user service logs players in (a new device token gets a
 // new player id, token and ticket; a known one logs in again; a username logs in as the player of
 // that name), and the game service answers the game's requests from what it keeps in memory: the
-// profile each player last sent, and who is in which league room. A purchase is never paid.
-// Left out: alliances, notifications, leaderboard pages, events and rewards, TLS.
+// profile each player last sent, and who is in which league room; the global top list is paged
+// from the stored profiles by high score. A purchase is never paid.
+// Left out: alliances, notifications, events and rewards, TLS.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -251,6 +252,8 @@ namespace GameServer
                 case RpcType.StartEvent:
                     var start = ProtoItem.FromBytes<StartEventReq>(body);
                     return string.IsNullOrEmpty(start.eventId) ? null : new StartEventResp { result = StartEventResult.Started };
+                case RpcType.GetLeaderboard:
+                    return Leaderboard(clide, ProtoItem.FromBytes<GetLeaderboardReq>(body));
                 case RpcType.StartPurchase:
                     return new StartPurchaseResp { result = StartPurchaseResult.Unpaid };
                 default:
@@ -279,24 +282,39 @@ namespace GameServer
 
         private LeagueRoomTO Room(string roomId)
         {
-            var entries = roomOfPlayer.Where(p => p.Value == roomId).Select(p =>
-            {
-                var profile = GetProfileUnlocked(p.Key) ?? new UserProfileTO();
-                var stats = profile.Stats.Where(s => s != null).ToDictionary(s => s.Stat, s => s.Value);
-                long value;
-                return new LeagueRoomEntryTO
-                {
-                    Clide = p.Key,
-                    Score = stats.TryGetValue(StatType.HighScore, out value) ? value : 0,
-                    PlayerInfo = new LeagueRoomPlayerInfoTO
-                    {
-                        Name = profile.Name,
-                        ProfileImage = profile.ProfileImage,
-                        Level = 1 + (int)(stats.TryGetValue(StatType.Level, out value) ? value : 0)
-                    }
-                };
-            }).ToArray();
+            var entries = roomOfPlayer.Where(p => p.Value == roomId).Select(p => Entry(p.Key)).ToArray();
             return new LeagueRoomTO { id = roomId, Entries = entries };
+        }
+
+        /// <summary>A page of all players with a stored profile by high score, and the asking player's place (from 1) when asked.</summary>
+        private GetLeaderboardResp Leaderboard(string clide, GetLeaderboardReq page)
+        {
+            var ranked = profiles.Keys.Select(Entry).OrderByDescending(e => e.Score).ThenBy(e => e.Clide, StringComparer.Ordinal).ToList();
+            int mine = ranked.FindIndex(e => e.Clide == clide);
+            return new GetLeaderboardResp
+            {
+                Players = ranked.Skip(page.offset).Take(page.count).ToArray(),
+                MyPosition = page.includeMyPosition && mine >= 0 ? mine + 1 : -1
+            };
+        }
+
+        /// <summary>A player's row: the high score, name, picture and level of the stored profile.</summary>
+        private LeagueRoomEntryTO Entry(string clide)
+        {
+            var profile = GetProfileUnlocked(clide) ?? new UserProfileTO();
+            var stats = profile.Stats.Where(s => s != null).ToDictionary(s => s.Stat, s => s.Value);
+            long value;
+            return new LeagueRoomEntryTO
+            {
+                Clide = clide,
+                Score = stats.TryGetValue(StatType.HighScore, out value) ? value : 0,
+                PlayerInfo = new LeagueRoomPlayerInfoTO
+                {
+                    Name = profile.Name,
+                    ProfileImage = profile.ProfileImage,
+                    Level = 1 + (int)(stats.TryGetValue(StatType.Level, out value) ? value : 0)
+                }
+            };
         }
     }
 }

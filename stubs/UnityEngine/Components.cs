@@ -181,8 +181,28 @@ namespace UnityEngine
     {
     }
 
+    /// <summary>A texture's pixels, kept; nothing is uploaded or drawn.</summary>
     public class Texture2D : Texture
     {
+        private Color[] pixels = new Color[0];
+
+        public Texture2D()
+        {
+        }
+
+        public Texture2D(int width, int height)
+        {
+            pixels = new Color[width * height];
+        }
+
+        public void SetPixels(Color[] colors)
+        {
+            pixels = (Color[])colors.Clone();
+        }
+
+        public void Apply()
+        {
+        }
     }
 
     public class Material : Object

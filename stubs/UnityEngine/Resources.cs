@@ -6,7 +6,8 @@
 // object of it, and a word "TypeName.member=value" sets a serialized member of the object's component of
 // that type (a bool, number, enum name, string, "x,y" / "x,y,z" vector, or the path of a child object for
 // a reference to it or to its component of the member's type, or else the path of another listed
-// prefab for a reference to that prefab asset; "null" keeps a reference empty). On a listed object, a null
+// prefab for a reference to that prefab asset; "null" keeps a reference empty; an array's items are
+// separated by commas); "GameObject.active=false" makes the object inactive. On a listed object, a null
 // serialized reference field whose type is a component of the object itself or of an ancestor refers to
 // that component. Any other null serialized reference field of a GameObject or concrete component type,
 // on a built prefab or placeholder, gets a blank child of that type named after the field (the prefab's
@@ -192,6 +193,11 @@ namespace UnityEngine
         private static void SetMember(GameObject go, string word)
         {
             int eq = word.IndexOf('='), dot = word.LastIndexOf('.', eq);
+            if (word.StartsWith("GameObject.active="))
+            {
+                go.activeSelfValue = bool.Parse(word.Substring(eq + 1));
+                return;
+            }
             var type = FindType(word.Substring(0, dot));
             var component = go.GetComponent(type);
             var name = word.Substring(dot + 1, eq - dot - 1);
@@ -221,6 +227,13 @@ namespace UnityEngine
                 if (child == null && Prefabs().ContainsKey(text)) return Load(text, type);
                 if (child == null) throw new InvalidOperationException("prefabs.txt refers to no child or prefab " + text + " of " + go.name);
                 return type == typeof(GameObject) ? (object)child.gameObject : child.gameObject.GetComponent(type);
+            }
+            if (type.IsArray)
+            {
+                var parts = text.Split(',');
+                var array = Array.CreateInstance(type.GetElementType(), parts.Length);
+                for (int i = 0; i < parts.Length; i++) array.SetValue(ParseValue(go, type.GetElementType(), parts[i]), i);
+                return array;
             }
             if (type.IsEnum) return Enum.Parse(type, text, true);
             if (type == typeof(Vector2) || type == typeof(Vector3))

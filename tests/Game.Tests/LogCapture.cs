@@ -67,15 +67,15 @@ namespace Game.Tests
 
     public static class TestResources
     {
-        /// <summary>A copy of the game's resources whose login settings point at the port.</summary>
-        public static string WithServerPort(int port)
+        /// <summary>A copy of the game's resources whose login settings point at the port (and start in the mode).</summary>
+        public static string WithServerPort(int port, string startMode = "Online")
         {
             var dir = TempDir.Create();
             foreach (var file in Directory.GetFiles(Repo.Resources))
             {
                 File.Copy(file, Path.Combine(dir, Path.GetFileName(file)));
             }
-            var settings = File.ReadAllText(Path.Combine(dir, "LoginSettings.json")).Replace("7777", port.ToString());
+            var settings = File.ReadAllText(Path.Combine(dir, "LoginSettings.json")).Replace("7777", port.ToString()).Replace("\"Online\"", "\"" + startMode + "\"");
             File.WriteAllText(Path.Combine(dir, "LoginSettings.json"), settings);
             return dir;
         }

@@ -5,6 +5,7 @@ using com.torvinex.pangolin.commands;
 using com.torvinex.pangolin.config;
 using com.torvinex.pangolin.model;
 using com.torvinex.rpc;
+using raksha;
 using UnityEngine;
 using UnityEngine.StandIn;
 
@@ -60,10 +61,69 @@ namespace Game.Tests
                 Assert.Equal(900, App.Instance.Profile.Resources.Get(ResourceType.SoftCurrency1));
 
                 GameConfigHandler.Instance.Data.NetworkConfig.ProfileSendNominalInterval = 0;
-                App.Instance.Profile.SetNameAndProfileImage("Bea", "Icons/Fox");
+                Assert.IsType<MainMenu>(App.Instance.RootUI.Dialogs.CurrentDialog).GetComponentInChildren<ProfileWidget>().ChangeName();
+                engine.Step(2);
+                var dialog = Assert.IsType<NameChangeDialog>(App.Instance.RootUI.Dialogs.CurrentDialog);
+                dialog.GetComponentInChildren<UnityEngine.UI.InputField>().text = "Bea!";
+                dialog.Ready();
                 StepUntil(() => server.GetProfile(clide).Name == "Bea");
             }
-            Assert.Equal("Icons/Fox", server.GetProfile(clide).ProfileImage);
+            Assert.StartsWith("ProfileImages/", server.GetProfile(clide).ProfileImage);
+            Assert.Equal("Bea", ProtoItem.FromBytes<UserProfileTO>(File.ReadAllBytes(PlayerProfileUtil.FilePath)).Name);
+        }
+
+        [Fact]
+        public void TheLeaderboardRanksThePlayersOfTheRoomAndTheGlobalListPagesThem()
+        {
+            server = new GameServer.Server(0);
+            var ann = server.AddPlayer("cinta-ann", new UserProfileTO { Name = "Ann", Stats = new[] { new StatEntryTO { Stat = StatType.HighScore, Value = 3000 } } });
+            using (new ConsoleCapture())
+            {
+                engine = new Engine(TempDir.Create(), TestResources.WithServerPort(server.Port));
+                PlayerPrefs.SetString("prefs.CINTA.local", "cinta-ann");
+                engine.Boot("App", typeof(App));
+                StepUntil(() => App.Instance.Network.LeagueRoom.Entries != null && App.Instance.Network.LeagueRoom.Entries.Any(e => e.Clide == ann));
+                engine.Shutdown();
+
+                Boot(server.Port);
+                StepUntil(() => App.Instance.Network.HaveDoneInitialSync);
+                App.Instance.Profile.SetNameAndProfileImage("Bo", string.Empty);
+                App.Instance.Profile.UpdateScoreStats(1200);
+                App.Instance.Network.RefreshLeaderboardData();
+                var content = App.Instance.RootUI.GetComponentInChildren<LeaderboardWidget>().transform.Find("LeaderboardContent");
+                StepUntil(() => content.GetComponentsInChildren<LeaderboardElement>().Any(r => r.ScoreText.text == "1,200"));
+                var rows = content.GetComponentsInChildren<LeaderboardElement>();
+                Assert.Equal(new[] { "1 Ann 3,000", "2 Bo 1,200" }, rows.Select(r => r.RankText.text + " " + r.NameText.text + " " + r.ScoreText.text));
+                Assert.True(rows[1].LocalPlayerHighlight.activeSelf);
+
+                var global = new GlobalLeaderboardModel(App.Instance.CoroutineRunner);
+                App.Instance.CoroutineRunner.StartProfiledCoroutine("fetch", global.FetchRange(0, 1));
+                StepUntil(() => global.GetMyPosition() == 2);
+                Assert.Equal(new[] { ann, App.Instance.Profile.ServerClide }, global.GetRange(0, 2).Select(e => e.Clide));
+            }
+        }
+
+        [Fact]
+        public void TheDevelopersLoginListLogsInAsTheChosenLogin()
+        {
+            server = new GameServer.Server(0);
+            using (new ConsoleCapture())
+            {
+                Boot(server.Port);
+                StepUntil(() => App.Instance.Network.HaveDoneInitialSync);
+                var clide = App.Instance.Profile.ServerClide;
+                engine.Shutdown();
+
+                engine = new Engine(data, TestResources.WithServerPort(server.Port, "DevLogin"));
+                engine.Boot("App", typeof(App));
+                engine.Step(3);
+                var list = Assert.IsType<BasicDialog>(App.Instance.RootUI.Dialogs.CurrentDialog);
+                var labels = list.GetComponentsInChildren<com.torvinex.unityui.UITextSymbol>().Select(t => t.Text).ToList();
+                Assert.Equal(new[] { "on local", "New install" }, labels);
+                list.GetComponentsInChildren<com.torvinex.unityui.UITextSymbol>()[0].GetComponent<UnityEngine.UI.Button>().OnPointerClick(null);
+                StepUntil(() => App.Instance.Network.HaveDoneInitialSync);
+                Assert.Equal(clide, App.Instance.Profile.ServerClide);
+            }
         }
 
         [Fact]

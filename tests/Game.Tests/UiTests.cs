@@ -216,5 +216,49 @@ namespace Game.Tests
             engine.Step(30);
             Assert.IsType<MainMenu>(Top);
         }
+
+        [Fact]
+        public void ATooShortNameIsRefusedWithItsMessage()
+        {
+            Assert.IsType<MainMenu>(Top).GetComponentInChildren<ProfileWidget>().ChangeName();
+            engine.Step(2);
+            var dialog = Assert.IsType<NameChangeDialog>(Top);
+            dialog.GetComponentInChildren<InputField>().text = "Al";
+            engine.Step(1);
+            Assert.Contains(dialog.GetComponentsInChildren<Text>(), t => t.text == "Name too short");
+            Assert.False(dialog.GetComponentsInChildren<ButtonSymbol>().Single().Interactable);
+
+            dialog.GetComponentInChildren<InputField>().text = "Al 2";
+            engine.Step(1);
+            Assert.True(dialog.GetComponentsInChildren<ButtonSymbol>().Single().Interactable);
+        }
+
+        [Fact]
+        public void ALanguageBubbleRetranslatesTheTextsAndIsKept()
+        {
+            Assert.IsType<MainMenu>(Top).OnOptionsButtonPressed();
+            engine.Step(2);
+            var options = Top;
+            var title = options.transform.Find("Title").GetComponent<Text>();
+            Assert.Equal("Options", title.text);
+            options.transform.Find("German").GetComponent<UISetLanguage>().SetLanguage();
+            Assert.Equal("Optionen", title.text);
+            Assert.Equal("de", PlayerPrefs.GetString("DeviceSettings.Language", string.Empty));
+        }
+
+        [Fact]
+        public void TheLeagueViewMarksThePlayersTierAndItsInfo()
+        {
+            Assert.IsType<MainMenu>(Top).OnLeagueRoomInfoButtonPressed();
+            engine.Step(2);
+            var tiers = Assert.IsType<LeagueViewDialog>(Top).GetComponentsInChildren<LeagueElement>();
+            Assert.Equal(new[] { "Silver League", "Bronze League" }, tiers.Select(t => t.GetComponentsInChildren<Text>().Single(x => x.name == "LeagueText").text));
+            Assert.Equal(new[] { false, true }, tiers.Select(t => t.transform.Find("Active").gameObject.activeSelf));
+
+            tiers[1].GetComponentsInChildren<Button>().Single(b => b.name == "InfoButton").OnPointerClick(null);
+            var info = Top.GetComponentInChildren<LeagueViewInfo>();
+            Assert.Contains(info.GetComponentsInChildren<Text>(), t => t.text == "Rewards for defeating The Warlord");
+            Assert.False(tiers[0].GetComponentsInChildren<Button>().Single(b => b.name == "InfoButton").interactable);
+        }
     }
 }

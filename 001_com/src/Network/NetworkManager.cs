@@ -299,9 +299,10 @@ public class NetworkManager
     }
 
     /// <summary>The league table again: from the server when online, else from the cached one.</summary>
+    /// <summary>Asks the server for the league room; until the first sync (which brings it) and offline, the cached room is shown.</summary>
     public void RefreshLeaderboardData()
     {
-        if (State == NetworkState.Connected)
+        if (State == NetworkState.Connected && HaveDoneInitialSync)
         {
             RequestLeagueRoom(ProfileUtil.Profile.LeagueTier, false);
         }

@@ -9,6 +9,7 @@ namespace com.torvinex.pangolin.commands
         StartEvent,
         StartPurchase,
         StartEventMission,
-        UpdateLeagueRoom
+        UpdateLeagueRoom,
+        GetLeaderboard
     }
 }
