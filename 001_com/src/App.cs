@@ -48,6 +48,9 @@ public partial class App : MonoBehaviour
 
     public SoundManager Sound { get; private set; }
 
+    /// <summary>Turns the profile's events into pop-ups.</summary>
+    public RewardHandler RewardHandler { get; private set; }
+
     /// <summary>The radio and the resources bar that some screens hide while open; this game's scene has neither.</summary>
     public GameObject RadioView { get; private set; }
     public GameObject ResourcesView { get; private set; }
@@ -107,6 +110,8 @@ public partial class App : MonoBehaviour
         ProfileUtil = new PlayerProfileUtil();
         var profile = ProfileUtil.Load();
         HasProfile = true;
+        RewardHandler = new RewardHandler();
+        RewardHandler.Init(this);
         Logger.InfoCh("App", saved ? "Profile loaded:" : "New profile:", string.Format(
             "name \"{0}\", level {1}, xp {2}, soft currency {3}, premium currency {4}, vehicle {5}",
             profile.Name, profile.Resources.Level, profile.Resources.Get(ResourceType.Xp), profile.Resources.Get(ResourceType.SoftCurrency1),
@@ -167,7 +172,11 @@ public partial class App : MonoBehaviour
             Logger.WarnCh("App", "There is no shop screen in this build");
             return;
         }
-        RootUI.AddDialogPrefab(shop);
+        var shopDialog = RootUI.AddDialogPrefab(shop) as ShopDialog;
+        if (shopDialog != null)
+        {
+            shopDialog.Source = source;
+        }
     }
 
     /// <summary>The developers' login list: a button per saved login, which logs in as it, and one that logs in as a new install.</summary>

@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using com.torvinex.pangolin.config;
@@ -260,7 +261,7 @@ public partial class App
 		raceResults.Complete();
 	}
 
-	/// <summary>The race is taken down and the main menu opens again.</summary>
+	/// <summary>The race is taken down and the main menu opens again, after the pop-ups the race brought (a level-up).</summary>
 	private void EndRace()
 	{
 		// What the race was doing no longer counts for missions.
@@ -288,7 +289,13 @@ public partial class App
 		raceOverlays.Clear();
 		GameSession = null;
 		IsGameActive = false;
+		SequenceRunner.QueueAppend(OpenMainMenu);
+	}
+
+	private IEnumerator OpenMainMenu()
+	{
 		Logger.InfoCh("Race", "Back to the main menu");
 		RootUI.AddDialogPrefab(Resources.Load<MainMenu>(MainMenuPrefab));
+		yield break;
 	}
 }

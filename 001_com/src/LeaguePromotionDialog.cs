@@ -1,4 +1,3 @@
-using torvinex.logger;
 using System.Collections;
 using com.torvinex.pangolin.config;
 using UnityEngine;

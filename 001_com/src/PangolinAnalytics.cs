@@ -12,4 +12,16 @@ public static class PangolinAnalytics
     {
         Logger.DebugCh("Analytics", "user properties, language", DeviceSettings.Language);
     }
+
+    /// <summary>A phase of an onboarding flow was shown.</summary>
+    public static void TrackTutorial(string flowId, int phaseIndex, string phaseId)
+    {
+        Logger.DebugCh("Analytics", "tutorial", flowId, phaseIndex, phaseId);
+    }
+
+    /// <summary>An ad started.</summary>
+    public static void TrackAdStart(AdsType type, int duration, string rewardId)
+    {
+        Logger.DebugCh("Analytics", "ad start", type, duration, rewardId);
+    }
 }

@@ -23,6 +23,16 @@ public class PlayerAds
 
     public VideoStates VideoState { get; private set; }
 
+    /// <summary>
+    /// Plays an interstitial ad, with the sponsor's animation, when the ad service has one. The ad
+    /// service here never has one, so nothing plays and the answer is false.
+    /// </summary>
+    public bool WatchInterstitial(out UIAnimSequence sponsorAnim)
+    {
+        sponsorAnim = null;
+        return false;
+    }
+
     /// <summary>Drops the offer once its timer has run out.</summary>
     public void CheckAllEventDurations()
     {

@@ -21,6 +21,17 @@ public class PlayerSkins
         return owned.Contains(id);
     }
 
+    /// <summary>Gives the player the paint; false when it was owned already.</summary>
+    public bool Add(string id)
+    {
+        if (Owns(id))
+        {
+            return false;
+        }
+        owned.Add(id);
+        return true;
+    }
+
     internal void Load(UserProfileTO to)
     {
         owned.Clear();
@@ -121,6 +132,19 @@ public class PlayerBuffs
     public int GetRemainingRaceAmount(Tag tag)
     {
         return (int)WithTag(tag).Sum(b => b.RemainingRacesCount);
+    }
+
+    /// <summary>Gives the player the boost from now, for its time or its races; one that adds to an existing boost of its kind extends that one.</summary>
+    public void Add(PlayerBuffTemplate template)
+    {
+        var existing = template.AddToExistingBuff ? buffs.FirstOrDefault(b => b.PlayerBuffId == template.Id) : null;
+        if (existing == null)
+        {
+            existing = new ActiveBuffTO { PlayerBuffId = template.Id, StartTsMs = PlayerStats.ToMs(ServerTime.Now) };
+            buffs.Add(existing);
+        }
+        existing.DurationTicks += TimeSpan.FromSeconds(template.DurationSeconds).Ticks;
+        existing.RemainingRacesCount += template.RaceAmountLimit;
     }
 
     /// <summary>A race was run: each buff that lasts a number of races has one fewer left.</summary>

@@ -171,6 +171,48 @@ public class PlayerProfile
             : Garage.CheckRequirements(option.requireOtherVehicle, option.requirePlayerLevel, option.requireStat);
     }
 
+    /// <summary>Grants a resource reward and shows its effect.</summary>
+    public void ProcessReward(RewardEffects effects, RewardEffects.RewardEffectParameters parameters)
+    {
+        Resources.Add(parameters.Type, parameters.Amount);
+        MarkDirty();
+        if (effects != null)
+        {
+            effects.Play(parameters);
+        }
+    }
+
+    /// <summary>Grants the rewards: currencies (scaled by level where the reward says so), boosts, drones and paints.</summary>
+    public void GrantRewards(Reward[] rewards)
+    {
+        foreach (var reward in rewards)
+        {
+            var currency = reward as CurrencyReward;
+            var drone = reward as DroneReward;
+            var buff = reward as PlayerBuffReward;
+            var skin = reward as SkinReward;
+            if (currency != null && currency.Currency != null)
+            {
+                Resources.Add(currency.Currency.type, RewardUtil.GetModifiedRewardAmountAtCurrentLevel(currency));
+            }
+            if (buff != null && buff.PlayerBuff != null)
+            {
+                Buffs.Add(buff.PlayerBuff);
+            }
+            if (drone != null && drone.Drone != null && Garage.GetDroneTO(drone.Drone) == null)
+            {
+                Garage.Drones.Add(new DroneProfileTO { id = drone.Drone.id, Template = drone.Drone.id });
+                Stats.Add(StatType.DronesUnlocked, 1);
+                EventBus.Fire(new DroneUnlockedEvent { DroneTemplate = drone.Drone });
+            }
+            if (skin != null && skin.Skin != null && Skins.Add(skin.Skin.id))
+            {
+                EventBus.Fire(new SkinUnlockedEvent());
+            }
+        }
+        MarkDirty();
+    }
+
     /// <summary>Whether giving the rewards would change anything for the player.</summary>
     public bool WouldHaveAnyEffect(Reward[] rewards)
     {

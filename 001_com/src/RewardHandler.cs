@@ -3,22 +3,15 @@ using System.Collections;
 using System.Collections.Generic;
 using com.torvinex.pangolin;
 using com.torvinex.pangolin.config;
-using com.torvinex.pangolin.data;
-using com.torvinex.pangolin.enums;
 using com.torvinex.pangolin.events;
-using com.torvinex.pangolin.garage;
 using com.torvinex.pangolin.model;
-using Fabric.Modules.Flow;
-using TorviNex.Core;
 using UI.Common;
 using UI.GachaMachine.GachaScene;
-using UI.League;
-using UI.Main;
 using UI.Video;
 using UI.Tutorial;
 using UnityEngine;
 using Type = com.torvinex.pangolin.config.ResourceType;
-using RootUIState = UI.Navigation.RootUIState;
+using RootUIState = com.torvinex.pangolin.config.UIStates;
 
 /// <summary>
 /// Turns profile events into pop-ups on the app's sequence runners, so each dialog waits for the

@@ -1,10 +1,9 @@
 using com.torvinex.pangolin;
 using com.torvinex.pangolin.config;
-using com.torvinex.pangolin.data;
 using UI.Subscription;
 using UnityEngine;
 using UI.Common;
-using RootUIState = UI.Navigation.RootUIState;
+using RootUIState = com.torvinex.pangolin.config.UIStates;
 
 /// <summary>
 /// Displays a single reward by enabling the child display that matches its type. CloneInner creates
@@ -138,6 +137,7 @@ public class RewardProxy : MonoBehaviour
 		GameObjectUtils.SetActiveIfExists(RewardDrone, false);
 		GameObjectUtils.SetActiveIfExists(sprayCanItem, false);
 		GameObjectUtils.SetActiveIfExists(PermanentBoostItem, false);
+		GameObjectUtils.SetActiveIfExists(subscriptionInfo, false);
 	}
 
 	private void Set(CurrencyReward reward)

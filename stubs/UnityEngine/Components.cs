@@ -130,6 +130,23 @@ namespace UnityEngine
             get { return enabledValue; }
             set { enabledValue = value; }
         }
+
+        [SerializeField] private Material sharedMaterialValue = new Material(null);
+        private Material instanceMaterial;
+
+        /// <summary>The material renderers share.</summary>
+        public Material sharedMaterial
+        {
+            get { return sharedMaterialValue; }
+            set { sharedMaterialValue = value; }
+        }
+
+        /// <summary>This renderer's own copy of the shared material, made on first use.</summary>
+        public Material material
+        {
+            get { return instanceMaterial ?? (instanceMaterial = new Material(sharedMaterialValue)); }
+            set { instanceMaterial = value; }
+        }
     }
 
     /// <summary>Draws nothing; its sprite starts as blank unit art, standing for the prefab's.</summary>
@@ -222,6 +239,11 @@ namespace UnityEngine
         }
 
         public void SetFloat(string property, float value)
+        {
+            properties[property] = value;
+        }
+
+        public void SetTexture(string property, Texture value)
         {
             properties[property] = value;
         }

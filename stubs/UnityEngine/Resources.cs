@@ -7,7 +7,8 @@
 // that type (a bool, number, enum name, string, "x,y" / "x,y,z" vector, or the path of a child object for
 // a reference to it or to its component of the member's type, or else the path of another listed
 // prefab for a reference to that prefab asset; "null" keeps a reference empty; an array's items are
-// separated by commas); "GameObject.active=false" makes the object inactive. On a listed object, a null
+// separated by commas; for an event, "TypeName.Method" wires the method of that component of the object
+// or an ancestor); "GameObject.active=false" makes the object inactive. On a listed object, a null
 // serialized reference field whose type is a component of the object itself or of an ancestor refers to
 // that component. Any other null serialized reference field of a GameObject or concrete component type,
 // on a built prefab or placeholder, gets a blank child of that type named after the field (the prefab's
@@ -164,13 +165,14 @@ namespace UnityEngine
             });
         }
 
-        private static GameObject BuildListed(string path, Dictionary<string, string[]> prefabs)
+        private static GameObject BuildListed(string path, Dictionary<string, string[]> prefabs, Transform parent = null)
         {
             var words = prefabs[path];
             var go = new GameObject(Path.GetFileName(path), words.Where(w => !w.Contains('=')).Select(FindType).ToArray());
+            if (parent != null) go.transform.AttachTo(parent);
             foreach (var child in prefabs.Keys.Where(p => p.StartsWith(path + "/") && p.IndexOf('/', path.Length + 1) < 0))
             {
-                BuildListed(child, prefabs).transform.AttachTo(go.transform);
+                BuildListed(child, prefabs, go.transform);
             }
             foreach (var word in words.Where(w => w.Contains('=')))
             {
@@ -207,6 +209,15 @@ namespace UnityEngine
             if (component == null || (field == null && (property == null || !property.CanWrite)))
             {
                 throw new InvalidOperationException("prefabs.txt sets an unknown member: " + word);
+            }
+            var memberType = field != null ? field.FieldType : property.PropertyType;
+            if (typeof(UnityEngine.Events.UnityEvent).IsAssignableFrom(memberType))
+            {
+                int point = text.LastIndexOf('.');
+                var target = OfAncestor(go, FindType(text.Substring(0, point)), null);
+                if (target == null) throw new InvalidOperationException("prefabs.txt wires no component " + text + " of " + go.name);
+                ((UnityEngine.Events.UnityEvent)(field != null ? field.GetValue(component) : property.GetValue(component))).AddPersistentListener(target, text.Substring(point + 1));
+                return;
             }
             if (text == "null" && field != null)
             {

@@ -127,6 +127,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AShopPurchaseStaysUnpaidAndGrantsNothing()
+        {
+            server = new GameServer.Server(0);
+            using (var console = new ConsoleCapture())
+            {
+                Boot(server.Port);
+                StepUntil(() => App.Instance.Network.HaveDoneInitialSync);
+                App.Instance.OpenShopMenu("test");
+                engine.Step(2);
+                var shop = Assert.IsType<ShopDialog>(App.Instance.RootUI.Dialogs.CurrentDialog);
+                shop.GetComponentsInChildren<ShopItem>().First(i => i.Title.text == "Gem Pack").Button.OnClick.Invoke();
+                StepUntil(() => App.Instance.RootUI.Dialogs.CurrentDialog is BasicDialog);
+                Assert.Contains("Purchase of shop-gem-pack Unpaid", console.Out.ToString());
+                Assert.Equal(0, App.Instance.Profile.Resources.Get(ResourceType.PremiumCurrency));
+            }
+        }
+
+        [Fact]
         public void ErrorsFromTheServerReachTheCommand()
         {
             server = new GameServer.Server(0);

@@ -91,6 +91,11 @@ namespace Game.Tests
             int coins = session.SessionResources.Get(ResourceType.SoftCurrency1);
             StepUntil(() => !App.Instance.IsGameActive);
             engine.Step(2);
+            var levelUp = Assert.IsType<LevelUpDialog>(Top);
+            levelUp.Continue();
+            StepUntil(() => levelUp.CanClose);
+            levelUp.Continue();
+            engine.Step(3);
             Assert.IsType<MainMenu>(Top);
 
             var saved = ProtoItem.FromBytes<UserProfileTO>(File.ReadAllBytes(Path.Combine(data, PlayerProfileUtil.FileName)));
@@ -116,6 +121,8 @@ namespace Game.Tests
             engine.Step(1);
             Assert.Contains("Shop opened from continue", console.Out.ToString());
             Assert.Equal(GameSessionModel.GameState.Continue, session.State);
+            Assert.IsType<ShopDialog>(Top).Close();
+            engine.Step(30);
             Assert.IsType<BasicDialog>(Top);
 
             profile.Resources.Add(ResourceType.PremiumCurrency, 7);

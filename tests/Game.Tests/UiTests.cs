@@ -108,6 +108,7 @@ namespace Game.Tests
         [Fact]
         public void TheGarageBuysAnAffordableVehicleAndSendsThePlayerToTheShopOtherwise()
         {
+            App.Instance.RewardHandler.SetSuppressNotifications(true);
             Profile.Resources.Add(ResourceType.Xp, 250);
             var garage = Open(m => m.OnGarageButtonPressed());
             var selector = garage.GetComponent<VehicleSelector>();
@@ -123,6 +124,8 @@ namespace Game.Tests
             ButtonLabelled(prompt, "Go to shop").OnPointerClick(null);
             engine.Step(2);
             Assert.Contains("Shop opened from car2", console.Out.ToString());
+            Assert.IsType<ShopDialog>(Top).Close();
+            engine.Step(30);
             Assert.Same(garage, Top);
 
             var car2 = GameConfigHandler.Instance.GetVehicleById("car2");
@@ -178,6 +181,7 @@ namespace Game.Tests
         [Fact]
         public void TheDroneMenuSendsPurchasesToTheShopAndUpgradesAnOwnedDrone()
         {
+            App.Instance.RewardHandler.SetSuppressNotifications(true);
             var menu = Open(m => m.OnDronesButtonPressed());
             var row = Row(menu, "Main gun");
             Assert.Equal(UpgradeItem.ButtonTypes.Locked, row.ButtonType);
@@ -259,6 +263,70 @@ namespace Game.Tests
             var info = Top.GetComponentInChildren<LeagueViewInfo>();
             Assert.Contains(info.GetComponentsInChildren<Text>(), t => t.text == "Rewards for defeating The Warlord");
             Assert.False(tiers[0].GetComponentsInChildren<Button>().Single(b => b.name == "InfoButton").interactable);
+        }
+
+        [Fact]
+        public void ALevelUpShowsItsRewardThenTheNextPopUp()
+        {
+            Profile.Resources.Add(ResourceType.Xp, 100);
+            Profile.EventBus.Fire(new com.torvinex.pangolin.events.VehicleAvailableEvent { VehicleTemplate = GameConfigHandler.Instance.GetVehicleById("car2") });
+            engine.Step(2);
+            var levelUp = Assert.IsType<LevelUpDialog>(Top);
+            Assert.Equal(100, Profile.Resources.Get(ResourceType.SoftCurrency1));
+            Assert.Contains(levelUp.GetComponentsInChildren<Text>(), t => t.text == "100 SoftCurrency1");
+
+            ButtonLabelled(levelUp, "Continue").OnPointerClick(null);
+            engine.Step(10);
+            Assert.True(levelUp.CanClose);
+            ButtonLabelled(levelUp, "Continue").OnPointerClick(null);
+            engine.Step(30);
+            var alert = Assert.IsType<VehicleUnlockedDialog>(Top);
+            Assert.Equal("Interceptor", alert.VehicleName.text);
+            engine.PressKey(KeyCode.Escape);
+            engine.Step(30);
+            Assert.IsType<MainMenu>(Top);
+        }
+
+        [Fact]
+        public void ASuppressedEventShowsNothing()
+        {
+            App.Instance.RewardHandler.NotificationSuppressants.Add(() => true);
+            Profile.LeaguePromotion(2);
+            Profile.Resources.Add(ResourceType.Xp, 100);
+            engine.Step(5);
+            Assert.IsType<MainMenu>(Top);
+            Assert.False(App.Instance.SequenceRunner.HasAnythingToDo());
+        }
+
+        [Fact]
+        public void AChestAwardShowsAndGrantsItsRewards()
+        {
+            var chest = GameConfigHandler.Instance.Data.GetChestDatabaseById("daily-chest");
+            Profile.EventBus.Fire(new com.torvinex.pangolin.events.ChestAwardingEvent { ChestTemplate = chest, Rewards = chest.GetRewards(), UserInitiated = false });
+            engine.Step(2);
+            var dialog = App.Instance.RootUI.TransitionLayer.GetComponentInChildren<UI.Common.CurrencyRewardDialog>();
+            Assert.Equal("Daily Chest", dialog.ChestName.text);
+            Assert.Equal(250, Profile.Resources.Get(ResourceType.SoftCurrency1));
+            Assert.Equal(5, Profile.Resources.Get(ResourceType.PremiumCurrency));
+            Assert.Equal(3, Profile.Buffs.GetRemainingRaceAmount(GameConfigHandler.Instance.Data.GlobalConfig.RaceLimitedXpBuffTag));
+
+            ButtonLabelled(dialog, "Continue").OnPointerClick(null);
+            engine.Step(30);
+            Assert.True(dialog == null);
+            Assert.False(App.Instance.SequenceRunner.HasAnythingToDo());
+        }
+
+        [Fact]
+        public void APromotionGrantsItsRewardsThenShowsTheLeagues()
+        {
+            Profile.LeaguePromotion(2);
+            engine.Step(2);
+            var promotion = Assert.IsType<LeaguePromotionDialog>(Top);
+            Assert.Equal("BRONZE LEAGUE RECLAIMED!", promotion.LeagueInfoLabel.text);
+            engine.Step(60);
+            Assert.Equal(500, Profile.Resources.Get(ResourceType.SoftCurrency1));
+            engine.Step(200);
+            Assert.IsType<LeagueViewDialog>(Top);
         }
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Events: UnityAction delegates and UnityEvent, a list of listeners called in
-// the order they were added. Left out: persistent (inspector-wired) listeners.
+// the order they were added, after the persistent ones a prefab wires (a public method without
+// parameters of a component, which copies with the prefab). Left out: persistent calls with arguments.
 using System;
 using System.Collections.Generic;
 
@@ -13,6 +14,20 @@ namespace UnityEngine.Events
     public class UnityEvent
     {
         [NonSerialized] private readonly List<UnityAction> listeners = new List<UnityAction>();
+        [SerializeField] private List<PersistentCall> persistentCalls = new List<PersistentCall>();
+
+        /// <summary>A call wired in the prefab: the method of the target.</summary>
+        [Serializable]
+        private class PersistentCall
+        {
+            public Object target;
+            public string methodName;
+        }
+
+        internal void AddPersistentListener(Object target, string methodName)
+        {
+            persistentCalls.Add(new PersistentCall { target = target, methodName = methodName });
+        }
 
         public void AddListener(UnityAction call)
         {
@@ -31,6 +46,10 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
+            foreach (var call in persistentCalls.ToArray())
+            {
+                if (call.target != null) call.target.GetType().GetMethod(call.methodName, Type.EmptyTypes).Invoke(call.target, null);
+            }
             foreach (var listener in listeners.ToArray())
             {
                 listener();

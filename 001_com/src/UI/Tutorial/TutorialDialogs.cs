@@ -1,0 +1,58 @@
+using System.Linq;
+using com.torvinex.pangolin.config;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace UI.Tutorial
+{
+    /// <summary>A character's prompt that starts a tutorial: its title and text; the button or Escape closes it.</summary>
+    public class TutorialPromptDialog : BaseDialog
+    {
+        public Text Title;
+        public Text Content;
+
+        protected override bool CanCloseFromEscKey => true;
+
+        public void Show(TutorialTemplate tutorial)
+        {
+            Title.text = Lang.Tran(tutorial.Title, tutorial.Title);
+            Content.text = Lang.Tran(tutorial.Content, tutorial.Content);
+        }
+    }
+
+    /// <summary>
+    /// One phase of an onboarding flow: its title and text, and the tutorial objects it points at.
+    /// A press on one of them closes the phase when the phase says so; its button closes it too. A
+    /// checkpoint phase saves the profile when it closes.
+    /// </summary>
+    public class TutorialPhaseDialog : BaseDialog
+    {
+        public Text Title;
+        public Text Content;
+
+        private bool save;
+
+        public void Init(OnboardingFlowTemplate flow, TutorialPhaseTemplate phase, bool save)
+        {
+            this.save = save;
+            Lang.SetTran(Title, phase.Title_id);
+            Lang.SetTran(Content, phase.Content_id);
+            foreach (var target in FindObjectsOfType<TutorialObject>().Where(o => phase.TutorialObjects.Contains(o.TutorialObjectID)))
+            {
+                if (phase.ClickTutorialObjectToClose && target.Clicked != null)
+                {
+                    target.Clicked.AddListener(Close);
+                }
+            }
+        }
+
+        public override void Close()
+        {
+            if (save)
+            {
+                App.Instance.ProfileUtil.Save();
+            }
+            base.Close();
+        }
+    }
+}
