@@ -36,6 +36,7 @@ public partial class App
 	private BaseResults raceResults;
 	private BasicDialog continueDialog;
 	private PlayerBuffTemplate[] raceBuffs;
+	private bool boostsUsed;
 
 	/// <summary>Starts a race; overrides, when given, replace the usual settings.</summary>
 	public void StartNewGame(RaceSettingOverrides overrides)
@@ -60,6 +61,7 @@ public partial class App
 		// The first transformation comes after a random stretch of this race's road.
 		profile.Stats.Add(StatType.DistanceToTransformation, (long)Random.Range((float)balance.TransformationMinSpawnInterval, balance.TransformationMaxSpawnInterval));
 		raceBuffs = profile.Buffs.GetActiveBuffs();
+		boostsUsed = false;
 		var session = new GameSessionModel(profile, raceBuffs, overrides);
 		GameSession = session;
 		session.InputController = raceInput = new TouchInputController();
@@ -177,7 +179,14 @@ public partial class App
 		switch (state)
 		{
 			case GameSessionModel.GameState.Playing:
-				Logger.InfoCh("Race", "Driving with", GameSession.ActiveVehicle.Template.id);
+				if (!boostsUsed)
+				{
+					// The boosts selected on the starting screen are used as the driving starts.
+					boostsUsed = true;
+					Profile.RaceBoosts.UseSelected();
+					raceBuffs = Profile.Buffs.GetActiveBuffs();
+				}
+				Logger.InfoCh("Race", "Driving with", GameSession.ActiveVehicle.Template.id, "boosts:", string.Join(", ", raceBuffs.Select(b => b.Id)));
 				break;
 			case GameSessionModel.GameState.Continue:
 				OfferContinue();

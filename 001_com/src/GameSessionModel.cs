@@ -126,6 +126,9 @@ public class GameSessionModel : ITickable
 	/// </summary>
 	public float FinalDifficultyModifier { get { return (SpeedDifficultyMultiplier + BuffDifficultyBonus) * BuffDifficultyModifier; } }
 
+	/// <summary>The state of the race's driving; states up to it are at or before racing.</summary>
+	public const GameState RACING_STATE = GameState.Playing;
+
 	public enum GameState
 	{
 		Invalid,

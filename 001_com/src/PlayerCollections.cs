@@ -72,6 +72,27 @@ public class PlayerRaceBoosts
         profile.EventBus.Fire(new RaceBoostSelected { template = boost, isSelected = isSelected });
     }
 
+    /// <summary>
+    /// The race starts: each selected boost with stock uses one and gives the player the boost of the
+    /// same id; a boost whose stock has run out is no longer selected.
+    /// </summary>
+    public void UseSelected()
+    {
+        foreach (var boost in GameConfigHandler.Instance.Data.RaceBoostTemplates.Where(IsSelected).ToArray())
+        {
+            var buff = GameConfigHandler.Instance.Data.GetPlayerBuffTemplateById(boost.id);
+            if (buff != null && profile.Resources.Get(boost.quantityCurrency) > 0)
+            {
+                profile.Resources.Add(boost.quantityCurrency, -1);
+                profile.Buffs.Add(buff);
+            }
+            if (profile.Resources.Get(boost.quantityCurrency) <= 0)
+            {
+                ToggleBoost(boost);
+            }
+        }
+    }
+
     internal void Load(UserProfileTO to)
     {
         selected.Clear();

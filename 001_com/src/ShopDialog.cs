@@ -1,3 +1,4 @@
+using System.Linq;
 using com.torvinex.pangolin.commands;
 using com.torvinex.pangolin.config;
 using com.torvinex.pangolin.model;
@@ -25,13 +26,18 @@ public class ShopDialog : MenuDialog
         base.Start();
         var shop = App.Instance.Profile.Shop;
         shop.RefreshShop();
-        foreach (var item in shop.GetActiveShopItems())
+        foreach (var item in shop.GetActiveShopItems().Where(IsOffered))
         {
             var shopItem = Instantiate(ShopItemPrefab, Content, false);
             shopItem.Setup(item, shop, Source);
             var chosen = item;
             shopItem.Button.SetOnClick(() => Buy(chosen));
         }
+    }
+
+    protected virtual bool IsOffered(ShopItemTemplate item)
+    {
+        return true;
     }
 
     public void Buy(ShopItemTemplate item)

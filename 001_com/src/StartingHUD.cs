@@ -19,6 +19,7 @@ public class StartingHUD : BaseHUD, UnityEngine.EventSystems.IPointerDownHandler
 		dialogs.LastDialogClosed -= HandleLastDialogClosed;
 		dialogs.LastDialogClosed += HandleLastDialogClosed;
 
+		gameSessionObservers = GetComponentsInChildren<IGameSessionObserver>();
 		if (gameSessionObservers != null) {
 			foreach (var obs in gameSessionObservers) {
 				obs.SetGameSession(GameSession);

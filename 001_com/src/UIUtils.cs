@@ -56,9 +56,14 @@ public static class GameObjectUtils
     /// <summary>Destroys every child of the object (at the end of the frame, as Destroy does).</summary>
     public static void DestroyChildren(this GameObject gameObject)
     {
-        for (int i = gameObject.transform.childCount - 1; i >= 0; i--)
+        gameObject.transform.DestroyChildren();
+    }
+
+    public static void DestroyChildren(this Transform transform)
+    {
+        for (int i = transform.childCount - 1; i >= 0; i--)
         {
-            Object.Destroy(gameObject.transform.GetChild(i).gameObject);
+            Object.Destroy(transform.GetChild(i).gameObject);
         }
     }
 

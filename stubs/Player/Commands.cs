@@ -54,19 +54,18 @@ public static class Commands
     }
 
     /// <summary>The shown HUDs and overlays of a race (they are not in the dialog stack) first, then the open dialogs.</summary>
+    private static IEnumerable<Component> Shown()
+    {
+        return UnityEngine.Object.FindObjectsOfType<BaseHUD>().Cast<Component>()
+            .Concat(UnityEngine.Object.FindObjectsOfType<OverlayWidget>())
+            .Concat(OpenDialogs());
+    }
+
     public static void Screen()
     {
-        foreach (var hud in UnityEngine.Object.FindObjectsOfType<BaseHUD>())
+        foreach (var shown in Shown())
         {
-            Print("HUD", hud);
-        }
-        foreach (var overlay in UnityEngine.Object.FindObjectsOfType<OverlayWidget>())
-        {
-            Print("Overlay", overlay);
-        }
-        foreach (var dialog in OpenDialogs())
-        {
-            Print("Dialog", dialog);
+            Print(shown is SABaseDialog && !(shown is BaseHUD) ? "Dialog" : shown is BaseHUD ? "HUD" : "Overlay", shown);
         }
     }
 
@@ -93,10 +92,10 @@ public static class Commands
         }
     }
 
-    /// <summary>The components named so, top dialog first, then everything else in the scene.</summary>
+    /// <summary>The components named so, top dialog first (then the HUDs and overlays), then everything else in the scene.</summary>
     private static IEnumerable<Component> Find(string name)
     {
-        foreach (var dialog in OpenDialogs().Reverse())
+        foreach (var dialog in Shown().Reverse())
         {
             if (dialog.GetType().Name == name || dialog.name == name)
             {

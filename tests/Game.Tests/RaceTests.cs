@@ -167,6 +167,39 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void APaletteBoostWithStockIsTheRacesBoostAndOneWithoutIsOffered()
+        {
+            Boot(TestResources.ClosedPort());
+            var profile = App.Instance.Profile;
+            profile.Resources.Add(ResourceType.XpBoost, 1);
+            Assert.IsType<MainMenu>(Top).OnPlayButtonPressed();
+            engine.Step(5);
+            var tiles = UnityEngine.Object.FindObjectsOfType<UI.HUD.RaceBoost.RaceBoostDisplay>();
+            Assert.Equal(2, tiles.Length);
+            var xpBoost = GameConfigHandler.Instance.Data.RaceBoostTemplates[0];
+            profile.Resources.Add(ResourceType.Xp, 100);
+            engine.Step(2);
+            Assert.False(App.Instance.SequenceRunner.HasAnythingToDo());
+            Assert.True(profile.RaceBoosts.IsSelected(xpBoost));
+
+            tiles[1].Tapped();
+            engine.Step(2);
+            Assert.Equal("boost_upsell_race-cash-boost", Assert.IsType<BoostUpsellDialog>(Top).Source);
+            ((BoostUpsellDialog)Top).Close();
+            engine.Step(30);
+
+            tiles[0].Tapped();
+            Assert.False(profile.RaceBoosts.IsSelected(xpBoost));
+            tiles[0].Tapped();
+            engine.Tap();
+            engine.Step(1);
+            Assert.Equal(GameSessionModel.GameState.Playing, App.Instance.GameSession.State);
+            Assert.Contains("boosts: race-xp-boost", console.Out.ToString());
+            Assert.Equal(1, profile.Resources.Get(ResourceType.XpBoost));
+            Assert.True(profile.RaceBoosts.IsSelected(xpBoost));
+        }
+
+        [Fact]
         public void ATimedBoostsIndicatorCountsItsTimeDown()
         {
             var clock = new TestClock { Now = new DateTime(2026, 12, 14, 12, 0, 0, DateTimeKind.Utc) };

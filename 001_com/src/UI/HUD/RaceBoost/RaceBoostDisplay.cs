@@ -2,6 +2,7 @@ using com.torvinex.pangolin;
 using com.torvinex.pangolin.config;
 using com.torvinex.pangolin.events;
 using com.torvinex.sharedlang;
+using com.torvinex.unityui;
 using DG.Tweening;
 using System.Collections;
 using System.Collections.Generic;

@@ -14,7 +14,7 @@ namespace com.torvinex.pangolin.config
 
     public enum StatScopeType { Global, Race, Transformation }
 
-    public enum ResourceType { NA, Level, PremiumCurrency, SoftCurrency1, Xp }
+    public enum ResourceType { NA, Level, PremiumCurrency, SoftCurrency1, Xp, XpBoost, CashBoost }
 
     public enum MissionTagType { NA, InTransformation }
 
