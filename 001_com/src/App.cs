@@ -124,6 +124,8 @@ public partial class App : MonoBehaviour
         EnvironmentPrefs.Environment = settings.defaultEnvironment;
         LoginManager = new LoginManager(Network.ConnectionProvider, settings, Network.ConnectionProvider.UserService);
         Network.ConnectionProvider.Authenticator = LoginManager.Authenticator;
+        // With the Mock start mode the services answer their commands themselves.
+        Network.ConnectionProvider.Services.Config.Mocked = LoginManager.StartMode == LoginStartMode.Mock;
         if (LoginManager.StartMode == LoginStartMode.Online)
         {
             Network.Connect(LoginManager.AutoLogin, OnLoginResult);

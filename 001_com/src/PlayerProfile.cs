@@ -30,7 +30,7 @@ public class PlayerProfile
         RaceBoosts = new PlayerRaceBoosts(this);
         Buffs = new PlayerBuffs();
         Shop = new PlayerShop(this);
-        Alliance = new PlayerAlliance(eventBus);
+        Alliance = new PlayerAlliance(this);
         Name = string.Empty;
         ProfileImage = string.Empty;
         ServerClide = string.Empty;

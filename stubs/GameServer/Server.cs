@@ -4,8 +4,10 @@
 // new player id, token and ticket; a known one logs in again; a username logs in as the player of
 // that name), and the game service answers the game's requests from what it keeps in memory: the
 // profile each player last sent, and who is in which league room; the global top list is paged
-// from the stored profiles by high score. A purchase is never paid.
-// Left out: alliances, notifications, events and rewards, TLS.
+// from the stored profiles by high score. A purchase is never paid. The alliance service keeps the
+// alliances, their members and join requests in memory (Alliances.cs), and sync tells each player's
+// alliance and pending request.
+// Left out: notifications, events and rewards, TLS.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -24,7 +26,7 @@ using raksha;
 
 namespace GameServer
 {
-    public class Server : IDisposable
+    public partial class Server : IDisposable
     {
         public const int NotLoggedIn = 401;
         public const int NotFound = 404;
@@ -153,6 +155,10 @@ namespace GameServer
             {
                 return HandleGame(clide, header.ticket, ProtoItem.FromBytes<BatchRequest>(payload)).ToBytes();
             }
+            if (header.service == "allianceservice")
+            {
+                return HandleAlliances(clide, ProtoItem.FromBytes<BatchRequest>(payload)).ToBytes();
+            }
             answer.status = NotFound;
             answer.errorMessage = "no service " + header.service;
             return null;
@@ -238,7 +244,10 @@ namespace GameServer
                     return new SyncResp
                     {
                         userProfile = GetProfileUnlocked(clide) ?? new UserProfileTO { ServerClide = clide },
-                        leagueRoom = roomOfPlayer.TryGetValue(clide, out room) ? Room(room) : null
+                        leagueRoom = roomOfPlayer.TryGetValue(clide, out room) ? Room(room) : null,
+                        alliance = AllianceOf(clide),
+                        requestedAlliance = RequestedAllianceOf(clide),
+                        allianceMember = MemberOf(clide)
                     };
                 case RpcType.UpdateProfileAudit:
                     var audit = ProtoItem.FromBytes<UpdateProfileAudit>(body);

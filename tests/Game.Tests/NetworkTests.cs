@@ -7,6 +7,10 @@ using com.torvinex.pangolin.model;
 using com.torvinex.rpc;
 using raksha;
 using UnityEngine;
+using UnityEngine.UI;
+using com.torvinex.pangolin.ui.alliance;
+using com.torvinex.pangolin.ui.alliances;
+using com.torvinex.unityui;
 using UnityEngine.StandIn;
 
 namespace Game.Tests
@@ -237,6 +241,124 @@ namespace Game.Tests
             }
             Assert.Equal(new[] { "m1", "m2", "m3" },
                 App.Instance.Network.NetworkRequests.Select(r => r.ToString().Split(' ').Last()));
+        }
+
+        /// <summary>A player of its own data folder, level 2 with 200 soft currency, logged in and synced.</summary>
+        private void BootPlayer(string folder, string name, string startMode = "Online")
+        {
+            Directory.CreateDirectory(folder);
+            var saved = new UserProfileTO
+            {
+                Name = name,
+                Vehicles = new[] { new VehicleProfileTO { id = "car1", Template = "car1" } },
+                CurrentVehicle = "car1",
+                Resources = new[] { new Resource { type = ResourceType.Xp, amount = 100 }, new Resource { type = ResourceType.SoftCurrency1, amount = 200 } }
+            };
+            File.WriteAllBytes(Path.Combine(folder, PlayerProfileUtil.FileName), saved.ToBytes());
+            if (engine != null) engine.Shutdown();
+            engine = new Engine(folder, TestResources.WithServerPort(server != null ? server.Port : TestResources.ClosedPort(), startMode));
+            engine.Boot("App", typeof(App));
+            if (startMode == "Online") StepUntil(() => App.Instance.Network.HaveDoneInitialSync);
+            else engine.Step(3);
+        }
+
+        private static SABaseDialog TopDialog
+        {
+            get { return App.Instance.RootUI.Dialogs.CurrentDialog; }
+        }
+
+        private static T Child<T>(Component dialog, string path) where T : Component
+        {
+            return dialog.transform.Find(path).GetComponent<T>();
+        }
+
+        [Fact]
+        public void APlayerAsksToJoinAnAllianceItsLeaderAcceptsAndKicks()
+        {
+            server = new GameServer.Server(0);
+            string ann = Path.Combine(data, "ann"), bo = Path.Combine(data, "bo");
+            using (new ConsoleCapture())
+            {
+                BootPlayer(ann, "Ann");
+                Assert.IsType<MainMenu>(TopDialog).OnAllianceButtonPressed();
+                engine.Step(2);
+                Assert.IsType<NotInAllianceDialog>(TopDialog).ClickCreateAlliance();
+                engine.Step(2);
+                var create = Assert.IsType<CreateAllianceDialog>(TopDialog);
+                create.NameInput.text = "Alpha";
+                create.Create();
+                StepUntil(() => TopDialog is InAllianceDialog && ((InAllianceDialog)TopDialog).Alliance != null && ((InAllianceDialog)TopDialog).Alliance.Members.Count == 1);
+                Assert.Equal(100, App.Instance.Profile.Resources.Get(ResourceType.SoftCurrency1));
+                Assert.Equal("Alpha", Child<Text>(TopDialog, "AllianceName").text);
+
+                BootPlayer(bo, "Bo");
+                Alliance[] found = null;
+                App.Instance.Profile.Alliance.Search("alp", a => found = a, AllianceErrorDisplay.Show);
+                StepUntil(() => found != null);
+                App.Instance.Profile.Alliance.Join(Assert.Single(found), AllianceErrorDisplay.Show);
+                StepUntil(() => App.Instance.Profile.Alliance.RequestedAlliance != null);
+
+                BootPlayer(ann, "Ann");
+                Assert.IsType<MainMenu>(TopDialog).OnAllianceButtonPressed();
+                engine.Step(2);
+                var mine = Assert.IsType<InAllianceDialog>(TopDialog);
+                StepUntil(() => mine.Alliance != null && mine.Alliance.MemberRequests.Count == 1);
+                mine.Accept(mine.Alliance.MemberRequests[0]);
+                StepUntil(() => mine.Alliance.Members.Count == 2);
+
+                BootPlayer(bo, "Bo");
+                Assert.NotNull(App.Instance.Profile.Alliance.MyAlliance);
+                Assert.IsType<MainMenu>(TopDialog).OnAllianceButtonPressed();
+                engine.Step(2);
+                var bos = Assert.IsType<InAllianceDialog>(TopDialog);
+                StepUntil(() => bos.Alliance != null && bos.Alliance.Members.Count == 2);
+                Assert.Equal(new[] { "Ann", "Bo" }, bos.Alliance.Members.Select(m => m.Name).OrderBy(n => n));
+
+                BootPlayer(ann, "Ann");
+                bool kicked = false;
+                App.Instance.Profile.Alliance.LoadMyAlliance(() =>
+                    App.Instance.Profile.Alliance.LoadMembers(App.Instance.Profile.Alliance.MyAlliance, () =>
+                        App.Instance.Profile.Alliance.Kick(App.Instance.Profile.Alliance.MyAlliance.Members.Single(m => m.Name == "Bo"), () => kicked = true, AllianceErrorDisplay.Show),
+                        AllianceErrorDisplay.Show));
+                StepUntil(() => kicked);
+                Assert.Single(App.Instance.Profile.Alliance.MyAlliance.Members);
+
+                bool left = false;
+                App.Instance.Profile.Alliance.Leave(() => left = true, AllianceErrorDisplay.Show);
+                StepUntil(() => left);
+                Assert.Null(App.Instance.Profile.Alliance.MyAlliance);
+                found = null;
+                App.Instance.Profile.Alliance.Search("alp", a => found = a, AllianceErrorDisplay.Show);
+                StepUntil(() => found != null);
+                Assert.Empty(found);
+            }
+        }
+
+        [Fact]
+        public void AnAllianceErrorReachesItsHandlerAndTheMockModeAnswersWithoutAServer()
+        {
+            server = new GameServer.Server(0);
+            using (new ConsoleCapture())
+            {
+                BootPlayer(data, "Ann");
+                bool created = false;
+                App.Instance.Profile.Alliance.Create("Alpha", string.Empty, (code, message) => false);
+                App.Instance.ProfileUtil.CurrentProfileBus.AddListener<com.torvinex.pangolin.events.AllianceCreated>(e => created = true);
+                StepUntil(() => created);
+                string error = null;
+                App.Instance.Profile.Alliance.Join(App.Instance.Profile.Alliance.MyAlliance, (code, message) => { error = message; return true; });
+                StepUntil(() => error != null);
+                Assert.Contains("already", error);
+                server.Dispose();
+                server = null;
+
+                BootPlayer(Path.Combine(data, "mock"), "Bo", "Mock");
+                Alliance[] recommended = null;
+                App.Instance.Profile.Alliance.StartFindRecommendedAlliances(a => recommended = a, AllianceErrorDisplay.Show);
+                engine.Step(2);
+                Assert.Equal(3, recommended.Length);
+                Assert.StartsWith("Mocked Alliance", recommended[0].Data.name);
+            }
         }
     }
 }

@@ -6,19 +6,21 @@ using UnityEngine;
 
 /// <summary>
 /// Connects to a server and logs in over that connection: the services of the connection (the
-/// user service and the game service) and the player's authentication live here.
+/// user, game and alliance services) and the player's authentication live here.
 /// </summary>
 public class ConnectionProvider : IConnectionProvider, IRpcHandler
 {
     public readonly SocketNetwork Network = new SocketNetwork();
     public readonly UserService UserService;
     public readonly GameService GameService;
+    public readonly com.torvinex.alliances.service.AllianceService AllianceService;
 
     public ConnectionProvider(MonoBehaviour coroutineHost)
     {
         Services = new RpcServices(Network, this, coroutineHost) { RequestLogger = new global::Network.NetworkLogger() };
         UserService = Services.Add(new UserService());
         GameService = Services.Add(new GameService());
+        AllianceService = Services.Add(new com.torvinex.alliances.service.AllianceService());
     }
 
     public RpcServices Services { get; private set; }

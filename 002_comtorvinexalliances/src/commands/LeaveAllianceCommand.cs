@@ -28,7 +28,6 @@ namespace com.torvinex.alliances.commands
         {
             if (alliance != null) {
                 request.allianceId = alliance.Id;
-                alliance.RemoveMember(allianceMember.Clide);
             } else {
                 request.allianceId = allianceMember.AllianceId;
             }
@@ -42,6 +41,8 @@ namespace com.torvinex.alliances.commands
 
         protected override void HandleResponse(LeaveAllianceResponse response)
         {
+            if (alliance != null)
+                alliance.RemoveMember(allianceMember.Clide);
             if (onSuccess != null)
                 onSuccess();
         }

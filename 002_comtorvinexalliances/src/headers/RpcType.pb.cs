@@ -1,7 +1,6 @@
 namespace com.torvinex.alliances.headers {
 	/// <summary>
-	/// Numbers are wire values shared with the server; never renumber them. Value 7 is unassigned,
-	/// and KickAllianceMember is not registered by AllianceServiceRpcTypeRegistry.
+	/// Numbers are wire values shared with the server; never renumber them. Value 7 is unassigned.
 	/// </summary>
 	public enum RpcType : int {
 		NA = 0,

@@ -32,6 +32,8 @@ namespace com.torvinex.alliances.service
 			AllianceRpcTypeRegistry.Register<UpdateAllianceNameRequest>(RpcType.UpdateAllianceName);
 			AllianceRpcTypeRegistry.Register<UpdateAllianceTopicRequest>(RpcType.UpdateAllianceTopic);
 			AllianceRpcTypeRegistry.Register<UpdatePlayerDataRequest>(RpcType.UpdatePlayerData);
+			AllianceRpcTypeRegistry.Register<GetAllianceMembershipRequestsRequest>(RpcType.GetAllianceMembershipRequests);
+			AllianceRpcTypeRegistry.Register<KickAllianceMemberRequest>(RpcType.KickAllianceMember);
 		}
 	}
 }

@@ -145,6 +145,27 @@ namespace com.torvinex.pangolin.events
 namespace com.torvinex.pangolin.events
 {
     /// <summary>The server told the player's alliance; null when the player has none.</summary>
+    /// <summary>The player created an alliance and leads it.</summary>
+    public class AllianceCreated
+    {
+    }
+
+    /// <summary>The player joined an alliance.</summary>
+    public class AllianceJoined
+    {
+    }
+
+    /// <summary>The player asked to join an alliance, which its leader has to accept.</summary>
+    public class AllianceRequestedJoin
+    {
+        public Alliance alliance;
+    }
+
+    /// <summary>The player took back a request to join an alliance.</summary>
+    public class AllianceCancelledJoinRequest
+    {
+    }
+
     public class GotMyAlliance
     {
         public Alliance alliance;

@@ -1,12 +1,8 @@
-using torvinex.entertainment.common;
-using TorviNex.Common;
 using UnityEngine;
-using torvinex.entertainment;
 using com.torvinex.alliances.commands;
 using com.torvinex.pangolin.model;
 using com.torvinex.pangolin.events;
 using com.torvinex.pangolin.ui.alliance;
-using com.torvinex.rpc.uiservice;
 using com.torvinex.rpc;
 using raksha;
 
@@ -29,8 +25,9 @@ namespace com.torvinex.pangolin.ui.alliances
         /// The listeners are registered in Awake, so the handlers are in place as soon as the
         /// dialog is instantiated, before Init runs.
         /// </summary>
-        void Awake()
+        protected override void Awake()
         {
+            base.Awake();
             App.Instance.ProfileUtil.CurrentProfileBus.AddListener<AllianceCreated>(HandleAllianceCreated, gameObject);
             App.Instance.ProfileUtil.CurrentProfileBus.AddListener<AllianceJoined>(HandleAllianceJoined, gameObject);
             App.Instance.ProfileUtil.CurrentProfileBus.AddListener<AllianceRequestedJoin>(HandleAllianceRequestedJoin, gameObject);
@@ -64,6 +61,7 @@ namespace com.torvinex.pangolin.ui.alliances
             if (alliance == null || allianceItemPrefab == null)
                 return;
 
+            pendingRequestContent.DestroyChildren();
             var newAlliance = Instantiate(allianceItemPrefab);
             var newTransform = newAlliance.GetComponent<Transform>();
             // Passing false keeps the prefab's local layout instead of keeping its world position.
