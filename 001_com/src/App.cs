@@ -7,7 +7,7 @@ using UnityEngine;
 /// The game's root object. There is one App in the scene, reached as App.Instance; it lives for the
 /// whole run and starts the game's services.
 /// </summary>
-public partial class App : MonoBehaviour
+public partial class App : MonoBehaviour, ICoroutineRunner
 {
     public const string MainMenuPrefab = "UIPrefabs/MainMenu";
     public const string ShopMenuPrefab = "UIPrefabs/ShopMenu";
@@ -47,6 +47,9 @@ public partial class App : MonoBehaviour
     }
 
     public SoundManager Sound { get; private set; }
+
+    /// <summary>The notifications of the topics the game follows; made once the player is logged in.</summary>
+    public NotificationManager Notifications { get; private set; }
 
     /// <summary>Turns the profile's events into pop-ups.</summary>
     public RewardHandler RewardHandler { get; private set; }
@@ -146,6 +149,7 @@ public partial class App : MonoBehaviour
             case LoginResult.Code.Online:
                 Logger.InfoCh("App", "Logged in as", result.clide);
                 LoginManager.AddLogin(new QuickLogin { username = Profile.Name, environment = EnvironmentPrefs.Environment, cinta = result.cinta });
+                StartNotifications();
                 break;
             case LoginResult.Code.ShowDevLogin:
                 ShowDevLogin();
@@ -162,6 +166,21 @@ public partial class App : MonoBehaviour
         {
             RootUI.AddDialogPrefab(Resources.Load<MainMenu>(MainMenuPrefab));
         }
+    }
+
+    /// <summary>
+    /// Starts the notifications of the connection (pushed to the game, and fetched again for the time
+    /// the connection was lost); they stop while the connection is lost.
+    /// </summary>
+    private void StartNotifications()
+    {
+        if (Notifications == null)
+        {
+            Notifications = new NotificationManager(this, new NotificationConfiguration { Mode = NotificationConfiguration.NotificationMode.ServerPush }, Network.ConnectionProvider.NotificationService);
+            Network.ConnectionLost += Notifications.Stop;
+        }
+        Notifications.Start();
+        Profile.Alliance.FollowNotifications();
     }
 
     /// <summary>Opens the shop; source says where from, for analytics.</summary>

@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using com.torvinex.alliances.commands;
+using com.torvinex.alliances.notifications;
 using com.torvinex.alliances.model;
 using com.torvinex.alliances.rpc;
 using com.torvinex.pangolin.config;
@@ -9,7 +12,9 @@ using com.torvinex.pangolin.model;
 /// <summary>
 /// The player's alliance: the alliance the player is in and the one the player asked to join (as
 /// sync tells, then as the player's own actions change them), and the alliance actions, each a
-/// command of the alliance service whose result becomes the profile's alliance events.
+/// command of the alliance service whose result becomes the profile's alliance events. While the
+/// player is in an alliance or asked to join one, the player follows the alliance's notifications
+/// (its topic is the alliance's id), which change the player's alliance as they tell.
 /// </summary>
 public class PlayerAlliance
 {
@@ -20,8 +25,110 @@ public class PlayerAlliance
     public PlayerAlliance(PlayerProfile profile)
     {
         this.profile = profile;
-        profile.EventBus.AddListener<GotMyAlliance>(e => MyAlliance = e.alliance);
-        profile.EventBus.AddListener<GotRequestedAlliance>(e => RequestedAlliance = e.alliance);
+        profile.EventBus.AddListener<GotMyAlliance>(e => Follow(MyAlliance = e.alliance));
+        profile.EventBus.AddListener<GotRequestedAlliance>(e => Follow(RequestedAlliance = e.alliance));
+    }
+
+    /// <summary>The alliance topics each notification manager follows.</summary>
+    private static readonly ConditionalWeakTable<NotificationManager, HashSet<string>> followed = new ConditionalWeakTable<NotificationManager, HashSet<string>>();
+
+    public void FollowNotifications()
+    {
+        Follow(MyAlliance);
+        Follow(RequestedAlliance);
+    }
+
+    /// <summary>Adds the alliance's topic, once, with a handler per alliance notification; each handler acts on the current player's alliance.</summary>
+    private static void Follow(Alliance alliance)
+    {
+        var notifications = App.Instance.Notifications;
+        if (alliance == null || string.IsNullOrEmpty(alliance.Id) || notifications == null || !followed.GetOrCreateValue(notifications).Add(alliance.Id))
+        {
+            return;
+        }
+        var topic = notifications.AddTopic(alliance.Id);
+        string id = alliance.Id;
+        On<AllianceMembershipRequestNotification>(topic, (a, n) => a.OnRequested(id, n.player));
+        On<AllianceMembershipAcceptedNotification>(topic, (a, n) => a.OnAccepted(id, n.player));
+        On<AllianceMembershipRejectedNotification>(topic, (a, n) => a.OnRejected(id, n.player));
+        On<AllianceMembershipCancelledNotification>(topic, (a, n) => a.WithMine(id, mine => mine.RemoveMembershipRequest(n.player.clide)));
+        On<PlayerJoinedAllianceNotification>(topic, (a, n) => a.WithMine(id, mine => mine.AddOrUpdateMember(n.player)));
+        On<PlayerInfoUpdatedNotification>(topic, (a, n) => a.WithMine(id, mine => mine.AddOrUpdateMember(n.player)));
+        On<PlayerLeftAllianceNotification>(topic, (a, n) => a.OnLeft(id, n.player));
+        On<PlayerKickedNotification>(topic, (a, n) => a.OnLeft(id, n.kicked));
+        On<AllianceInfoUpdatedNotification>(topic, (a, n) => a.WithMine(id, mine => mine.PopulateFromTO(n.alliance)));
+        topic.Register<com.torvinex.common.notification.model.Notification.UnknownSubType>(n => Logger.WarnCh("Alliance", "Skipped a notification of an unknown kind on", id));
+    }
+
+    private static void On<T>(NotificationTopic topic, Action<PlayerAlliance, T> handle) where T : com.torvinex.common.notification.model.Notification
+    {
+        topic.Register<T>(n =>
+        {
+            Logger.InfoCh("Alliance", "Notification", typeof(T).Name, "on", topic.Id);
+            handle(App.Instance.Profile.Alliance, n);
+        });
+    }
+
+    /// <summary>Changes the player's own alliance, when it is that one, and tells the screens.</summary>
+    private void WithMine(string allianceId, Action<Alliance> change)
+    {
+        if (MyAlliance != null && MyAlliance.Id == allianceId)
+        {
+            change(MyAlliance);
+            profile.EventBus.Fire(new AllianceChanged());
+        }
+    }
+
+    private void OnRequested(string allianceId, AllianceMemberDataTO player)
+    {
+        WithMine(allianceId, mine =>
+        {
+            var request = new AllianceMembershipRequest();
+            request.PopulateFromTO(new AllianceMembershipRequestTO { allianceId = allianceId, player = player, state = AllianceMembershipRequestState.Requested });
+            mine.AddMembershipRequest(request);
+        });
+    }
+
+    /// <summary>The player's request was accepted: the player is a member; for the leader the request became a member.</summary>
+    private void OnAccepted(string allianceId, AllianceMemberTO player)
+    {
+        if (player.data.clide == profile.GetServerOrLocalClide() && RequestedAlliance != null && RequestedAlliance.Id == allianceId)
+        {
+            MyAlliance = RequestedAlliance;
+            RequestedAlliance = null;
+            MyMember = MyAlliance.AddOrUpdateMember(player);
+            profile.EventBus.Fire(new AllianceJoined());
+            return;
+        }
+        WithMine(allianceId, mine =>
+        {
+            mine.RemoveMembershipRequest(player.data.clide);
+            mine.AddOrUpdateMember(player);
+        });
+    }
+
+    private void OnRejected(string allianceId, AllianceMemberDataTO player)
+    {
+        if (player.clide == profile.GetServerOrLocalClide() && RequestedAlliance != null && RequestedAlliance.Id == allianceId)
+        {
+            RequestedAlliance = null;
+            profile.EventBus.Fire(new AllianceCancelledJoinRequest());
+            return;
+        }
+        WithMine(allianceId, mine => mine.RemoveMembershipRequest(player.clide));
+    }
+
+    /// <summary>A member left or was kicked: the player, when it is the player, is in no alliance any more.</summary>
+    private void OnLeft(string allianceId, AllianceMemberTO player)
+    {
+        if (player.data.clide == profile.GetServerOrLocalClide() && MyAlliance != null && MyAlliance.Id == allianceId)
+        {
+            MyAlliance = null;
+            MyMember = null;
+            profile.EventBus.Fire(new AllianceChanged());
+            return;
+        }
+        WithMine(allianceId, mine => mine.RemoveMember(player.data.clide));
     }
 
     public Alliance MyAlliance { get; private set; }
@@ -86,6 +193,7 @@ public class PlayerAlliance
             MyAlliance = alliance;
             MyMember = member;
             RequestedAlliance = null;
+            Follow(alliance);
             profile.EventBus.Fire(new AllianceCreated());
         }, onError));
     }
@@ -102,10 +210,12 @@ public class PlayerAlliance
                     MyAlliance = alliance;
                     MyMember = member;
                     RequestedAlliance = null;
+                    Follow(alliance);
                     profile.EventBus.Fire(new AllianceJoined());
                     break;
                 case JoinAllianceResult.WaitingApproval:
                     RequestedAlliance = alliance;
+                    Follow(alliance);
                     profile.EventBus.Fire(new AllianceRequestedJoin { alliance = alliance });
                     break;
                 default:
@@ -134,6 +244,7 @@ public class PlayerAlliance
         {
             MyAlliance = command.LoadedAlliance ? alliance : null;
             MyMember = command.LoadedAlliance ? member : null;
+            Follow(MyAlliance);
             onLoaded();
         });
         Queue(command);

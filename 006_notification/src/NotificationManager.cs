@@ -31,6 +31,7 @@ public class NotificationManager
 	}
 
 	private bool pollLoop;
+	private int pollLoops;
 	private bool polling;
 	private bool pollNextTick;
 	private bool pollRequested;
@@ -75,6 +76,7 @@ public class NotificationManager
 	internal void RegisterForPushMessages()
 	{
 		Logger.DebugCh(LOG_CH, "Registered To Received server push messages");
+		_notificationService.Parent.network.OnPushMessageReceived -= NetworkOnOnPushMessageReceived;
 		_notificationService.Parent.network.OnPushMessageReceived += NetworkOnOnPushMessageReceived;
 	}
 
@@ -114,6 +116,7 @@ public class NotificationManager
 			
 		var topic = new NotificationTopic(topicId);
 		topic.Manager = this;
+		topic.PollInterval = _config.PollInterval;
 
 		topics.Add(topic.Id, topic);
 		Subscribe(topic);
@@ -166,6 +169,7 @@ public class NotificationManager
 			RegisterForPushMessages();
 		}
 		// Reconnect handling is hooked in both modes.
+		_notificationService.Parent.network.OnNetworkConnectedAfterRetry -= Resubscribe;
 		_notificationService.Parent.network.OnNetworkConnectedAfterRetry += Resubscribe;
 		Logger.DebugCh(LOG_CH, "notifications started");
 	}
@@ -176,7 +180,8 @@ public class NotificationManager
 		if (Enabled && _config.Mode == NotificationConfiguration.NotificationMode.Polling && !pollLoop)
 		{
 			pollLoop = true;
-			while (pollLoop)
+			int loop = ++pollLoops;
+			while (pollLoop && loop == pollLoops)
 			{
 				PollAsync();
 				// For example, the default 5-second interval waits 5 seconds between polls.

@@ -81,6 +81,11 @@ public class NotificationTopic
 
     public void Send(Notification notification)
     {
+        if (string.IsNullOrEmpty(notification.id))
+        {
+            notification.id = Guid.NewGuid().ToString("N");
+            notification.timestamp = ServerTime.Now;
+        }
         // The local copy is added first, so a later echo with the same id is dropped.
         AddNotification(notification, ShowImmediate);
         if (Manager != null)

@@ -43,6 +43,13 @@ public class PollNotificationsCommand : AbstractNotificationsServiceRpc<PollReq,
 		this.callback(resp.notifications.ToList());
 	}
 
+	/// <summary>A failed poll ends like one that brought nothing, so that later polls run.</summary>
+	public override bool ReceivedError(com.torvinex.rpc.RpcError error)
+	{
+		this.callback(new List<TopicNotifications>());
+		return base.ReceivedError(error);
+	}
+
 	public override RpcType RpcEnumType {
 		get {
 			return RpcType.Poll;

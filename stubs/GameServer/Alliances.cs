@@ -7,12 +7,18 @@
 // data; when the owner leaves, the member who joined first after them becomes the owner, and an
 // alliance left with no members is closed. A refused request gets an RpcError: NotFound (no such
 // alliance, member or membership), Forbidden (not the owner), Conflict (already in an alliance).
-// Left out: paging of members and requests (one page, no next token), notifications to the other
-// members, activity times, remembering rejected requests.
+// Each change puts the matching alliance notification (com.torvinex.alliances.notifications) on the
+// alliance's topic, whose id is the alliance's id (Notifications.cs stores and pushes it): a player
+// joined, asked to join, was accepted, rejected, cancelled their request (or gave it up by creating,
+// joining or asking to join another alliance), was kicked or left, and the alliance's or a member's
+// data changed.
+// Left out: paging of members and requests (one page, no next token), activity times, remembering
+// rejected requests, a notification for the new owner when the owner leaves.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using com.torvinex.alliances.model;
+using com.torvinex.alliances.notifications;
 using com.torvinex.alliances.rpc;
 using com.torvinex.rpc;
 using raksha;
@@ -221,6 +227,7 @@ namespace GameServer
             };
             alliances.Add(alliance);
             log.WriteLine("[server] " + clide + " created alliance " + alliance.To.id + " (\"" + alliance.To.data.name + "\")");
+            WithdrawRequestElsewhere(clide, alliance.To.id);
             AddMember(alliance, MemberData(clide, request.player), AllianceRole.Owner);
             return new CreateAllianceResponse { alliance = alliance.To };
         }
@@ -235,16 +242,19 @@ namespace GameServer
                 return new JoinAllianceResponse { result = JoinAllianceResult.AllianceFull, alliance = alliance.To };
             }
             var player = MemberData(clide, request.player);
+            WithdrawRequestElsewhere(clide, alliance.To.id);
             if (alliance.To.type == AllianceType.Open)
             {
                 var member = AddMember(alliance, player, AllianceRole.User);
                 log.WriteLine("[server] " + clide + " joined " + alliance.To.id);
+                Notify(alliance.To.id, new PlayerJoinedAllianceNotification { player = member });
                 return new JoinAllianceResponse { result = JoinAllianceResult.Joined, membership = member, alliance = alliance.To };
             }
             DropRequest(clide);
             alliance.Requests.Add(new AllianceMembershipRequestTO { allianceId = alliance.To.id, player = player, state = AllianceMembershipRequestState.Requested });
             requestOfPlayer[clide] = alliance.To.id;
             log.WriteLine("[server] " + clide + " asked to join " + alliance.To.id);
+            Notify(alliance.To.id, new AllianceMembershipRequestNotification { player = player });
             return new JoinAllianceResponse { result = JoinAllianceResult.WaitingApproval, alliance = alliance.To };
         }
 
@@ -256,7 +266,9 @@ namespace GameServer
                 throw new Refusal(NotFound, clide + " is not in " + (string.IsNullOrEmpty(request.allianceId) ? "an alliance" : request.allianceId));
             }
             log.WriteLine("[server] " + clide + " left " + alliance.To.id);
+            var member = alliance.Member(clide);
             RemoveMember(alliance, clide);
+            Notify(alliance.To.id, new PlayerLeftAllianceNotification { player = member });
             return new LeaveAllianceResponse();
         }
 
@@ -266,8 +278,10 @@ namespace GameServer
             string requested;
             if (requestOfPlayer.TryGetValue(clide, out requested) && (string.IsNullOrEmpty(request.allianceId) || request.allianceId == requested))
             {
+                var player = PendingRequest(clide).player;
                 DropRequest(clide);
                 log.WriteLine("[server] " + clide + " cancelled the request to join " + requested);
+                Notify(requested, new AllianceMembershipCancelledNotification { player = player });
                 return new CancelJoinAllianceResponse { result = CancelJoinAllianceResult.Cancelled };
             }
             var mine = MyAlliance(clide);
@@ -292,6 +306,7 @@ namespace GameServer
             }
             var member = AddMember(alliance, pending.player, AllianceRole.User);
             log.WriteLine("[server] " + request.clide + " joined " + alliance.To.id + " (accepted by " + clide + ")");
+            Notify(alliance.To.id, new AllianceMembershipAcceptedNotification { player = member });
             return new AcceptJoinAllianceResponse { result = AcceptJoinAllianceResult.Joined, membership = member, alliance = alliance.To };
         }
 
@@ -303,8 +318,10 @@ namespace GameServer
                 var result = alliance.Member(request.clide) != null ? RejectJoinAllianceResult.Accepted : RejectJoinAllianceResult.RequestNotFound;
                 return new RejectJoinAllianceResponse { result = result };
             }
+            var player = alliance.Requests.First(r => r.player.clide == request.clide).player;
             DropRequest(request.clide);
             log.WriteLine("[server] " + clide + " rejected the request of " + request.clide + " to join " + alliance.To.id);
+            Notify(alliance.To.id, new AllianceMembershipRejectedNotification { player = player });
             return new RejectJoinAllianceResponse { result = RejectJoinAllianceResult.Rejected };
         }
 
@@ -326,6 +343,7 @@ namespace GameServer
             var alliance = OwnedAlliance(clide, allianceId, "change its " + field);
             change(alliance.To.data);
             log.WriteLine("[server] " + clide + " changed the " + field + " of " + alliance.To.id);
+            Notify(alliance.To.id, new AllianceInfoUpdatedNotification { alliance = alliance.To });
             return new UpdateAllianceDataResponse { alliance = alliance.To };
         }
 
@@ -335,6 +353,7 @@ namespace GameServer
             if (member == null) throw new Refusal(NotFound, clide + " is not in an alliance");
             member.data = MemberData(clide, request.data);
             log.WriteLine("[server] " + clide + " updated their member data in " + member.allianceId);
+            Notify(member.allianceId, new PlayerInfoUpdatedNotification { player = member });
             return new UpdatePlayerDataResponse();
         }
 
@@ -344,7 +363,9 @@ namespace GameServer
             if (request.clide == clide) throw new Refusal(Forbidden, "the owner cannot kick themself; they may leave");
             if (alliance.Member(request.clide) == null) throw new Refusal(NotFound, request.clide + " is not in " + alliance.To.id);
             log.WriteLine("[server] " + clide + " kicked " + request.clide + " from " + alliance.To.id);
+            var kicked = alliance.Member(request.clide);
             RemoveMember(alliance, request.clide);
+            Notify(alliance.To.id, new PlayerKickedNotification { kicked = kicked, kickedBy = alliance.Member(clide) });
             return new KickAllianceMemberResponse { alliance = alliance.To };
         }
 
@@ -377,6 +398,24 @@ namespace GameServer
                 alliance.Members[0].role = AllianceRole.Owner;
                 log.WriteLine("[server] " + alliance.Members[0].data.clide + " is now the owner of " + alliance.To.id);
             }
+        }
+
+        /// <summary>A player who joins or asks to join one alliance gives up a request to another: its owner is told it was cancelled.</summary>
+        private void WithdrawRequestElsewhere(string clide, string allianceId)
+        {
+            string requested;
+            if (!requestOfPlayer.TryGetValue(clide, out requested) || requested == allianceId) return;
+            var player = PendingRequest(clide).player;
+            DropRequest(clide);
+            log.WriteLine("[server] " + clide + " gave up the request to join " + requested);
+            Notify(requested, new AllianceMembershipCancelledNotification { player = player });
+        }
+
+        /// <summary>The player's pending join request (the player has one).</summary>
+        private AllianceMembershipRequestTO PendingRequest(string clide)
+        {
+            var id = requestOfPlayer[clide];
+            return alliances.First(a => a.To.id == id).Requests.First(r => r.player.clide == clide);
         }
 
         /// <summary>Drops the player's pending join request, if any.</summary>

@@ -6,8 +6,9 @@
 // profile each player last sent, and who is in which league room; the global top list is paged
 // from the stored profiles by high score. A purchase is never paid. The alliance service keeps the
 // alliances, their members and join requests in memory (Alliances.cs), and sync tells each player's
-// alliance and pending request.
-// Left out: notifications, events and rewards, TLS.
+// alliance and pending request. The notification service keeps topics and subscriptions in memory
+// and pushes notifications on the connection each player last used (Notifications.cs).
+// Left out: events and rewards, TLS.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -79,6 +80,37 @@ namespace GameServer
             }
         }
 
+        /// <summary>
+        /// One request of a batched service ("gameservice", "allianceservice", "notificationservice") made
+        /// as the player in process, as another client of that player would make it; returns the answer's
+        /// body, or throws with the error's message.
+        /// </summary>
+        public byte[] Request(string clide, string service, int rpcType, ProtoItem body)
+        {
+            var batch = new BatchRequest { requests = new[] { new Request { id = 1, rpcType = rpcType, body = body.ToBytes() } } };
+            BatchResponse response;
+            List<Connection> pushed;
+            lock (gate)
+            {
+                response = service == "allianceservice" ? HandleAlliances(clide, batch)
+                    : service == "notificationservice" ? HandleNotifications(clide, batch) : HandleGame(clide, string.Empty, batch);
+                pushed = TakePushTargets();
+            }
+            pushed.ForEach(c => c.FlushPushes());
+            var answer = response.responses[0];
+            if (answer.error != null) throw new InvalidOperationException(answer.error.message);
+            return answer.body;
+        }
+
+        /// <summary>Cuts every client's connection, as a lost network would; the clients may connect again.</summary>
+        public void DropConnections()
+        {
+            lock (gate)
+            {
+                clients.ForEach(c => c.Close());
+            }
+        }
+
         public void Dispose()
         {
             stopped = true;
@@ -112,7 +144,10 @@ namespace GameServer
 
         private void Serve(TcpClient client)
         {
+            // An answer and the pushes after it are small frames written back to back: send each at once.
+            client.NoDelay = true;
             var stream = client.GetStream();
+            var connection = new Connection(stream);
             try
             {
                 byte[] headerBytes, payload;
@@ -121,11 +156,21 @@ namespace GameServer
                     var header = ProtoItem.FromBytes<ClientServerMessageHeader>(headerBytes);
                     var answer = new ServerClientMessageHeader { tokenid = header.tokenid };
                     byte[] reply;
+                    List<Connection> pushed;
                     lock (gate)
                     {
-                        reply = Handle(header, payload, answer);
+                        reply = Handle(header, payload, answer, connection);
+                        pushed = TakePushTargets();
                     }
-                    SocketNetwork.WriteFrame(stream, answer, reply);
+                    try
+                    {
+                        connection.Write(answer, reply);
+                    }
+                    finally
+                    {
+                        // Pushes the request caused are written after the gate is released, each under its client's write lock.
+                        pushed.ForEach(c => c.FlushPushes());
+                    }
                 }
             }
             catch (Exception e) when (e is IOException || e is ObjectDisposedException || e is FormatException)
@@ -134,11 +179,12 @@ namespace GameServer
             lock (gate)
             {
                 clients.Remove(client);
+                ForgetConnection(connection);
             }
             client.Dispose();
         }
 
-        private byte[] Handle(ClientServerMessageHeader header, byte[] payload, ServerClientMessageHeader answer)
+        private byte[] Handle(ClientServerMessageHeader header, byte[] payload, ServerClientMessageHeader answer, Connection connection)
         {
             if (header.service == "userservice")
             {
@@ -151,6 +197,7 @@ namespace GameServer
                 answer.errorMessage = "not logged in";
                 return null;
             }
+            RememberConnection(clide, connection);
             if (header.service == "gameservice")
             {
                 return HandleGame(clide, header.ticket, ProtoItem.FromBytes<BatchRequest>(payload)).ToBytes();
@@ -158,6 +205,10 @@ namespace GameServer
             if (header.service == "allianceservice")
             {
                 return HandleAlliances(clide, ProtoItem.FromBytes<BatchRequest>(payload)).ToBytes();
+            }
+            if (header.service == "notificationservice")
+            {
+                return HandleNotifications(clide, ProtoItem.FromBytes<BatchRequest>(payload)).ToBytes();
             }
             answer.status = NotFound;
             answer.errorMessage = "no service " + header.service;

@@ -360,5 +360,99 @@ namespace Game.Tests
                 Assert.StartsWith("Mocked Alliance", recommended[0].Data.name);
             }
         }
+
+        /// <summary>The server's answer to a request the player makes in process (another client of that player).</summary>
+        private T Request<T>(string clide, string service, int rpcType, ProtoItem body) where T : ProtoItem, new()
+        {
+            return ProtoItem.FromBytes<T>(server.Request(clide, service, rpcType, body));
+        }
+
+        [Fact]
+        public void TheLeadersAcceptReachesTheWaitingPlayerAndMissedNotificationsComeAfterAReconnect()
+        {
+            server = new GameServer.Server(0);
+            var ann = server.AddPlayer("cinta-ann", new UserProfileTO { Name = "Ann" });
+            var alpha = Request<com.torvinex.alliances.rpc.CreateAllianceResponse>(ann, "allianceservice", 1, new com.torvinex.alliances.rpc.CreateAllianceRequest
+            {
+                data = new com.torvinex.alliances.model.AllianceDataTO { name = "Alpha" },
+                type = com.torvinex.alliances.model.AllianceType.ByRequest,
+                player = new com.torvinex.alliances.model.AllianceMemberDataTO { clide = ann, name = "Ann" }
+            }).alliance;
+            using (var console = new ConsoleCapture())
+            {
+                BootPlayer(data, "Bo");
+                var alliance = App.Instance.Profile.Alliance;
+                var target = new Alliance();
+                target.PopulateFromTO(alpha);
+                alliance.Join(target, AllianceErrorDisplay.Show);
+                StepUntil(() => alliance.RequestedAlliance != null && console.Out.ToString().Contains("SubscribeCommand"));
+                engine.Step(5);
+                bool joined = false;
+                App.Instance.ProfileUtil.CurrentProfileBus.AddListener<com.torvinex.pangolin.events.AllianceJoined>(e => joined = true);
+                Request<com.torvinex.alliances.rpc.AcceptJoinAllianceResponse>(ann, "allianceservice", 9,
+                    new com.torvinex.alliances.rpc.AcceptJoinAllianceRequest { allianceId = alpha.id, clide = App.Instance.Profile.ServerClide });
+                StepUntil(() => joined);
+                Assert.Equal(alpha.id, alliance.MyAlliance.Id);
+                Assert.Null(alliance.RequestedAlliance);
+                Assert.Equal("Bo", alliance.MyMember.Name);
+
+                App.Instance.Network.MininumConnectionAttemptWait = TimeSpan.Zero;
+                server.DropConnections();
+                StepUntil(() => App.Instance.Network.State != NetworkManager.NetworkState.Connected);
+                Request<com.torvinex.alliances.rpc.UpdateAllianceDataResponse>(ann, "allianceservice", 18,
+                    new com.torvinex.alliances.rpc.UpdateAllianceNameRequest { allianceId = alpha.id, data = "Beta" });
+                StepUntil(() => alliance.MyAlliance.Data.name == "Beta");
+                Assert.Contains("Notification AllianceInfoUpdatedNotification on " + alpha.id, console.Out.ToString());
+            }
+        }
+
+        [Fact]
+        public void APollBringsATopicsNotificationsInOrderWithoutRepeats()
+        {
+            server = new GameServer.Server(0);
+            var ann = server.AddPlayer("cinta-ann", new UserProfileTO { Name = "Ann" });
+            foreach (var name in new[] { "A", "B", "B" })
+            {
+                server.Request(ann, "notificationservice", 2, new com.torvinex.common.notification.commands.SendNotification
+                {
+                    topicId = "lobby",
+                    notification = new com.torvinex.alliances.notifications.PlayerInfoUpdatedNotification
+                    {
+                        id = "lobby-" + name,
+                        timestampMsecs = name == "A" ? 1000 : 2000,
+                        player = new com.torvinex.alliances.model.AllianceMemberTO { data = new com.torvinex.alliances.model.AllianceMemberDataTO { name = name } }
+                    }
+                });
+            }
+            using (new ConsoleCapture())
+            {
+                BootPlayer(data, "Bo");
+                var names = new System.Collections.Generic.List<string>();
+                var topic = App.Instance.Notifications.AddTopic("lobby", DateTime.UtcNow - new DateTime(1970, 1, 1), 50);
+                topic.Register<com.torvinex.alliances.notifications.PlayerInfoUpdatedNotification>(n => names.Add(n.player.data.name));
+                StepUntil(() => names.Count == 2);
+                engine.Step(10);
+                Assert.Equal(new[] { "A", "B" }, names);
+            }
+        }
+
+        [Fact]
+        public void AFailedPollDoesNotStopLaterPolls()
+        {
+            server = new GameServer.Server(0);
+            using (var console = new ConsoleCapture())
+            {
+                BootPlayer(data, "Bo");
+                var manager = new NotificationManager(App.Instance, new NotificationConfiguration { Mode = NotificationConfiguration.NotificationMode.Polling, PollInterval = TimeSpan.Zero },
+                    App.Instance.Network.ConnectionProvider.NotificationService);
+                var topic = manager.AddTopic("lobby");
+                topic.MaxFetchSize = 0;
+                manager.Start();
+                StepUntil(() => console.Out.ToString().Split("type Poll").Length > 6);
+                topic.MaxFetchSize = 50;
+                StepUntil(() => console.Out.ToString().Contains("polled notifications lobby"));
+                manager.Stop();
+            }
+        }
     }
 }

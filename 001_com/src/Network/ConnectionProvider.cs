@@ -6,7 +6,7 @@ using UnityEngine;
 
 /// <summary>
 /// Connects to a server and logs in over that connection: the services of the connection (the
-/// user, game and alliance services) and the player's authentication live here.
+/// user, game, alliance and notification services) and the player's authentication live here.
 /// </summary>
 public class ConnectionProvider : IConnectionProvider, IRpcHandler
 {
@@ -14,6 +14,7 @@ public class ConnectionProvider : IConnectionProvider, IRpcHandler
     public readonly UserService UserService;
     public readonly GameService GameService;
     public readonly com.torvinex.alliances.service.AllianceService AllianceService;
+    public readonly NotificationService NotificationService;
 
     public ConnectionProvider(MonoBehaviour coroutineHost)
     {
@@ -21,6 +22,7 @@ public class ConnectionProvider : IConnectionProvider, IRpcHandler
         UserService = Services.Add(new UserService());
         GameService = Services.Add(new GameService());
         AllianceService = Services.Add(new com.torvinex.alliances.service.AllianceService());
+        NotificationService = Services.Add(new NotificationService());
     }
 
     public RpcServices Services { get; private set; }

@@ -20,7 +20,7 @@ namespace Network
 		{
 			Logger.InfoCh(
 				"rpc", "Exec", service.GetType().Name,
-				"command", cmd.GetType().Name, "id", req.id, "type", GetRpcTypeString(cmd.RpcTypeCode),
+				"command", cmd.GetType().Name, "id", req.id, "type", GetRpcTypeString(service, cmd.RpcTypeCode),
 				"header length", req.header.Length, "body length", req.body.Length);
 		}
 
@@ -36,7 +36,7 @@ namespace Network
 				sb.Append("id ");
 				sb.Append(reqs[i].id);
 				sb.Append(" type ");
-				sb.Append(GetRpcTypeString(reqs[i].rpcType));
+				sb.Append(GetRpcTypeString(service, reqs[i].rpcType));
 			}
 
 			Logger.InfoCh("rpc", "Flushing", service.GetType().Name, "batch", batch.id, "reqs:", sb.ToString());
@@ -44,12 +44,15 @@ namespace Network
 		#endregion
 
 		/// <summary>
-		/// Codes missing from RpcType are logged as the bare number, e.g. "42".
+		/// Codes are named by the service's own RpcType; codes missing from it are logged as the bare
+		/// number, e.g. "42".
 		/// </summary>
-		private static string GetRpcTypeString(int rpcTypeInt) {
+		private static string GetRpcTypeString(IRpcService service, int rpcTypeInt) {
 			string rpcType;
-			if (Enum.IsDefined(typeof(RpcType), rpcTypeInt)) {
-				rpcType = ((RpcType)rpcTypeInt).ToString();
+			Type names = service is com.torvinex.alliances.service.AllianceService ? typeof(com.torvinex.alliances.headers.RpcType)
+				: service is NotificationService ? typeof(com.torvinex.common.notification.commands.RpcType) : typeof(RpcType);
+			if (Enum.IsDefined(names, rpcTypeInt)) {
+				rpcType = Enum.GetName(names, rpcTypeInt);
 			} else {
 				rpcType = rpcTypeInt.ToString();
 			}

@@ -109,6 +109,9 @@ public class NetworkManager
         loginResult(result);
     }
 
+    /// <summary>The connection was lost (it is tried again on its own).</summary>
+    public event Action ConnectionLost;
+
     public void Update()
     {
         ConnectionProvider.Network.Update();
@@ -118,6 +121,10 @@ public class NetworkManager
             State = NetworkState.Disconnected;
             HaveDoneInitialSync = false;
             Logger.WarnCh("net", "Lost the connection to the server");
+            if (ConnectionLost != null)
+            {
+                ConnectionLost();
+            }
         }
         if ((State == NetworkState.NotConnected || State == NetworkState.Disconnected) && login != null
             && DateTime.UtcNow - LastConnectionAttemptTime >= MininumConnectionAttemptWait)

@@ -161,6 +161,11 @@ namespace com.torvinex.pangolin.events
         public Alliance alliance;
     }
 
+    /// <summary>The player's alliance changed: its data, members or requests, or the player is no longer in it.</summary>
+    public class AllianceChanged
+    {
+    }
+
     /// <summary>The player took back a request to join an alliance.</summary>
     public class AllianceCancelledJoinRequest
     {

@@ -59,6 +59,25 @@ namespace com.torvinex.pangolin.ui.alliance
             get { return Alliance != null && Alliance == PlayerAlliance.MyAlliance; }
         }
 
+        protected override void Start()
+        {
+            base.Start();
+            App.Instance.ProfileUtil.CurrentProfileBus.AddListener<AllianceChanged>(HandleAllianceChanged, gameObject);
+        }
+
+        /// <summary>The player's alliance changed: shown again, or closed when the player is no longer in it.</summary>
+        private void HandleAllianceChanged(AllianceChanged changed)
+        {
+            if (Alliance != null && Alliance.Id == PlayerAlliance.MyAlliance?.Id)
+            {
+                Refresh();
+            }
+            else if (Alliance != null && PlayerAlliance.MyAlliance == null && LeaveButton.activeSelf)
+            {
+                Close();
+            }
+        }
+
         public void SetupMyAlliance()
         {
             PlayerAlliance.LoadMyAlliance(() =>
