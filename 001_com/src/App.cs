@@ -90,7 +90,7 @@ public partial class App : MonoBehaviour, ICoroutineRunner
         DontDestroyOnLoad(gameObject);
 
         // The log ring prints to the console; what the engine logs through Debug joins it.
-        Logger.Install(new com.torvinex.logger.ConsoleLogger());
+        Logger.Install(LogHandlers());
         UnityLogHandler.Install();
         Logger.InfoCh("App", "Starting on", Application.platform, "with data in", Application.persistentDataPath);
         debugSettings = DebugSettings.Load();
@@ -115,6 +115,7 @@ public partial class App : MonoBehaviour, ICoroutineRunner
         HasProfile = true;
         RewardHandler = new RewardHandler();
         RewardHandler.Init(this);
+        StartAnalytics();
         Logger.InfoCh("App", saved ? "Profile loaded:" : "New profile:", string.Format(
             "name \"{0}\", level {1}, xp {2}, soft currency {3}, premium currency {4}, vehicle {5}",
             profile.Name, profile.Resources.Level, profile.Resources.Get(ResourceType.Xp), profile.Resources.Get(ResourceType.SoftCurrency1),
@@ -150,6 +151,7 @@ public partial class App : MonoBehaviour, ICoroutineRunner
                 Logger.InfoCh("App", "Logged in as", result.clide);
                 LoginManager.AddLogin(new QuickLogin { username = Profile.Name, environment = EnvironmentPrefs.Environment, cinta = result.cinta });
                 StartNotifications();
+                Analytics.OnLoggedIn(result.clide);
                 break;
             case LoginResult.Code.ShowDevLogin:
                 ShowDevLogin();
@@ -220,6 +222,7 @@ public partial class App : MonoBehaviour, ICoroutineRunner
 
     private void Update()
     {
+        performance.Tick();
         Network.Update();
         if (IsGameActive)
         {
@@ -242,6 +245,7 @@ public partial class App : MonoBehaviour, ICoroutineRunner
 
     private void OnApplicationQuit()
     {
+        EndAnalytics();
         ProfileUtil.SaveIfDirty();
         Logger.InfoCh("App", "Quitting");
     }

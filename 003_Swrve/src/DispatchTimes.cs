@@ -29,7 +29,8 @@ public static class DispatchTimes
 
     static int SetDispatchTime(StringBuilder result, string eventToChange, int startReplacingIdx, string dispatchTime)
     {
-        string key = "\"event_dispatch_time\":";
+        // Matches the mapped key and the flat "root:event_dispatch_time" of an event without a schema.
+        string key = "event_dispatch_time\":";
         // The match is ordinal and exact, so "event_dispatch_time" : 1 (with spaces) is not found
         // and left as is.
         int dispatchTimeStartIdx = eventToChange.IndexOf(key, startReplacingIdx, StringComparison.Ordinal);
@@ -65,6 +66,7 @@ public static class DispatchTimes
         if (!ok)
         {
             Logger.ErrorCh(dispatchLogChannel, 30, "original event dispatch time payload didn't parse as a long. please report this to a developer.", oldDispatchTime);
+            result.Append(eventToChange.Substring(startReplacingIdx));
             return -1;
         }
 

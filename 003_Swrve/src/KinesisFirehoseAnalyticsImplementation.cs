@@ -260,6 +260,11 @@ public class KinesisFirehoseAnalyticsImplementation : IKinesisImplementation
                         {
                             this.outboundPayload = null;
                             this.outboundEvents = null;
+                            // A flush is done once everything queued before it has gone out.
+                            if (this.eventQueue.Count == 0)
+                            {
+                                this.ForceSend = false;
+                            }
                             this.stats.SendSuccesses++;
                             // On success, try again at once to drain further batches while a send
                             // condition still holds.

@@ -18,7 +18,7 @@ public class KinesisImplementationFactory
         }
 
         // Only V1 is chosen explicitly; any other implementation value falls through to V2.
-        if(settings.implementation == KinesisFirehoseAnalyticsLoggerSettings.Implementation.V1)
+        if(settings.implementation == KinesisFirehoseAnalyticsLoggerSettings.KinesisImplementation.V1)
         {
             return ConstructV1(settings);
         }

@@ -9,7 +9,7 @@ namespace Game.Tests
         public void BootStartsTheLoggerAndCapturesEngineLogs()
         {
             var data = TempDir.Create();
-            var engine = new Engine(data, Repo.Resources);
+            var engine = new Engine(data, TestResources.WithServerPort(TestResources.ClosedPort()));
             string output;
             using (var console = new ConsoleCapture())
             {

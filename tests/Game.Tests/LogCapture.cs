@@ -67,8 +67,11 @@ namespace Game.Tests
 
     public static class TestResources
     {
-        /// <summary>A copy of the game's resources whose login settings point at the port (and start in the mode).</summary>
-        public static string WithServerPort(int port, string startMode = "Online")
+        /// <summary>
+        /// A copy of the game's resources whose login settings point at the port (and start in the mode),
+        /// and whose log goes to logstash only when a port is given for it.
+        /// </summary>
+        public static string WithServerPort(int port, string startMode = "Online", int logstashPort = 0)
         {
             var dir = TempDir.Create();
             foreach (var file in Directory.GetFiles(Repo.Resources))
@@ -77,6 +80,7 @@ namespace Game.Tests
             }
             var settings = File.ReadAllText(Path.Combine(dir, "LoginSettings.json")).Replace("7777", port.ToString()).Replace("\"Online\"", "\"" + startMode + "\"");
             File.WriteAllText(Path.Combine(dir, "LoginSettings.json"), settings);
+            File.WriteAllText(Path.Combine(dir, "LogstashSettings.json"), logstashPort == 0 ? "{}" : "{ \"Host\": \"localhost\", \"Port\": " + logstashPort + " }");
             return dir;
         }
 
@@ -98,6 +102,20 @@ namespace Game.Tests
             var path = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(path);
             return path;
+        }
+    }
+}
+
+namespace Game.Tests
+{
+    public static class PlaySessions
+    {
+        /// <summary>Each test plays a fresh session: what the analytics' quit left in statics is reset, as Unity's fresh domain would.</summary>
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        public static void ResetBetweenSessions()
+        {
+            UnityEngine.StandIn.Engine.Booting += () => typeof(AnalyticsLoggerManager)
+                .GetField("_appQuit", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
         }
     }
 }

@@ -77,8 +77,15 @@ namespace UnityEngine.StandIn
         }
 
         /// <summary>Creates a scene object carrying the given components (Awake and OnEnable run now).</summary>
+        /// <summary>
+        /// Raised as a scene boots. Unity starts each play session in a fresh domain; a host that plays
+        /// several sessions in one process (the tests) resets here what a session leaves in statics.
+        /// </summary>
+        public static event Action Booting;
+
         public GameObject Boot(string name, params Type[] components)
         {
+            if (Booting != null) Booting();
             return new GameObject(name, components);
         }
 
