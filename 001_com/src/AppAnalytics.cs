@@ -27,6 +27,7 @@ public partial class App
     {
         public string Host;
         public int Port;
+        public com.torvinex.logger.LogLevel MinErrorLevel = com.torvinex.logger.LogLevel.Error;
     }
 
     private void StartAnalytics()
@@ -51,7 +52,10 @@ public partial class App
         Analytics.EndSession();
     }
 
-    /// <summary>The log goes to the console, and its errors to logstash when the settings name a host (offline the sender keeps them in its spool).</summary>
+    /// <summary>
+    /// The log goes to the console, and its errors (or, as the settings say, its warnings too) to logstash
+    /// when the settings name a host; offline the sender keeps them in its spool.
+    /// </summary>
     private static com.torvinex.logger.ILogHandler[] LogHandlers()
     {
         var console = new com.torvinex.logger.ConsoleLogger();
@@ -61,7 +65,7 @@ public partial class App
         {
             return new com.torvinex.logger.ILogHandler[] { console };
         }
-        var logstash = new com.torvinex.logger.logstash.LogstashLogger(new LogstashLoggerSettings { Host = settings.Host, Port = settings.Port, JsonSerializer = fields => MiniJSON.Json.Serialize(fields) });
+        var logstash = new com.torvinex.logger.logstash.LogstashLogger(new LogstashLoggerSettings { Host = settings.Host, Port = settings.Port, MinErrorLevel = settings.MinErrorLevel, JsonSerializer = fields => MiniJSON.Json.Serialize(fields) });
         return new com.torvinex.logger.ILogHandler[] { console, logstash };
     }
 }
