@@ -27,6 +27,7 @@ public class LevelUpReward : MonoBehaviour
     {
         var reward = Instantiate(ResourceCache.Load<LevelUpReward>("UIPrefabs/LevelUp/Reward"), parent, false);
         reward.level = level;
+        reward.Proxy.gameObject.SetActive(level != null && level.Rewards.Length > 0);
         if (level != null && level.Rewards.Length > 0)
         {
             reward.Proxy.Set(level.Rewards[0]);
