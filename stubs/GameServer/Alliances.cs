@@ -63,33 +63,8 @@ namespace GameServer
 
         private BatchResponse HandleAlliances(string clide, BatchRequest batch)
         {
-            var responses = batch.requests.Select(request =>
-            {
-                var response = new Response { id = request.id, header = new com.torvinex.alliances.headers.ResponseHeader().ToBytes() };
-                try
-                {
-                    var body = HandleAllianceRequest(clide, (AllianceRpcType)request.rpcType, request.body);
-                    if (body == null)
-                    {
-                        response.error = new RpcError { code = NotFound, message = "cannot handle alliance request type " + request.rpcType };
-                    }
-                    else
-                    {
-                        response.body = body.ToBytes();
-                    }
-                }
-                catch (Refusal refusal)
-                {
-                    response.error = new RpcError { code = refusal.Code, message = refusal.Message };
-                }
-                return response;
-            }).ToArray();
-            return new BatchResponse
-            {
-                id = batch.id,
-                header = new com.torvinex.alliances.headers.BatchResponseHeader().ToBytes(),
-                responses = responses
-            };
+            return AnswerBatch(batch, request => HandleAllianceRequest(clide, (AllianceRpcType)request.rpcType, request.body), "cannot handle alliance request type ",
+                new com.torvinex.alliances.headers.ResponseHeader().ToBytes(), new com.torvinex.alliances.headers.BatchResponseHeader().ToBytes());
         }
 
         private ProtoItem HandleAllianceRequest(string clide, AllianceRpcType type, byte[] body)

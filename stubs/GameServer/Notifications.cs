@@ -102,26 +102,8 @@ namespace GameServer
 
         private BatchResponse HandleNotifications(string clide, BatchRequest batch)
         {
-            var responses = batch.requests.Select(request =>
-            {
-                var response = new Response { id = request.id, header = new ResponseHeader().ToBytes() };
-                var body = HandleNotificationRequest(clide, (NotificationRpcType)request.rpcType, request.body);
-                if (body == null)
-                {
-                    response.error = new RpcError { code = NotFound, message = "cannot handle notification request type " + request.rpcType };
-                }
-                else
-                {
-                    response.body = body.ToBytes();
-                }
-                return response;
-            }).ToArray();
-            return new BatchResponse
-            {
-                id = batch.id,
-                header = new BatchResponseHeader().ToBytes(),
-                responses = responses
-            };
+            return AnswerBatch(batch, request => HandleNotificationRequest(clide, (NotificationRpcType)request.rpcType, request.body), "cannot handle notification request type ",
+                new ResponseHeader().ToBytes(), new BatchResponseHeader().ToBytes());
         }
 
         private ProtoItem HandleNotificationRequest(string clide, NotificationRpcType type, byte[] body)

@@ -261,26 +261,38 @@ namespace GameServer
 
         private BatchResponse HandleGame(string clide, string ticket, BatchRequest batch)
         {
+            return AnswerBatch(batch, request => HandleGameRequest(clide, (RpcType)request.rpcType, request.body), "cannot handle request type ",
+                new ResponseHeader().ToBytes(), new BatchResponseHeader { authenticationTicket = ticket }.ToBytes());
+        }
+
+        /// <summary>
+        /// A batch's answer: each request answered with what handle returns, or with an RpcError: NotFound when
+        /// handle has no answer for its type, the refusal's code when handle refuses it.
+        /// </summary>
+        private static BatchResponse AnswerBatch(BatchRequest batch, Func<Request, ProtoItem> handle, string unknownType, byte[] responseHeader, byte[] batchResponseHeader)
+        {
             var responses = batch.requests.Select(request =>
             {
-                var response = new Response { id = request.id, header = new ResponseHeader().ToBytes() };
-                var body = HandleGameRequest(clide, (RpcType)request.rpcType, request.body);
-                if (body == null)
+                var response = new Response { id = request.id, header = responseHeader };
+                try
                 {
-                    response.error = new RpcError { code = NotFound, message = "cannot handle request type " + request.rpcType };
+                    var body = handle(request);
+                    if (body == null)
+                    {
+                        response.error = new RpcError { code = NotFound, message = unknownType + request.rpcType };
+                    }
+                    else
+                    {
+                        response.body = body.ToBytes();
+                    }
                 }
-                else
+                catch (Refusal refusal)
                 {
-                    response.body = body.ToBytes();
+                    response.error = new RpcError { code = refusal.Code, message = refusal.Message };
                 }
                 return response;
             }).ToArray();
-            return new BatchResponse
-            {
-                id = batch.id,
-                header = new BatchResponseHeader { authenticationTicket = ticket }.ToBytes(),
-                responses = responses
-            };
+            return new BatchResponse { id = batch.id, header = batchResponseHeader, responses = responses };
         }
 
         private ProtoItem HandleGameRequest(string clide, RpcType type, byte[] body)
