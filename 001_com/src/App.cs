@@ -61,7 +61,7 @@ public partial class App : MonoBehaviour, ICoroutineRunner
     public AdService Ads { get; private set; }
 
     /// <summary>A race is running.</summary>
-    public bool IsGameActive { get; private set; }
+    public bool IsGameActive { get { return GameSession != null; } }
 
     /// <summary>Whether a profile has been loaded.</summary>
     public static bool HasProfile { get; private set; }

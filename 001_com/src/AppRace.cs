@@ -101,7 +101,6 @@ public partial class App
 		}
 		session.OnStateChanged.AddListener(RaceStateChanged);
 
-		IsGameActive = true;
 		session.StartTime = Time.time;
 		session.State = GameSessionModel.GameState.Starting;
 		RootUI.Transitions.FadeOut();
@@ -297,7 +296,6 @@ public partial class App
 		}
 		raceOverlays.Clear();
 		GameSession = null;
-		IsGameActive = false;
 		SequenceRunner.QueueAppend(OpenMainMenu);
 	}
 

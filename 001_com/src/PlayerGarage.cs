@@ -142,10 +142,8 @@ public class PlayerGarage
         if (op == OpTypes.Real)
         {
             profile.Resources.Spend(drone.unlock_cost);
-            Drones.Add(new DroneProfileTO { id = drone.id, Template = drone.id });
-            profile.Stats.Add(StatType.DronesUnlocked, 1);
+            AddDrone(drone);
             profile.MarkDirty();
-            profile.EventBus.Fire(new DroneUnlockedEvent { DroneTemplate = drone });
         }
         return UnlockDroneResult.Success;
     }
@@ -159,6 +157,13 @@ public class PlayerGarage
             CurrentVehicle = owned;
         }
         return owned;
+    }
+
+    internal void AddDrone(DroneTemplate drone)
+    {
+        Drones.Add(new DroneProfileTO { id = drone.id, Template = drone.id });
+        profile.Stats.Add(StatType.DronesUnlocked, 1);
+        profile.EventBus.Fire(new DroneUnlockedEvent { DroneTemplate = drone });
     }
 
     public bool IsUpgradeUnlocked(VehicleProfileTO vehicle, UpgradeType type)
@@ -179,9 +184,7 @@ public class PlayerGarage
         {
             return UpgradeState.NotAvailable;
         }
-        var upgrades = owned.Upgrades;
-        var state = Unlock(vehicle.upgradeOptions, ref upgrades, type, op);
-        owned.Upgrades = upgrades;
+        var state = Unlock(vehicle.upgradeOptions, ref owned.Upgrades, type, op);
         if (state == UpgradeState.Purchased && op == OpTypes.Real)
         {
             OnVehicleUpgradeUnlocked.Fire(vehicle, type);
@@ -212,9 +215,7 @@ public class PlayerGarage
             return UpgradeState.NotAvailable;
         }
         int stars = GetStarLevel(drone);
-        var upgrades = owned.Upgrades;
-        var state = Unlock(drone.upgradeOptions, ref upgrades, type, op);
-        owned.Upgrades = upgrades;
+        var state = Unlock(drone.upgradeOptions, ref owned.Upgrades, type, op);
         CheckRankUp(drone, stars, state, op);
         return state;
     }
@@ -335,7 +336,7 @@ public class PlayerGarage
     }
 
     /// <summary>The cost of going from level index to the next; the last cost stands for the levels past it.</summary>
-    private static Resource CostOf(com.torvinex.pangolin.config.UpgradeItem option, int index)
+    internal static Resource CostOf(com.torvinex.pangolin.config.UpgradeItem option, int index)
     {
         if (option.levelCost == null || option.levelCost.Length == 0)
         {

@@ -201,9 +201,7 @@ public class PlayerProfile
             }
             if (drone != null && drone.Drone != null && Garage.GetDroneTO(drone.Drone) == null)
             {
-                Garage.Drones.Add(new DroneProfileTO { id = drone.Drone.id, Template = drone.Drone.id });
-                Stats.Add(StatType.DronesUnlocked, 1);
-                EventBus.Fire(new DroneUnlockedEvent { DroneTemplate = drone.Drone });
+                Garage.AddDrone(drone.Drone);
             }
             if (skin != null && skin.Skin != null && Skins.Add(skin.Skin.id))
             {
@@ -274,10 +272,6 @@ public class PlayerProfile
                 Garage.AddVehicle(vehicle);
                 MarkDirty();
             }
-        }
-        if (Garage.CurrentVehicle == null && Garage.Vehicles.Count > 0)
-        {
-            Garage.SetCurrentVehicle(Garage.Vehicles[0], OpTypes.Real);
         }
         Missions.Refresh();
         Shop.RefreshShop();

@@ -29,7 +29,6 @@ public class ScrollRectSnap : MonoBehaviour
         }
         Page = Mathf.Clamp(page, 0, pageCount - 1);
         float position = pageCount > 1 ? (float)Page / (pageCount - 1) : 0f;
-        ScrollRect.DOKill();
         if (animate)
         {
             DOTween.To(x => ScrollRect.horizontalNormalizedPosition = x, ScrollRect.horizontalNormalizedPosition, position, SnapDuration);

@@ -132,7 +132,7 @@ public class UpgradeItem : MonoBehaviour
         else if (state == UpgradeState.Purchased || state == UpgradeState.CantAfford)
         {
             ButtonType = level < 0 ? ButtonTypes.Unlock : ButtonTypes.Upgrade;
-            cost = level < 0 ? option.unlockCost : option.levelCost[Mathf.Min(level, option.levelCost.Length - 1)];
+            cost = level < 0 ? option.unlockCost : PlayerGarage.CostOf(option, level);
         }
         else
         {

@@ -225,7 +225,7 @@ public class NetworkManager
         var failed = new List<IPersistedNetworkRequest>();
         foreach (var request in AwaitingResponses.ToArray())
         {
-            if (request.CallStatus == null || request.CallStatus.Status == com.torvinex.network.NetworkCallStatus.Pending)
+            if (!NetworkUtil.IsFinished(request))
             {
                 continue;
             }
@@ -305,7 +305,6 @@ public class NetworkManager
         }
     }
 
-    /// <summary>The league table again: from the server when online, else from the cached one.</summary>
     /// <summary>Asks the server for the league room; until the first sync (which brings it) and offline, the cached room is shown.</summary>
     public void RefreshLeaderboardData()
     {

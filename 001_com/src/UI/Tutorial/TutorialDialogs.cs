@@ -37,9 +37,13 @@ namespace UI.Tutorial
             this.save = save;
             Lang.SetTran(Title, phase.Title_id);
             Lang.SetTran(Content, phase.Content_id);
+            if (!phase.ClickTutorialObjectToClose)
+            {
+                return;
+            }
             foreach (var target in FindObjectsOfType<TutorialObject>().Where(o => phase.TutorialObjects.Contains(o.TutorialObjectID)))
             {
-                if (phase.ClickTutorialObjectToClose && target.Clicked != null)
+                if (target.Clicked != null)
                 {
                     target.Clicked.AddListener(Close);
                 }

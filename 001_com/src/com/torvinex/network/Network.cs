@@ -42,7 +42,6 @@ namespace com.torvinex.network
     {
         IRpcService Service { get; set; }
         INetworkCall CallStatus { get; set; }
-        bool HasReceived { get; }
         float CustomTimeoutSeconds { get; }
         void HandleMocked();
     }

@@ -39,14 +39,6 @@ namespace com.torvinex.rpc
             queued.Add(cmd);
         }
 
-        public virtual void OnResume()
-        {
-        }
-
-        public virtual void OnPause()
-        {
-        }
-
         public virtual void Update()
         {
             FailUnanswered();
@@ -84,9 +76,9 @@ namespace com.torvinex.rpc
                 return;
             }
             var commands = queued.ToArray();
+            queued.Clear();
             if (Parent.Config.Mocked)
             {
-                queued.Clear();
                 foreach (var cmd in commands)
                 {
                     cmd.CallStatus = new MockedNetworkCall();
@@ -94,7 +86,6 @@ namespace com.torvinex.rpc
                 }
                 return;
             }
-            queued.Clear();
 
             var batchHeader = new TBatchReqH();
             PopulateBatchRequestHeader(batchHeader);

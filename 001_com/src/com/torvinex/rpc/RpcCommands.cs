@@ -26,11 +26,6 @@ namespace com.torvinex.rpc
 
         public INetworkCall CallStatus { get; set; }
 
-        public bool HasReceived
-        {
-            get { return CallStatus != null && CallStatus.Status == NetworkCallStatus.Complete; }
-        }
-
         public virtual float CustomTimeoutSeconds
         {
             get { return 0; }

@@ -11,8 +11,6 @@ namespace com.torvinex.rpc
     public interface IRpcService
     {
         RpcServices Parent { get; set; }
-        void OnResume();
-        void OnPause();
         void Update();
     }
 
@@ -83,16 +81,6 @@ namespace com.torvinex.rpc
             {
                 service.Update();
             }
-        }
-
-        public void OnPause()
-        {
-            services.ForEach(s => s.OnPause());
-        }
-
-        public void OnResume()
-        {
-            services.ForEach(s => s.OnResume());
         }
 
         public ClientServerMessageHeader CreateClientServerHeader()
