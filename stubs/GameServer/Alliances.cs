@@ -253,10 +253,7 @@ namespace GameServer
             string requested;
             if (requestOfPlayer.TryGetValue(clide, out requested) && (string.IsNullOrEmpty(request.allianceId) || request.allianceId == requested))
             {
-                var player = PendingRequest(clide).player;
-                DropRequest(clide);
-                log.WriteLine("[server] " + clide + " cancelled the request to join " + requested);
-                Notify(requested, new AllianceMembershipCancelledNotification { player = player });
+                WithdrawRequest(clide, requested, "cancelled");
                 return new CancelJoinAllianceResponse { result = CancelJoinAllianceResult.Cancelled };
             }
             var mine = MyAlliance(clide);
@@ -288,12 +285,13 @@ namespace GameServer
         private RejectJoinAllianceResponse RejectJoinRequest(string clide, RejectJoinAllianceRequest request)
         {
             var alliance = OwnedAlliance(clide, request.allianceId, "reject join requests");
-            if (alliance.Requests.All(r => r.player.clide != request.clide))
+            var pending = alliance.Requests.FirstOrDefault(r => r.player.clide == request.clide);
+            if (pending == null)
             {
                 var result = alliance.Member(request.clide) != null ? RejectJoinAllianceResult.Accepted : RejectJoinAllianceResult.RequestNotFound;
                 return new RejectJoinAllianceResponse { result = result };
             }
-            var player = alliance.Requests.First(r => r.player.clide == request.clide).player;
+            var player = pending.player;
             DropRequest(request.clide);
             log.WriteLine("[server] " + clide + " rejected the request of " + request.clide + " to join " + alliance.To.id);
             Notify(alliance.To.id, new AllianceMembershipRejectedNotification { player = player });
@@ -336,9 +334,9 @@ namespace GameServer
         {
             var alliance = OwnedAlliance(clide, request.allianceId, "kick members");
             if (request.clide == clide) throw new Refusal(Forbidden, "the owner cannot kick themself; they may leave");
-            if (alliance.Member(request.clide) == null) throw new Refusal(NotFound, request.clide + " is not in " + alliance.To.id);
-            log.WriteLine("[server] " + clide + " kicked " + request.clide + " from " + alliance.To.id);
             var kicked = alliance.Member(request.clide);
+            if (kicked == null) throw new Refusal(NotFound, request.clide + " is not in " + alliance.To.id);
+            log.WriteLine("[server] " + clide + " kicked " + request.clide + " from " + alliance.To.id);
             RemoveMember(alliance, request.clide);
             Notify(alliance.To.id, new PlayerKickedNotification { kicked = kicked, kickedBy = alliance.Member(clide) });
             return new KickAllianceMemberResponse { alliance = alliance.To };
@@ -380,9 +378,15 @@ namespace GameServer
         {
             string requested;
             if (!requestOfPlayer.TryGetValue(clide, out requested) || requested == allianceId) return;
+            WithdrawRequest(clide, requested, "gave up");
+        }
+
+        /// <summary>Drops the player's request to the alliance it is pending at, and tells its owner it was cancelled.</summary>
+        private void WithdrawRequest(string clide, string requested, string how)
+        {
             var player = PendingRequest(clide).player;
             DropRequest(clide);
-            log.WriteLine("[server] " + clide + " gave up the request to join " + requested);
+            log.WriteLine("[server] " + clide + " " + how + " the request to join " + requested);
             Notify(requested, new AllianceMembershipCancelledNotification { player = player });
         }
 

@@ -194,7 +194,7 @@ namespace GameServer
             if (string.IsNullOrEmpty(stored.id))
             {
                 stored.id = "n-" + (++nextNotification);
-                stored.timestampMsecs = (long)(DateTime.UtcNow - RakshaConstants.Epoch).TotalMilliseconds;
+                stored.timestamp = DateTime.UtcNow;
             }
             List<Notification> list;
             if (!topics.TryGetValue(topicId, out list))
