@@ -65,7 +65,7 @@ public static class Commands
     {
         foreach (var shown in Shown())
         {
-            Print(shown is SABaseDialog && !(shown is BaseHUD) ? "Dialog" : shown is BaseHUD ? "HUD" : "Overlay", shown);
+            Print(shown is BaseHUD ? "HUD" : shown is SABaseDialog ? "Dialog" : "Overlay", shown);
         }
     }
 

@@ -18,9 +18,6 @@ namespace UnityEngine
         internal readonly bool isAsset;
         private Transform transformValue;
 
-        public string tag = "Untagged";
-        public int layer;
-
         public GameObject() : this("New Game Object")
         {
         }
@@ -72,14 +69,7 @@ namespace UnityEngine
             if (activeSelfValue == value) return;
             bool was = activeInHierarchy;
             activeSelfValue = value;
-            bool now = activeInHierarchy;
-            if (!was && now) Engine.Current.ActivateTree(this);
-            else if (was && !now) Engine.Current.DeactivateTree(this);
-        }
-
-        public bool CompareTag(string value)
-        {
-            return tag == value;
+            Engine.Current.ActiveChanged(this, was);
         }
 
         internal void Attach(Component c)
@@ -237,17 +227,6 @@ namespace UnityEngine
             }
         }
 
-        public string tag
-        {
-            get { return gameObjectValue.tag; }
-            set { gameObjectValue.tag = value; }
-        }
-
-        public bool CompareTag(string value)
-        {
-            return gameObjectValue.CompareTag(value);
-        }
-
         public T GetComponent<T>()
         {
             return gameObjectValue.GetComponent<T>();
@@ -342,16 +321,6 @@ namespace UnityEngine
         public void StopCoroutine(string methodName)
         {
             Engine.Current.StopCoroutines(this, co => co.methodName == methodName);
-        }
-
-        public void StopAllCoroutines()
-        {
-            Engine.Current.StopCoroutines(this, co => true);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
         }
     }
 }

@@ -18,9 +18,7 @@ namespace UnityEngine
         public static int Abs(int value) { return Math.Abs(value); }
         public static float Abs(float value) { return Math.Abs(value); }
         public static float Sin(float f) { return (float)Math.Sin(f); }
-        public static float Atan(float f) { return (float)Math.Atan(f); }
         public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
-        public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
         public static int RoundToInt(float f) { return (int)Math.Round(f); }
         public static int FloorToInt(float f) { return (int)Math.Floor(f); }
         public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
@@ -314,30 +312,6 @@ namespace UnityEngine
         {
             get { return sizeValue; }
             set { sizeValue = value; }
-        }
-
-        public Vector3 extents
-        {
-            get { return sizeValue * 0.5f; }
-        }
-
-        public Vector3 min
-        {
-            get { return centerValue - extents; }
-        }
-
-        public Vector3 max
-        {
-            get { return centerValue + extents; }
-        }
-
-        /// <summary>True when the boxes overlap or touch on every axis.</summary>
-        public bool Intersects(Bounds bounds)
-        {
-            Vector3 aMin = min, aMax = max, bMin = bounds.min, bMax = bounds.max;
-            return aMin.x <= bMax.x && aMax.x >= bMin.x
-                && aMin.y <= bMax.y && aMax.y >= bMin.y
-                && aMin.z <= bMax.z && aMax.z >= bMin.z;
         }
     }
 }

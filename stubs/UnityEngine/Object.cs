@@ -244,8 +244,6 @@ namespace UnityEngine
         {
             var copy = new GameObject(source.name);
             copy.activeSelfValue = source.activeSelf;
-            copy.tag = source.tag;
-            copy.layer = source.layer;
             map[source] = copy;
             if (parent != null) copy.transform.AttachTo(parent);
             for (int i = 0; i < source.components.Count; i++)

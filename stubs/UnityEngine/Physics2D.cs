@@ -22,14 +22,7 @@ namespace UnityEngine
             internal Vector2 half;
         }
 
-        [SerializeField] private bool isTriggerValue;
         [SerializeField] private Vector2 offsetValue;
-
-        public bool isTrigger
-        {
-            get { return isTriggerValue; }
-            set { isTriggerValue = value; }
-        }
 
         public Vector2 offset
         {
@@ -104,12 +97,6 @@ namespace UnityEngine
     public class CircleCollider2D : Collider2D
     {
         [SerializeField] private float radiusValue = 0.5f;
-
-        public float radius
-        {
-            get { return radiusValue; }
-            set { radiusValue = value; }
-        }
 
         internal override void FillShape(ref Shape shape, float scaleX, float scaleY)
         {

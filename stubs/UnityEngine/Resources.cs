@@ -107,14 +107,12 @@ namespace UnityEngine
                     var file = Path.Combine(root, path + extension);
                     if (File.Exists(file)) return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
                 }
-                if (type == typeof(TextAsset)) return null;
             }
             bool wantsObject = type == typeof(GameObject) || type == typeof(Object) || typeof(Component).IsAssignableFrom(type) || type.IsInterface;
             if (!wantsObject) return null;
-            string[] typeNames;
             GameObject go;
             var prefabs = Prefabs();
-            if (prefabs.TryGetValue(path, out typeNames))
+            if (prefabs.ContainsKey(path))
             {
                 go = BuildPrefab(path, prefabs);
             }
@@ -224,7 +222,7 @@ namespace UnityEngine
                 Engine.Current.keptEmpty.Add((component, name));
                 return;
             }
-            var value = ParseValue(go, field != null ? field.FieldType : property.PropertyType, text);
+            var value = ParseValue(go, memberType, text);
             if (field != null) field.SetValue(component, value);
             else property.SetValue(component, value);
         }
@@ -304,10 +302,12 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>prefabs.txt of the resources root: prefab path to the names of its components.</summary>
+        /// <summary>prefabs.txt of the resources root: prefab path to the names of its components (read once per engine).</summary>
         private static Dictionary<string, string[]> Prefabs()
         {
-            var prefabs = new Dictionary<string, string[]>();
+            var engine = Engine.Current;
+            if (engine.prefabs != null) return engine.prefabs;
+            var prefabs = engine.prefabs = new Dictionary<string, string[]>();
             var file = Path.Combine(Engine.Current.ResourcesRoot, "prefabs.txt");
             if (!File.Exists(file)) return prefabs;
             foreach (var raw in File.ReadAllLines(file))

@@ -275,11 +275,6 @@ namespace UnityEngine
             Engine.Current.prefs.Set(key, value ?? "");
         }
 
-        public static bool HasKey(string key)
-        {
-            return Values.ContainsKey(key);
-        }
-
         public static void DeleteKey(string key)
         {
             if (Values.Remove(key)) Engine.Current.prefs.Save();
@@ -310,11 +305,6 @@ namespace UnityEngine
         public static float Range(float min, float max)
         {
             return min + (float)generator.NextDouble() * (max - min);
-        }
-
-        public static float value
-        {
-            get { return (float)generator.NextDouble(); }
         }
     }
 

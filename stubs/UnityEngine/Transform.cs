@@ -52,9 +52,7 @@ namespace UnityEngine
                 var parentScale = parentValue != null ? parentValue.lossyScale : Vector3.one;
                 localScale = new Vector3(Divide(worldScale.x, parentScale.x), Divide(worldScale.y, parentScale.y), Divide(worldScale.z, parentScale.z));
             }
-            bool now = go.activeInHierarchy;
-            if (!was && now) Engine.Current.ActivateTree(go);
-            else if (was && !now) Engine.Current.DeactivateTree(go);
+            Engine.Current.ActiveChanged(go, was);
         }
 
         private static float Divide(float a, float b)

@@ -37,6 +37,7 @@ namespace UnityEngine.StandIn
         internal readonly Input.State input = new Input.State();
         internal readonly PlayerPrefs.Store prefs;
         internal readonly Dictionary<string, Object> resourceCache = new Dictionary<string, Object>();
+        internal Dictionary<string, string[]> prefabs;
         /// <summary>The references prefabs.txt keeps empty ("member=null"): no placeholder fills them.</summary>
         internal readonly HashSet<(Object, string)> keptEmpty = new HashSet<(Object, string)>();
 
@@ -76,13 +77,13 @@ namespace UnityEngine.StandIn
             get { return Thread.CurrentThread == mainThread; }
         }
 
-        /// <summary>Creates a scene object carrying the given components (Awake and OnEnable run now).</summary>
         /// <summary>
         /// Raised as a scene boots. Unity starts each play session in a fresh domain; a host that plays
         /// several sessions in one process (the tests) resets here what a session leaves in statics.
         /// </summary>
         public static event Action Booting;
 
+        /// <summary>Creates a scene object carrying the given components (Awake and OnEnable run now).</summary>
         public GameObject Boot(string name, params Type[] components)
         {
             if (Booting != null) Booting();
@@ -92,11 +93,6 @@ namespace UnityEngine.StandIn
         public void PressKey(KeyCode key)
         {
             input.PressKey(key);
-        }
-
-        public void PressMouseButton(int button, Vector3 position)
-        {
-            input.PressMouseButton(button, position);
         }
 
         /// <summary>Next frame the pointer (button 0) goes down at the screen point and stays down until released.</summary>
@@ -143,10 +139,8 @@ namespace UnityEngine.StandIn
             if (target == null) return;
             var data = new EventSystems.PointerEventData { position = tapPosition };
             var down = target as EventSystems.IPointerDownHandler;
-            var up = target as EventSystems.IPointerUpHandler;
             var click = target as EventSystems.IPointerClickHandler;
             if (down != null) down.OnPointerDown(data);
-            if (up != null) up.OnPointerUp(data);
             if (click != null) click.OnPointerClick(data);
         }
 
@@ -179,8 +173,7 @@ namespace UnityEngine.StandIn
             DeliverTap();
             foreach (var b in pendingStart.ToArray())
             {
-                if (b.destroyed) pendingStart.Remove(b);
-                else if (b.isActiveAndEnabled) RunStart(b);
+                if (!b.destroyed && b.isActiveAndEnabled) RunStart(b);
             }
             RunMessage("Update");
             RunTriggers();
@@ -290,7 +283,7 @@ namespace UnityEngine.StandIn
         {
             foreach (var b in behaviours.ToArray())
             {
-                if (!b.destroyed && b.awoken) Messages.Send(b, message, args);
+                if (!b.destroyed) Messages.Send(b, message, args);
             }
         }
 
@@ -373,15 +366,29 @@ namespace UnityEngine.StandIn
         {
             foreach (var c in go.components.ToArray())
             {
-                var b = c as Behaviour;
-                if (b != null && b.enabledState) CallDisable(b);
-                var mb = c as MonoBehaviour;
-                if (mb != null) StopCoroutines(mb, co => true);
+                Quiet(c);
             }
             foreach (var child in go.transform.children.ToArray())
             {
                 DeactivateTree(child.gameObject);
             }
+        }
+
+        /// <summary>After a change to the object's place or active flag: its tree wakes up or goes quiet when its active state changed.</summary>
+        internal void ActiveChanged(GameObject go, bool was)
+        {
+            bool now = go.activeInHierarchy;
+            if (!was && now) ActivateTree(go);
+            else if (was && !now) DeactivateTree(go);
+        }
+
+        /// <summary>An enabled behaviour gets OnDisable, and a MonoBehaviour's coroutines stop.</summary>
+        private void Quiet(Component c)
+        {
+            var b = c as Behaviour;
+            if (b != null && b.enabledState) CallDisable(b);
+            var mb = c as MonoBehaviour;
+            if (mb != null) StopCoroutines(mb, co => true);
         }
 
         internal void ScheduleDestroy(Object obj, float delay)
@@ -435,10 +442,8 @@ namespace UnityEngine.StandIn
 
         private void DestroyComponent(Component c)
         {
-            var b = c as Behaviour;
-            if (b != null && b.enabledState) CallDisable(b);
+            Quiet(c);
             var mb = c as MonoBehaviour;
-            if (mb != null) StopCoroutines(mb, co => true);
             if (c.awoken) Messages.Send(c, "OnDestroy");
             c.destroyed = true;
             if (mb != null)

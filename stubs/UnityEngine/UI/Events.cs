@@ -39,11 +39,6 @@ namespace UnityEngine.Events
             listeners.Remove(call);
         }
 
-        public void RemoveAllListeners()
-        {
-            listeners.Clear();
-        }
-
         public void Invoke()
         {
             foreach (var call in persistentCalls.ToArray())
@@ -101,11 +96,6 @@ namespace UnityEngine.EventSystems
     public interface IPointerDownHandler : IEventSystemHandler
     {
         void OnPointerDown(PointerEventData eventData);
-    }
-
-    public interface IPointerUpHandler : IEventSystemHandler
-    {
-        void OnPointerUp(PointerEventData eventData);
     }
 
     public interface IPointerClickHandler : IEventSystemHandler
