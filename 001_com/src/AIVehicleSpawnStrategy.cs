@@ -32,7 +32,7 @@ public class AIVehicleSpawnStrategy : ITickable
 		var balance = GameConfigHandler.Instance.BalanceConstants;
 		nextVehicleTime = VehicleInterval(fauna);
 		nextObstacleTime = fauna.InitialNoObstacleInterval / 1000f;
-		nextRivalDistance = Mathf.Max(balance.RivalSpawnMinDistance, balance.RivalSpawnInterval);
+		nextRivalDistance = balance.RivalSpawnMinDistance;
 		nextBossDistance = Random.Range((float)balance.BossMinSpawnInterval, balance.BossMaxSpawnInterval);
 		gameSession.OnBossDefeated.AddListener(v => GameSession.SpawnState = GameSessionModel.SpawnStates.None);
 	}
@@ -77,7 +77,8 @@ public class AIVehicleSpawnStrategy : ITickable
 		if (fauna.Rivals.Length > 0 && GameSession.DistanceTravelled >= nextRivalDistance)
 		{
 			nextRivalDistance = GameSession.DistanceTravelled + balance.RivalSpawnInterval;
-			Spawn(fauna.Rivals[Random.Range(0, fauna.Rivals.Length)]);
+			var rival = Spawn(fauna.Rivals[Random.Range(0, fauna.Rivals.Length)]);
+			Debug.LogFormat("Rival {0} is on the road at {1:0}", rival.Template.id, GameSession.DistanceTravelled);
 		}
 
 		if (fauna.Bosses.Length > 0 && GameSession.BossVehicle == null && GameSession.DistanceTravelled >= nextBossDistance)

@@ -464,8 +464,8 @@ public class GameSessionModel : ITickable
 		result.Runner.Position = 0;
 		result.Team = Teams.Friendly;
 
-		// The constructor's listener sets TransformationVehicle, wipes the screen and clears
-		// non-currency pickups.
+		// The constructor's listener sets TransformationVehicle, takes the player vehicle off the
+		// road, wipes the screen and clears non-currency pickups.
 		OnTransformationSpawned.Fire(result);
 	}
 
@@ -915,6 +915,7 @@ public class GameSessionModel : ITickable
 		}
 
 		TransformationVehicle = model;
+		PlayerVehicle.IsActive = false;
 		Player.Stats.Add(StatType.Transformations, 1);
 		Player.Stats.AddScope(StatScopeType.Transformation);
 		Player.Stats.AddTag(MissionTagType.InTransformation);
@@ -949,6 +950,7 @@ public class GameSessionModel : ITickable
 		if (TransformationVehicle == model)
 		{
 			TransformationVehicle = null;
+			PlayerVehicle.IsActive = true;
 		}
 	}
 

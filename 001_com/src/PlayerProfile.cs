@@ -16,6 +16,7 @@ public class PlayerProfile
     private bool dirty;
     private ponshared.proto.UpgradeItem[] upgrades = new ponshared.proto.UpgradeItem[0];
     private readonly HashSet<string> completedTutorials = new HashSet<string>();
+    private readonly HashSet<string> startedTutorials = new HashSet<string>();
 
     public PlayerProfile(EventBus eventBus)
     {
@@ -238,18 +239,18 @@ public class PlayerProfile
 
     /// <summary>
     /// Starts the first onboarding flow the player has not had and whose conditions hold: each of its
-    /// phases is fired in turn, a checkpoint phase with Save set.
+    /// phases is fired in turn, a checkpoint phase with Save set. A started flow is not started again
+    /// while the game runs; it is had once a checkpoint phase of it is passed (CompleteTutorial).
     /// </summary>
     public void CheckTutorials()
     {
         foreach (var flow in GameConfigHandler.Instance.Data.OnboardingFlows)
         {
-            if (flow == null || completedTutorials.Contains(flow.id) || !flow.conditions.All(Stats.CheckCondition))
+            if (flow == null || completedTutorials.Contains(flow.id) || startedTutorials.Contains(flow.id) || !flow.conditions.All(Stats.CheckCondition))
             {
                 continue;
             }
-            completedTutorials.Add(flow.id);
-            MarkDirty();
+            startedTutorials.Add(flow.id);
             foreach (var phase in flow.tutorialPhases)
             {
                 EventBus.Fire(new TutorialPhaseEvent { OnboardingFlowTemplate = flow, TutorialPhaseTemplate = phase, Save = phase.IsCheckpoint });
@@ -258,19 +259,34 @@ public class PlayerProfile
         }
     }
 
+    /// <summary>A checkpoint phase of the flow was passed: the player has had the flow.</summary>
+    public void CompleteTutorial(OnboardingFlowTemplate flow)
+    {
+        completedTutorials.Add(flow.id);
+        MarkDirty();
+    }
+
     /// <summary>
-    /// Brings a loaded profile up to date with the config: the vehicles that cost nothing are owned,
-    /// the current vehicle is one of them, missions and the shop are refreshed, ads checked.
+    /// Brings a loaded profile up to date with the config: the vehicles that cost nothing are owned
+    /// once their requirements are met (a transformation, while that feature is on, is then unlocked:
+    /// counted and announced), the current vehicle is one of them, missions and the shop are
+    /// refreshed, ads checked.
     /// </summary>
     public void PostLoadProfileChecks()
     {
-        foreach (var vehicle in GameConfigHandler.Instance.Data.PlayerVehicleDatabase)
+        var transformations = FeatureFlags.Transformations ? GameConfigHandler.Instance.Data.TransformationVehicleDatabase : new VehicleTemplate[0];
+        foreach (var vehicle in GameConfigHandler.Instance.Data.PlayerVehicleDatabase.Concat(transformations))
         {
             if (vehicle != null && vehicle.unlockCost == null && Garage.GetVehicleTO(vehicle) == null
                 && Garage.CheckVehicleUnlockValidation(vehicle).Count == 0)
             {
                 Garage.AddVehicle(vehicle);
                 MarkDirty();
+                if (transformations.Contains(vehicle))
+                {
+                    Stats.Add(StatType.TransformationsUnlocked, 1);
+                    EventBus.Fire(new VehicleAvailableEvent { VehicleTemplate = vehicle });
+                }
             }
         }
         Missions.Refresh();

@@ -150,11 +150,15 @@ public class UpgradeItem : MonoBehaviour
         Button.Interactable = state == UpgradeState.Purchased;
     }
 
-    /// <summary>The unmet requirements of the option, and of its drone while the drone is not owned, one a line.</summary>
+    /// <summary>The unmet requirements of the option, and of its vehicle or drone while that is not owned, one a line.</summary>
     private string DescribeRequirements()
     {
         var garage = App.Instance.Profile.Garage;
         var unmet = new List<object>();
+        if (vehicle != null && garage.GetVehicleTO(vehicle) == null)
+        {
+            unmet.AddRange(garage.CheckVehicleUnlockValidation(vehicle));
+        }
         if (DroneTemplate != null && garage.GetDroneTO(DroneTemplate) == null)
         {
             unmet.AddRange(garage.CheckDroneUnlockValidation(DroneTemplate));

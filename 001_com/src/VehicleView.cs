@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// Shows a race vehicle: its object (from the template's prefab, pooled) sits at the vehicle's place
-/// on the road, scaled so the sprite is worldSize tall. Its VehicleCollisionEvent children turn the
+/// on the road, scaled so the sprite is worldSize tall, and is shown only while the vehicle is active
+/// (the player's is not while it is transformed). Its VehicleCollisionEvent children turn the
 /// triggers they touch into the vehicle's collisions and dodges. Any vehicle but the player's carries a
 /// health bar that follows it (a boss's own kind); a dead one explodes and an enemy leaves its points
 /// where it died.
@@ -58,6 +59,7 @@ public class VehicleView : MonoBehaviour, ITickable, IPoolableGameObject
 		float scale = ViewManager.CalculateWorldScale(Model.Template.worldSize, height);
 		transform.localScale = new Vector3(scale, scale, 1f);
 		transform.position = new Vector3(Model.Runner.Position, Model.Runner.Distance, 0f);
+		gameObject.SetActive(Model.IsActive);
 		// Made on the first tick: by then the spawner has said whether the vehicle is a boss.
 		if (healthBar == null && !Model.IsPlayer)
 		{

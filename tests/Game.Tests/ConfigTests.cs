@@ -29,7 +29,7 @@ namespace Game.Tests
             Assert.Equal("invulnerable", GameConfigHandler.Instance.GlobalConfig.ContinueBuff.id);
             Assert.Equal(new[] { 250, 5 }, config.GetChestDatabaseById("daily-chest").GetRewards().OfType<CurrencyReward>().Select(r => r.Currency.amount));
             Assert.True(FeatureFlags.Crews);
-            Assert.False(FeatureFlags.Transformations);
+            Assert.True(FeatureFlags.Transformations);
         }
 
         [Fact]

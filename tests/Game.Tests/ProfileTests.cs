@@ -148,6 +148,7 @@ namespace Game.Tests
             profile.Resources.Add(ResourceType.PremiumCurrency, 7);
             profile.Stats.Add(StatType.HighScore, 4200);
             profile.Garage.UnlockVehicleUpgrade(config.GetPlayerVehicleDatabaseById("car1"), UpgradeType.Armor, OpTypes.Real);
+            profile.PostLoadProfileChecks();
             util.Save();
 
             var loaded = new PlayerProfileUtil().Load();

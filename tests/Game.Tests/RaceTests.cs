@@ -27,9 +27,11 @@ namespace Game.Tests
             console.Dispose();
         }
 
-        private void Boot(int port, int seed = 3)
+        private void Boot(int port, int seed = 3, Action<string> editResources = null)
         {
-            engine = new Engine(data, TestResources.WithServerPort(port), seed);
+            var resources = TestResources.WithServerPort(port);
+            if (editResources != null) editResources(resources);
+            engine = new Engine(data, resources, seed);
             engine.Boot("App", typeof(App));
             engine.Step(2);
         }
@@ -96,7 +98,8 @@ namespace Game.Tests
             StepUntil(() => levelUp.CanClose);
             levelUp.Continue();
             engine.Step(3);
-            Assert.IsType<MainMenu>(Top);
+            Assert.Equal("Titan", Assert.IsType<TransformUnlockedDialog>(Top).TransformationTitle.text);
+            Assert.IsType<MainMenu>(App.Instance.RootUI.Dialogs.All.First());
 
             var saved = ProtoItem.FromBytes<UserProfileTO>(File.ReadAllBytes(Path.Combine(data, PlayerProfileUtil.FileName)));
             Assert.True(saved.Resources.Single(r => r.type == ResourceType.Xp).amount > 0);
@@ -396,6 +399,102 @@ namespace Game.Tests
             var boundary = session.RoadChunks.Single(c => c.IsTransition);
             Assert.Equal("desert", boundary.Zone.id);
             Assert.Contains(boundary.PreviousTemplate, zones.Single(z => z.id == "city").chunks);
+        }
+
+        [Fact]
+        public void TheTransformationUnlockedAtLevelTwoIsPickedUpAndEndsAfterItsDuration()
+        {
+            Boot(TestResources.ClosedPort());
+            App.Instance.Profile.Resources.Add(ResourceType.Xp, 100);
+            engine.Step(2);
+            Assert.IsType<LevelUpDialog>(Top).Close();
+            engine.Step(30);
+            Click(Assert.IsType<TransformUnlockedDialog>(Top), "Continue");
+            engine.Step(30);
+            var session = StartRace();
+
+            // The pointer follows the transformation pickup across the road until it is collected.
+            StepUntil(() =>
+            {
+                var pickup = session.Pickups.FirstOrDefault(p => p.Definition != null && p.Definition.id == "transformation");
+                if (pickup != null) engine.PressPointer(new Vector3((pickup.Runner.Position / TouchInputController.TrackWidth + 0.5f) * Screen.width, 900f, 0f));
+                return session.TransformationVehicle != null;
+            });
+            Assert.Equal("titan", session.ActiveVehicle.Template.id);
+            Assert.True(session.Player.Stats.HasTag(MissionTagType.InTransformation));
+            engine.Step(1);
+            Assert.Equal("Titan", Assert.Single(UnityEngine.Object.FindObjectsOfType<TransformationOverlay>()).TransformationName.text);
+
+            StepUntil(() => session.TransformationVehicle == null, 8 * 60 + 10);
+            Assert.Same(session.PlayerVehicle, session.ActiveVehicle);
+            Assert.Contains(session.PlayerVehicle, session.Vehicles);
+            Assert.Equal(GameSessionModel.GameState.Playing, session.State);
+            Assert.False(session.Player.Stats.HasTag(MissionTagType.InTransformation));
+        }
+
+        [Fact]
+        public void TheOnboardingAfterTheFirstRaceLeadsToTheGarageAndIsHadOnce()
+        {
+            Boot(TestResources.ClosedPort());
+            App.Instance.Profile.Stats.Add(StatType.HighScore, 1000);
+            App.Instance.Profile.MarkDirty();
+            engine.Step(3);
+            var pointer = Assert.IsType<UI.Tutorial.TutorialPhaseDialog>(Top);
+            Assert.Equal("Your first winnings", pointer.Title.text);
+            engine.Tap();
+            engine.Step(2);
+            Assert.Same(pointer, Top);
+
+            UnityEngine.Object.FindObjectsOfType<TutorialObject>().Single(o => o.TutorialObjectID == "GarageButton").GetComponent<UnityEngine.UI.Button>().OnPointerClick(null);
+            engine.Step(30);
+            var tap = Assert.IsType<UI.Tutorial.TutorialPhaseDialog>(Top);
+            Assert.Equal("Upgrades", tap.Title.text);
+            Assert.IsType<MenuDialog>(App.Instance.RootUI.Dialogs.All.Reverse().ElementAt(1));
+            engine.Tap();
+            engine.Step(30);
+            Assert.IsType<MenuDialog>(Top);
+            var saved = ProtoItem.FromBytes<UserProfileTO>(File.ReadAllBytes(Path.Combine(data, PlayerProfileUtil.FileName)));
+            Assert.Equal(new[] { "after-first-race" }, saved.CompletedTutorials);
+
+            engine.Shutdown();
+            Boot(TestResources.ClosedPort());
+            engine.Step(30);
+            Assert.IsType<MainMenu>(Top);
+        }
+
+        [Fact]
+        public void RivalsComeFromTheirFirstDistanceOnEveryInterval()
+        {
+            Boot(TestResources.ClosedPort());
+            var session = StartRace();
+            var rivalsAt = new System.Collections.Generic.List<float>();
+            session.OnVehicleCreated.AddListener(v => { if (v.Template.id == "rival") rivalsAt.Add(session.DistanceTravelled); });
+            StepUntil(() => rivalsAt.Count == 2);
+            var balance = GameConfigHandler.Instance.BalanceConstants;
+            Assert.InRange(rivalsAt[0], balance.RivalSpawnMinDistance, balance.RivalSpawnMinDistance + 50);
+            Assert.InRange(rivalsAt[1] - rivalsAt[0], balance.RivalSpawnInterval, balance.RivalSpawnInterval + 50);
+        }
+
+        [Fact]
+        public void HeldCheatKeysSpawnTheirPickups()
+        {
+            Boot(TestResources.ClosedPort(), editResources: dir => File.WriteAllText(Path.Combine(dir, "DebugSettings.json"), "{ \"cheatKeys\": true }"));
+            var session = StartRace();
+            var spawned = new System.Collections.Generic.List<string>();
+            session.PickupSpawnStrategy.OnPickupSpawned.AddListener((pickup, from) => spawned.Add(pickup.Definition.id));
+            Func<KeyCode, string[]> hold = key =>
+            {
+                spawned.Clear();
+                engine.PressKey(key);
+                engine.Step(1);
+                return spawned.ToArray();
+            };
+
+            Assert.Equal(new[] { "Coinx10" }, hold(KeyCode.C));
+            Assert.Equal(new[] { "Diamonds" }, hold(KeyCode.V));
+            Assert.Equal(Enumerable.Repeat("PickupCurrency1", 10), hold(KeyCode.H));
+            Assert.Contains(Assert.Single(hold(KeyCode.U)), GameConfigHandler.Instance.Data.GetLootTableDatabaseById("Standard").lootItems.Select(i => i.pickup.id));
+            Assert.Equal(new[] { "shield" }, hold(KeyCode.J));
         }
 
         [Fact]

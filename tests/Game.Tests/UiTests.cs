@@ -284,6 +284,9 @@ namespace Game.Tests
             Assert.Equal("Interceptor", alert.VehicleName.text);
             engine.PressKey(KeyCode.Escape);
             engine.Step(30);
+            Assert.Equal("Titan", Assert.IsType<TransformUnlockedDialog>(Top).TransformationTitle.text);
+            ButtonLabelled(Top, "Continue").OnPointerClick(null);
+            engine.Step(30);
             Assert.IsType<MainMenu>(Top);
         }
 

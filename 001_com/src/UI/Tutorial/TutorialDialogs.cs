@@ -1,6 +1,7 @@
 using System.Linq;
 using com.torvinex.pangolin.config;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace UI.Tutorial
@@ -22,18 +23,23 @@ namespace UI.Tutorial
 
     /// <summary>
     /// One phase of an onboarding flow: its title and text, and the tutorial objects it points at.
-    /// A press on one of them closes the phase when the phase says so; its button closes it too. A
-    /// checkpoint phase saves the profile when it closes.
+    /// A press on one of them closes the phase when the phase says so, as does a tap anywhere on it
+    /// when it says that; a button of its prefab closes it too. A checkpoint phase marks its flow as
+    /// had and saves the profile when it closes.
     /// </summary>
-    public class TutorialPhaseDialog : BaseDialog
+    public class TutorialPhaseDialog : BaseDialog, IPointerClickHandler
     {
         public Text Title;
         public Text Content;
 
+        private OnboardingFlowTemplate flow;
+        private TutorialPhaseTemplate phase;
         private bool save;
 
         public void Init(OnboardingFlowTemplate flow, TutorialPhaseTemplate phase, bool save)
         {
+            this.flow = flow;
+            this.phase = phase;
             this.save = save;
             Lang.SetTran(Title, phase.Title_id);
             Lang.SetTran(Content, phase.Content_id);
@@ -50,10 +56,19 @@ namespace UI.Tutorial
             }
         }
 
+        public void OnPointerClick(PointerEventData eventData)
+        {
+            if (phase != null && phase.ClickAnywhereToClose)
+            {
+                Close();
+            }
+        }
+
         public override void Close()
         {
             if (save)
             {
+                App.Instance.Profile.CompleteTutorial(flow);
                 App.Instance.ProfileUtil.Save();
             }
             base.Close();
