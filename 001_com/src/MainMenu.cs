@@ -31,7 +31,7 @@ public class MainMenu : BaseDialog {
 
     /// <summary>
     /// These listeners are removed in OnDestroy. Each save reruns the badge, video and tutorial
-    /// checks.
+    /// checks. Opening the menu may bring a video offer.
     /// </summary>
     protected override void Start() {
         base.Start();
@@ -41,6 +41,7 @@ public class MainMenu : BaseDialog {
 
         App.Instance.Profile.CheckTutorials();
         App.Instance.Profile.PostLoadProfileChecks();
+        App.Instance.Profile.Videos.CheckVideoEvents();
 
         App.Instance.ProfileUtil.CurrentProfileBus.AddListener<SaveEvent>(OnSave);
         App.Instance.ProfileUtil.CurrentProfileBus.AddListener<UserProfileReceived>(OnUserProfileReceived);

@@ -7,7 +7,9 @@ using UnityEngine;
 
 /// <summary>
 /// Holds the current profile and its event bus, which stays the same when another profile becomes
-/// current. The profile is kept in a file under persistentDataPath, in its UserProfileTO form.
+/// current. The profile is kept in a file under persistentDataPath, in its UserProfileTO form. The
+/// current profile is granted the chests awarded and the rewards the server hands out at a sync;
+/// once granted, ServerRewardClaimCompleteEvent brings the server's to the pop-ups.
 /// </summary>
 public class PlayerProfileUtil
 {
@@ -18,6 +20,14 @@ public class PlayerProfileUtil
     public PlayerProfileUtil()
     {
         Current = this;
+        CurrentProfileBus.AddListener<ChestAwardingEvent>(e => Profile.GrantRewards(e.Rewards));
+        CurrentProfileBus.AddListener<ServerRewardClaimStartEvent>(ClaimServerRewards);
+    }
+
+    private void ClaimServerRewards(ServerRewardClaimStartEvent claim)
+    {
+        Profile.GrantRewards(claim.Rewards);
+        CurrentProfileBus.Fire(new ServerRewardClaimCompleteEvent { Rewards = claim.Rewards, UserInitiated = claim.UserInitiated });
     }
 
     public static PlayerProfileUtil Current { get; private set; }

@@ -1,5 +1,5 @@
-// The player's commands about what is on screen: screen prints the shown HUDs and overlays of a race and
-// the open dialogs with their active texts, labelled buttons and input fields; call and set reach a component the way a prefab's wiring would.
+// The player's commands about what is on screen: screen prints the shown HUDs and overlays of a race,
+// the pop-ups on other layers and the open dialogs with their active texts, labelled buttons and input fields; call and set reach a component the way a prefab's wiring would.
 // An object is named by its type, its game object's name, or its path in its dialog as screen prints
 // it; "#N" picks the N-th of several with the same path.
 using System;
@@ -53,12 +53,17 @@ public static class Commands
         }
     }
 
-    /// <summary>The shown HUDs and overlays of a race (they are not in the dialog stack) first, then the open dialogs.</summary>
+    /// <summary>
+    /// The shown HUDs and overlays of a race and the pop-ups on the other layers (they are not in the
+    /// dialog stack) first, then the open dialogs.
+    /// </summary>
     private static IEnumerable<Component> Shown()
     {
+        var dialogs = OpenDialogs().ToList();
         return UnityEngine.Object.FindObjectsOfType<BaseHUD>().Cast<Component>()
             .Concat(UnityEngine.Object.FindObjectsOfType<OverlayWidget>())
-            .Concat(OpenDialogs());
+            .Concat(UnityEngine.Object.FindObjectsOfType<BaseDialog>().Where(d => !(d is BaseHUD) && !dialogs.Contains(d)))
+            .Concat(dialogs);
     }
 
     public static void Screen()

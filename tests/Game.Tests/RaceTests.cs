@@ -253,6 +253,52 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheMainMenuOffersAVideoEventPastItsCooldownAndWithinItsDailyCount()
+        {
+            var clock = new TestClock { Now = new DateTime(2026, 12, 14, 12, 0, 0, DateTimeKind.Utc) };
+            ServerTime.Instance = clock;
+            try
+            {
+                Func<string, int, VideoEntryTO> offered = (id, minutesAgo) => new VideoEntryTO { ActiveEvent = id, StartMs = DateUtils.DateTimeToUnixMs(clock.Now.AddMinutes(-minutesAgo)) };
+                var saved = new UserProfileTO
+                {
+                    Vehicles = new[] { new VehicleProfileTO { id = "car1", Template = "car1" } },
+                    CurrentVehicle = "car1",
+                    Stats = new[] { new StatEntryTO { Stat = StatType.HighScore, Value = 1000 } },
+                    CompletedTutorials = new[] { "after-first-race" },
+                    VideoOffers = new[] { offered("video-gems", 180), offered("video-gems", 90), offered("interstitial", 1) }
+                };
+                File.WriteAllBytes(Path.Combine(data, PlayerProfileUtil.FileName), saved.ToBytes());
+
+                // The interstitial cools down, so the timed video offer comes; no ad is there to watch.
+                Boot(TestResources.ClosedPort());
+                engine.Step(3);
+                var prompt = UnityEngine.Object.FindObjectOfType<UI.Video.VideoPromptDialog>();
+                Assert.Equal("Free gems", prompt.Title.text);
+                Assert.True(App.Instance.Profile.Videos.ActiveVideoEntry.HasTimer);
+                prompt.Watch();
+                engine.Step(3);
+                Assert.Contains(Top.GetComponentsInChildren<UnityEngine.UI.Text>(), t => t.text == "No video is available right now.");
+                Assert.False(UnityEngine.Object.FindObjectOfType<VideoNotification>().Banner.activeSelf);
+                engine.Shutdown();
+
+                // Two hours on the video has been offered three times today: only the interstitial is
+                // offered, and with no ad to play it only tracks its start.
+                clock.Now = clock.Now.AddHours(2);
+                Boot(TestResources.ClosedPort());
+                engine.Step(3);
+                Assert.Equal("interstitial", App.Instance.Profile.Videos.ActiveVideoEntry.ActiveEvent);
+                Assert.Contains("ad_start {\"ad:type\":\"Interstitial\"", console.Out.ToString());
+                Assert.IsType<MainMenu>(Top);
+                Assert.Null(UnityEngine.Object.FindObjectOfType<UI.Video.VideoPromptDialog>());
+            }
+            finally
+            {
+                ServerTime.Instance = null;
+            }
+        }
+
+        [Fact]
         public void AnEndOfRaceBoostAddsItsShareOfTheExperienceAndUsesARace()
         {
             var saved = new UserProfileTO

@@ -70,8 +70,9 @@ namespace UI.Common
     }
 
     /// <summary>
-    /// A chest's rewards: the chest's name and a row per reward, granted to the player as they are
-    /// shown. A reward the player did not start waits for the confirm button; the button or Escape closes it.
+    /// A chest's rewards, which the profile has been granted (PlayerProfileUtil): the chest's name and
+    /// a row per reward. A reward the player did not start waits for the confirm button; the button or
+    /// Escape closes it.
     /// </summary>
     public class CurrencyRewardDialog : BaseDialog, IChestRewardDialog
     {
@@ -89,7 +90,6 @@ namespace UI.Common
             {
                 Instantiate(RewardPrefab, Content, false).Set(reward);
             }
-            App.Instance.Profile.GrantRewards(rewards);
             ConfirmButton.gameObject.SetActive(useConfirmButton);
         }
     }

@@ -48,6 +48,7 @@ namespace com.torvinex.pangolin.model
         [DefaultValue(null)]
         public VideoEntryTO VideoEntry;
         public string[] CompletedTutorials = new string[0];
+        public VideoEntryTO[] VideoOffers = new VideoEntryTO[0];
 
         public UserProfileTO()
         {
@@ -134,6 +135,9 @@ namespace com.torvinex.pangolin.model
                     break;
                 case 26:
                     this.CompletedTutorials = _input.ReadStrings();
+                    break;
+                case 27:
+                    this.VideoOffers = (VideoEntryTO[])_input.ReadObjects(typeof(VideoEntryTO));
                     break;
                 default:
                     _input.Skip();
@@ -246,6 +250,10 @@ namespace com.torvinex.pangolin.model
             if (this.CompletedTutorials != null)
             {
                 _output.Write(26U, this.CompletedTutorials);
+            }
+            if (this.VideoOffers != null)
+            {
+                _output.Write(27U, this.VideoOffers);
             }
         }
     }
