@@ -3,7 +3,10 @@
 // (it uses the game's message classes): the user service logs players in (a new device token gets a
 // new player id, token and ticket; a known one logs in again; a username logs in as the player of
 // that name), and the game service answers the game's requests from what it keeps in memory: the
-// profile each player last sent, and who is in which league room; the global top list is paged
+// profile each player last sent, and who is in which league room; a room is answered with its
+// players and filled up to 15 rows with bots made as the client's offline room makes them (from the
+// game config it is built with: GlobalConfig.DefaultBots, then "Rival N"; scores at steps of the
+// room's BossScoreToBeat / 15), which are no stored players; the global top list is paged
 // from the stored profiles by high score. A purchase is never paid. The alliance service keeps the
 // alliances, their members and join requests in memory (Alliances.cs), and sync tells each player's
 // alliance and pending request. The notification service keeps topics and subscriptions in memory
@@ -31,6 +34,7 @@ namespace GameServer
     {
         public const int NotLoggedIn = 401;
         public const int NotFound = 404;
+        public const int RoomSize = 15;
 
         private class Account
         {
@@ -46,6 +50,7 @@ namespace GameServer
         private readonly Dictionary<string, string> clidesByTicket = new Dictionary<string, string>();
         private readonly Dictionary<string, byte[]> profiles = new Dictionary<string, byte[]>();
         private readonly Dictionary<string, string> roomOfPlayer = new Dictionary<string, string>();
+        private readonly GameConfig config = JsonFx.Json.JsonReader.Deserialize<GameConfig>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "GameConfig.json")));
         private int nextPlayer;
         private volatile bool stopped;
 
@@ -352,10 +357,28 @@ namespace GameServer
             return profile != null ? profile.Name : null;
         }
 
+        /// <summary>The room's players, then bots up to RoomSize rows, scored at steps of the room's BossScoreToBeat / 15.</summary>
         private LeagueRoomTO Room(string roomId)
         {
-            var entries = roomOfPlayer.Where(p => p.Value == roomId).Select(p => Entry(p.Key)).ToArray();
-            return new LeagueRoomTO { id = roomId, Entries = entries };
+            var entries = roomOfPlayer.Where(p => p.Value == roomId).Select(p => Entry(p.Key)).ToList();
+            long interval = config.GetLeagueRoomDatabaseById(roomId).BossScoreToBeat / 15;
+            var bots = config.GlobalConfig.DefaultBots;
+            for (int i = 0; entries.Count < RoomSize; i++)
+            {
+                var bot = i < bots.Length ? bots[i] : null;
+                entries.Add(new LeagueRoomEntryTO
+                {
+                    Clide = "bot" + i,
+                    Score = interval * (i + 1),
+                    PlayerInfo = new LeagueRoomPlayerInfoTO
+                    {
+                        Name = bot == null || string.IsNullOrEmpty(bot.name) ? "Rival " + (i + 1) : bot.name,
+                        ProfileImage = bot == null || string.IsNullOrEmpty(bot.picture) ? "ProfileImages/missing" : bot.picture,
+                        Level = 1
+                    }
+                });
+            }
+            return new LeagueRoomTO { id = roomId, Entries = entries.ToArray() };
         }
 
         /// <summary>A page of all players with a stored profile by high score, and the asking player's place (from 1) when asked.</summary>

@@ -97,8 +97,10 @@ namespace Game.Tests
                 var content = App.Instance.RootUI.GetComponentInChildren<LeaderboardWidget>().transform.Find("LeaderboardContent");
                 StepUntil(() => content.GetComponentsInChildren<LeaderboardElement>().Any(r => r.ScoreText.text == "1,200"));
                 var rows = content.GetComponentsInChildren<LeaderboardElement>();
-                Assert.Equal(new[] { "1 Ann 3,000", "2 Bo 1,200" }, rows.Select(r => r.RankText.text + " " + r.NameText.text + " " + r.ScoreText.text));
-                Assert.True(rows[1].LocalPlayerHighlight.activeSelf);
+                var texts = rows.Select(r => r.RankText.text + " " + r.NameText.text + " " + r.ScoreText.text).ToList();
+                Assert.Equal(GameServer.Server.RoomSize, texts.Count);
+                Assert.Equal(new[] { "1 Rival 13 4,329", "5 Ann 3,000", "12 Bo 1,200", "15 Rex 333" }, new[] { texts[0], texts[4], texts[11], texts[14] });
+                Assert.True(rows[11].LocalPlayerHighlight.activeSelf);
 
                 var global = new GlobalLeaderboardModel(App.Instance.CoroutineRunner);
                 App.Instance.CoroutineRunner.StartProfiledCoroutine("fetch", global.FetchRange(0, 1));

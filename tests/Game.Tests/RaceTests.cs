@@ -403,7 +403,7 @@ namespace Game.Tests
         {
             server = new GameServer.Server(0);
             Boot(server.Port);
-            StepUntil(() => App.Instance.Network.HaveDoneInitialSync);
+            StepUntil(() => App.Instance.Network.LeagueRoom.Entries != null && App.Instance.Network.LeagueRoom.Entries.Any(e => e.Clide == App.Instance.Profile.ServerClide));
             var session = StartRace();
             Assert.Equal(1, App.Instance.Profile.LeagueTier);
 
@@ -414,6 +414,7 @@ namespace Game.Tests
                 return session.BossVehicle != null && session.IsLeaguePromotionBoss;
             });
             Assert.Equal("boss1", session.BossVehicle.Template.id);
+            Assert.Equal(14, session.RivalsBeaten.Count);
             engine.Step(1);
             var overlay = Assert.Single(UnityEngine.Object.FindObjectsOfType<LeagueBossOverlay>());
             Assert.Equal("The Warlord", overlay.BossName.text);
