@@ -1,4 +1,5 @@
 using System.Linq;
+using com.torvinex.alliances.rpc;
 using com.torvinex.pangolin.config;
 using com.torvinex.sharedlang;
 using JsonFx.Json;
@@ -42,6 +43,21 @@ namespace Game.Tests
             Assert.Equal("The Warlord", Lang.Tran("vehicle-boss1-name"));
             Assert.False(Lang.HasTran(LangConfigHandler.Instance.Data.GetTranslationById("vehicle-boss1-name")));
             Assert.Equal("Later", Lang.Tran("no-such-text", "Later"));
+        }
+
+        [Fact]
+        public void TheAllianceMessagesShownByTheirKeysHaveATextInEachLanguage()
+        {
+            var lang = LangConfigHandler.Instance.Data;
+            var joinResults = System.Enum.GetValues<JoinAllianceResult>().Except(new[] { JoinAllianceResult.Joined, JoinAllianceResult.WaitingApproval });
+            foreach (var key in new[] { "alliance-offline-message", "alliance-cantafford" }.Concat(joinResults.Select(r => "alliance-join-" + r)))
+            {
+                var translation = lang.GetTranslationById(key);
+                foreach (var language in lang.languages)
+                {
+                    Assert.True(translation != null && translation.GetText(language.id) != null, key + " has no " + language.id + " text");
+                }
+            }
         }
 
         [Fact]
