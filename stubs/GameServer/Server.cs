@@ -10,8 +10,10 @@
 // from the stored profiles by high score. A purchase is never paid. The alliance service keeps the
 // alliances, their members and join requests in memory (Alliances.cs), and sync tells each player's
 // alliance and pending request. The notification service keeps topics and subscriptions in memory
-// and pushes notifications on the connection each player last used (Notifications.cs).
-// Left out: events and rewards, TLS.
+// and pushes notifications on the connection each player last used (Notifications.cs). A plain rule
+// of this stand-in hands out rewards: a player's first sync of each day (by the server's UTC date)
+// brings the rewards of the config's ServerAwardedChestConfig chest (the daily chest).
+// Left out: events, other rewards, TLS.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -50,6 +52,7 @@ namespace GameServer
         private readonly Dictionary<string, string> clidesByTicket = new Dictionary<string, string>();
         private readonly Dictionary<string, byte[]> profiles = new Dictionary<string, byte[]>();
         private readonly Dictionary<string, string> roomOfPlayer = new Dictionary<string, string>();
+        private readonly Dictionary<string, DateTime> dailyChestDay = new Dictionary<string, DateTime>();
         private readonly GameConfig config = JsonFx.Json.JsonReader.Deserialize<GameConfig>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "GameConfig.json")));
         private int nextPlayer;
         private volatile bool stopped;
@@ -57,6 +60,7 @@ namespace GameServer
         public Server(int port, TextWriter log = null)
         {
             this.log = log ?? TextWriter.Null;
+            config.SetRootOfAll();
             listener = new TcpListener(IPAddress.Loopback, port);
             listener.Start();
             Port = ((IPEndPoint)listener.LocalEndpoint).Port;
@@ -315,7 +319,8 @@ namespace GameServer
                         leagueRoom = roomOfPlayer.TryGetValue(clide, out room) ? Room(room) : null,
                         alliance = AllianceOf(clide),
                         requestedAlliance = RequestedAllianceOf(clide),
-                        allianceMember = MemberOf(clide)
+                        allianceMember = MemberOf(clide),
+                        rewards = DailyRewards(clide)
                     };
                 case RpcType.UpdateProfileAudit:
                     var audit = ProtoItem.FromBytes<UpdateProfileAudit>(body);
@@ -336,6 +341,20 @@ namespace GameServer
                 default:
                     return null;
             }
+        }
+
+        /// <summary>The daily chest's rewards at the player's first sync of the day, else none.</summary>
+        private Reward[] DailyRewards(string clide)
+        {
+            DateTime day;
+            if (dailyChestDay.TryGetValue(clide, out day) && day == DateTime.UtcNow.Date)
+            {
+                return new Reward[0];
+            }
+            dailyChestDay[clide] = DateTime.UtcNow.Date;
+            var chest = config.GlobalConfig.ServerAwardedChestConfig;
+            log.WriteLine("[server] the daily chest " + chest.id + " for " + clide);
+            return chest.GetRewards();
         }
 
         private void StoreProfile(string clide, UserProfileTO profile)

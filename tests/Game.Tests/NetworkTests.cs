@@ -62,7 +62,7 @@ namespace Game.Tests
 
                 Assert.Equal("Ann", App.Instance.Profile.Name);
                 Assert.Equal(clide, App.Instance.Profile.ServerClide);
-                Assert.Equal(900, App.Instance.Profile.Resources.Get(ResourceType.SoftCurrency1));
+                Assert.Equal(900 + 250, App.Instance.Profile.Resources.Get(ResourceType.SoftCurrency1));
 
                 GameConfigHandler.Instance.Data.NetworkConfig.ProfileSendNominalInterval = 0;
                 Assert.IsType<MainMenu>(App.Instance.RootUI.Dialogs.CurrentDialog).GetComponentInChildren<ProfileWidget>().ChangeName();
@@ -132,6 +132,40 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>The first sync of the day brings the daily chest; its dialog is closed.</summary>
+        private void CloseDailyChest()
+        {
+            StepUntil(() => UnityEngine.Object.FindObjectOfType<UI.Common.CurrencyRewardDialog>() != null);
+            UnityEngine.Object.FindObjectOfType<UI.Common.CurrencyRewardDialog>().Close();
+            engine.Step(30);
+        }
+
+        [Fact]
+        public void TheFirstSyncOfTheDayGrantsAndShowsTheDailyChestOnce()
+        {
+            server = new GameServer.Server(0);
+            using (new ConsoleCapture())
+            {
+                Boot(server.Port);
+                StepUntil(() => UnityEngine.Object.FindObjectOfType<UI.Common.CurrencyRewardDialog>() != null);
+                var chest = UnityEngine.Object.FindObjectOfType<UI.Common.CurrencyRewardDialog>();
+                Assert.Equal("Daily Chest", chest.ChestName.text);
+                Assert.Equal(3, chest.GetComponentsInChildren<RewardProxy>().Length);
+                var profile = App.Instance.Profile;
+                Assert.Equal(250, profile.Resources.Get(ResourceType.SoftCurrency1));
+                Assert.Equal(5, profile.Resources.Get(ResourceType.PremiumCurrency));
+                Assert.Equal(3, profile.Buffs.GetRemainingRaceAmount(GameConfigHandler.Instance.Data.GlobalConfig.RaceLimitedXpBuffTag));
+
+                engine.Shutdown();
+                Boot(server.Port);
+                StepUntil(() => App.Instance.Network.HaveDoneInitialSync);
+                engine.Step(5);
+                Assert.Null(UnityEngine.Object.FindObjectOfType<UI.Common.CurrencyRewardDialog>());
+                Assert.Equal(250, App.Instance.Profile.Resources.Get(ResourceType.SoftCurrency1));
+                Assert.Equal(5, App.Instance.Profile.Resources.Get(ResourceType.PremiumCurrency));
+            }
+        }
+
         [Fact]
         public void AShopPurchaseStaysUnpaidAndGrantsNothing()
         {
@@ -139,14 +173,15 @@ namespace Game.Tests
             using (var console = new ConsoleCapture())
             {
                 Boot(server.Port);
-                StepUntil(() => App.Instance.Network.HaveDoneInitialSync);
+                CloseDailyChest();
+                int gems = App.Instance.Profile.Resources.Get(ResourceType.PremiumCurrency);
                 App.Instance.OpenShopMenu("test");
                 engine.Step(2);
                 var shop = Assert.IsType<ShopDialog>(App.Instance.RootUI.Dialogs.CurrentDialog);
                 shop.GetComponentsInChildren<ShopItem>().First(i => i.Title.text == "Gem Pack").Button.OnClick.Invoke();
                 StepUntil(() => App.Instance.RootUI.Dialogs.CurrentDialog is BasicDialog);
                 Assert.Contains("Purchase of shop-gem-pack Unpaid", console.Out.ToString());
-                Assert.Equal(0, App.Instance.Profile.Resources.Get(ResourceType.PremiumCurrency));
+                Assert.Equal(gems, App.Instance.Profile.Resources.Get(ResourceType.PremiumCurrency));
             }
         }
 
@@ -290,7 +325,7 @@ namespace Game.Tests
                 create.NameInput.text = "Alpha";
                 create.Create();
                 StepUntil(() => TopDialog is InAllianceDialog && ((InAllianceDialog)TopDialog).Alliance != null && ((InAllianceDialog)TopDialog).Alliance.Members.Count == 1);
-                Assert.Equal(100, App.Instance.Profile.Resources.Get(ResourceType.SoftCurrency1));
+                Assert.Equal(200 + 250 - 100, App.Instance.Profile.Resources.Get(ResourceType.SoftCurrency1));
                 Assert.Equal("Alpha", Child<Text>(TopDialog, "AllianceName").text);
 
                 BootPlayer(bo, "Bo");

@@ -549,6 +549,9 @@ namespace Game.Tests
             server = new GameServer.Server(0);
             Boot(server.Port);
             StepUntil(() => App.Instance.Network.LeagueRoom.Entries != null && App.Instance.Network.LeagueRoom.Entries.Any(e => e.Clide == App.Instance.Profile.ServerClide));
+            StepUntil(() => UnityEngine.Object.FindObjectOfType<UI.Common.CurrencyRewardDialog>() != null);
+            UnityEngine.Object.FindObjectOfType<UI.Common.CurrencyRewardDialog>().Close();
+            engine.Step(30);
             var session = StartRace();
             Assert.Equal(1, App.Instance.Profile.LeagueTier);
 
