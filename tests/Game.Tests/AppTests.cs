@@ -27,7 +27,7 @@ namespace Game.Tests
             Assert.Null(App.Instance);
             Assert.Contains("I\tAPP\tStarting on LinuxEditor with data in " + data, output);
             Assert.Contains("I\tAPP\tConfig loaded: 2 player vehicles, 2 zones, 2 league rooms, 5 player levels", output);
-            Assert.Contains("I\tAPP\tLanguage loaded: en of 2 languages, 49 translations", output);
+            Assert.Contains("I\tAPP\tLanguage loaded: en of 2 languages, 50 translations", output);
             Assert.Contains(" W\t\tengine says hello", output);
             Assert.Contains("I\tAPP\tQuitting", output);
         }
