@@ -572,9 +572,9 @@ public class Buffable : IModelComponent, ITickable
     }
 
     /// <summary>
-    /// Advances NextTick in steps of at most 0.5 up to targetTime, applying effects once per step.
-    /// For example, from NextTick 0 with deltaTime 1.2 the steps run at 0, 0.5 and 1.0, ending at
-    /// 1.2.
+    /// Advances NextTick in steps of 0.5 until it passes targetTime, applying effects once per step.
+    /// For example, from NextTick 0 with deltaTime 1.2 the steps run at 0, 0.5 and 1.0, and NextTick
+    /// ends at 1.5.
     /// </summary>
     public void Tick(float deltaTime)
     {
@@ -600,7 +600,7 @@ public class Buffable : IModelComponent, ITickable
                 Health.AddShields(Shields);
             }
 
-            NextTick = Mathf.Min(NextTick + 0.5f, targetTime);
+            NextTick += 0.5f;
         }
 
         // Final sweep at the end time of the frame.

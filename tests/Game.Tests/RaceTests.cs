@@ -390,6 +390,14 @@ namespace Game.Tests
             Assert.Equal(0, buffs.GetStackCount(rage));
             Assert.Equal(1f, buffs.DamageModifier);
             Assert.Equal(1f, buffs.ScoreModifier);
+
+            // A damage buff hurts every half second, not every frame.
+            buffs.AddBuff(new BuffTemplate { id = "burn", lifeTimeType = BuffLifetimeType.Time, duration = 1f, damage = 3 });
+            for (int frame = 0; frame < 60; frame++)
+            {
+                buffs.Tick(1f / 60);
+            }
+            Assert.Equal(94f, health.CurrentHealth);
         }
 
         [Fact]
