@@ -225,6 +225,8 @@ namespace Game.Tests
         public void WithoutAServerTheGamePlaysOffline()
         {
             string output;
+            // A league cache cut off while it was written gives way to the offline bots.
+            File.WriteAllText(Path.Combine(data, "LeagueCache.json"), "[{\"Clide\":");
             using (var console = new ConsoleCapture())
             {
                 Boot(TestResources.ClosedPort());

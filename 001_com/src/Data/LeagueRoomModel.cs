@@ -292,7 +292,21 @@ namespace Data
                 return;
             }
 
-            var cachedEntries = JsonReader.Deserialize<LeagueRoomEntryModel[]>(cachedData);
+            LeagueRoomEntryModel[] cachedEntries = null;
+            try
+            {
+                cachedEntries = JsonReader.Deserialize<LeagueRoomEntryModel[]>(cachedData);
+            }
+            catch(Exception)
+            {
+                cachedEntries = null;
+            }
+            // A cache that cannot be read back is treated as having no table.
+            if(cachedEntries == null)
+            {
+                this.GenerateBotsForOfflineLeaderboard();
+                return;
+            }
             NameSanitizer sanitizer = new NameSanitizer(GameConfigHandler.Instance.Data.NameConfig);
             // Sanitised names are worked out again on every load from the current name config.
             foreach (LeagueRoomEntryModel entry in cachedEntries){
