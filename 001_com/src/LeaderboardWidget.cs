@@ -256,17 +256,20 @@ public class LeaderboardWidget : MonoBehaviour
             var playerMinIndex = Mathf.Min(PlayerElement.RankNumber, PlayerElement.PrevRankNumber);
             var playerMaxIndex = Mathf.Max(PlayerElement.RankNumber, PlayerElement.PrevRankNumber);
 
+            // Full-list index of the first shown row, so ranks can be mapped to shown-row indices.
+            var firstShownIdx = ShowNumAbove == 0 ? 0 : Mathf.Max(0, playerIdx - ShowNumAbove);
+
             foreach (var promotingEntry in promotingEntries)
             {
                 var startIndex = activeEntries.IndexOf(promotingEntry);
-                var endIndex = promotingEntry.RankNumber - 1;
+                var endIndex = promotingEntry.RankNumber - 1 - firstShownIdx;
 
                 var playerIndex = GetPlayerIndex(activeEntries);
 
                 var entryMinIndex = Mathf.Min(promotingEntry.RankNumber, promotingEntry.PrevRankNumber);
                 var entryMaxIndex = Mathf.Max(promotingEntry.RankNumber, promotingEntry.PrevRankNumber);
 
-                var currentPlayerRank = playerIndex + 1;
+                var currentPlayerRank = playerIndex + 1 + firstShownIdx;
                 // A row animates only if its path reaches the player's rank or the one below. With
                 // the player at rank 5, a move from 9 to 3 animates (3 <= 6, 9 >= 5). A move from
                 // 3 to 1 jumps (3 < 5).
@@ -305,13 +308,13 @@ public class LeaderboardWidget : MonoBehaviour
 
                     // The rank text counts from the old position to the new one over the same
                     // duration.
-                    var movingRank = startIndex + 1;
+                    var movingRank = startIndex + 1 + firstShownIdx;
                     DOTween.To(() => movingRank,
                         (r) =>
                         {
                             movingRank = r;
                             promotingEntry.SetRank(r);
-                        }, endIndex + 1, shuffleDuration);
+                        }, endIndex + 1 + firstShownIdx, shuffleDuration);
 
                     promotingEntry.TweenScore(previousSeenScores[promotingEntry.Clide],
                         newLeagueScores[promotingEntry.Clide],
@@ -335,11 +338,11 @@ public class LeaderboardWidget : MonoBehaviour
 
                 // Rank texts, including the sticky copies, are rewritten from list positions after
                 // each move.
-                SetRankTextsFromPositions();
+                SetRankTextsFromPositions(firstShownIdx);
             }
         }
 
-        var targetPositionNorm = GetNormalizedScrollPosition(playerIdx);
+        var targetPositionNorm = GetNormalizedScrollPosition(GetPlayerIndex(activeEntries));
         DOTween.To(() => ScrollRect.verticalNormalizedPosition,
                 a => ScrollRect.verticalNormalizedPosition = a, targetPositionNorm, initialDuration)
             .SetEase(scrollEasing);
@@ -419,12 +422,12 @@ public class LeaderboardWidget : MonoBehaviour
         });
     }
 
-    private void SetRankTextsFromPositions()
+    private void SetRankTextsFromPositions(int firstShownIdx)
     {
         for (int staticEntryIdx = 0; staticEntryIdx < activeEntries.Count; staticEntryIdx++)
         {
             var entry = activeEntries[staticEntryIdx];
-            var position = staticEntryIdx + 1;
+            var position = firstShownIdx + staticEntryIdx + 1;
             entry.SetRank(position);
 
             if (entry == PlayerElement)
