@@ -237,6 +237,7 @@ public class RewardProxy : MonoBehaviour
 		{
 			// The star level shown is one above the current one, so a drone at level 2 displays 3.
 			int starLevel = App.Instance.Profile.Garage.GetStarLevel(drone) + 1;
+			GameObjectUtils.SetActiveIfExists(rewardDrone, true);
 			rewardDrone.Setup(drone, starLevel, 1);
 		}
 	}
