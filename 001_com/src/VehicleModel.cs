@@ -331,7 +331,10 @@ public class VehicleModel : BaseModel<VehicleProfileTO, IVehicleController>
         {
             // Levels past the table reuse its last entry: level 5 with 3 entries uses index 2.
             var buffLevel = Mathf.Min(GetUpgradeLevel(Template.levelSystem.buffUpgrade), Template.levelSystem.buffLevels.Length - 1);
-            Buffs.AddBuff(Template.levelSystem.buffLevels[buffLevel]);
+            if (buffLevel >= 0)
+            {
+                Buffs.AddBuff(Template.levelSystem.buffLevels[buffLevel]);
+            }
         }
 
     }
