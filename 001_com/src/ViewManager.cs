@@ -155,9 +155,9 @@ public class ViewManager : MonoBehaviour, ITickable
 			// An NPC vehicle is prewarmed if its level is at most the player's level + 3.5, and
 			// either at most 1.5 or at least the player's level − 0.5. At player level 5 that
 			// means levels up to 1.5, or 4.5 to 8.5.
-			if (npcVehicle.level <= 1.5f || npcVehicle.level >= vehicleTemplate.level - 0.5f)
+			if (npcVehicle.level <= 1.5f || (vehicleTemplate != null && npcVehicle.level >= vehicleTemplate.level - 0.5f))
 			{
-				if (!(npcVehicle.level > vehicleTemplate.level + 3.5f))
+				if (vehicleTemplate == null || !(npcVehicle.level > vehicleTemplate.level + 3.5f))
 				{
 					ResourceCache.Load<GameObject>(npcVehicle.explosionPrefab);
 					VehicleView npcView = ResourceCache.Load<VehicleView>(npcVehicle.prefab);
