@@ -116,17 +116,18 @@ public class WorldBuilderStrategy : IWorldBuilderStrategy, ITickable {
 
     private void MoveRoadChunks(float deltaTime) {
         // With the vehicle inactive the road still advances at least 1600/10 = 160 units per tick,
-        // whatever the frame time. At deltaTime 0.02 the override is 8000, and 8000 times 0.02
+        // whatever the nonzero frame time. At deltaTime 0.02 the override is 8000, and 8000 times 0.02
         // gives 160.
-        SpeedOverride = GameSession.ActiveVehicle.IsActive ? 0 : (1600f / deltaTime / 10f);
+        SpeedOverride = (GameSession.ActiveVehicle.IsActive || deltaTime <= 0f) ? 0 : (1600f / deltaTime / 10f);
         // Difficulty scaling is held at 1 while the session is starting.
         float diff = GameSession.State == GameSessionModel.GameState.Starting ? 1 : GameSession.FinalDifficultyModifier;
         float distance = (Mathf.Max(SpeedOverride, GameSession.ActiveVehicle.FinalMoveSpeed * diff)) * deltaTime;
 
         for (int i = 0; i < GameSession.RoadChunks.Count; i++) {
             RoadChunkModel chunk = GameSession.RoadChunks[i];
+            float previousDistance = chunk.Runner.Distance;
             chunk.Runner.Distance -= distance;
-            if (chunk.Runner.Distance < 0)
+            if (previousDistance >= 0 && chunk.Runner.Distance < 0)
             {
                 OnRoadChunkPassed.Fire(chunk);
             }
