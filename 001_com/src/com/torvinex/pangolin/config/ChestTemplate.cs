@@ -46,15 +46,17 @@ namespace com.torvinex.pangolin.config
 		// </summary>
 		public Reward[] GetRewards()
 		{
-			// The cache is rebuilt when cleared or when Rewards has changed length. Read and
-			// SetRoot clear it, because a new read or a new root can change either source.
-			if(_allRewards == null || allRewardsRewardsLength != Rewards.Length)
+			// The cache is rebuilt when cleared or when Rewards or ChestTemplateItems has changed
+			// length. Read and SetRoot clear it, because a new read or a new root can change either source.
+			var templateItems = GetDb<GameConfig>().ChestTemplateItems;
+			if(_allRewards == null || allRewardsRewardsLength != Rewards.Length || allRewardsChestTemplateItemsLength != templateItems.Length)
 			{
 				// This chest's own Rewards come first, then every ChestTemplateItems entry whose
 				// chest_id equals this id. For example, 2 own rewards and 3 matching items give 5
 				// entries, with the own ones at index 0 and 1.
-				_allRewards = Rewards.Concat(GetDb<GameConfig>().ChestTemplateItems.Where(item => (item.chest_id == this.id))).ToArray();
+				_allRewards = Rewards.Concat(templateItems.Where(item => (item.chest_id == this.id))).ToArray();
 				allRewardsRewardsLength = Rewards.Length;
+				allRewardsChestTemplateItemsLength = templateItems.Length;
 			}
 			return _allRewards;
 		}
