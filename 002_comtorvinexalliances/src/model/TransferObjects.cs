@@ -463,7 +463,7 @@ namespace com.torvinex.alliances.model
         /// Guards the lazy, one-time build of the id-to-type map, which is shared across threads.
         /// </summary>
         private static readonly object _EnsureTypesLock = new object();
-        private static Dictionary<int, Type> _subClassTypesById = null;
+        private static volatile Dictionary<int, Type> _subClassTypesById = null;
 
 
         ///<summary>
@@ -476,8 +476,9 @@ namespace com.torvinex.alliances.model
             {
                 if (_subClassTypesById == null || forcedRebuild)
                 {
-                    _subClassTypesById = new Dictionary<int, Type>();
-                    RakshaItem.FindAndRegisterPolymorphicSubTypesInAllAssembley(typeof(CustomAllianceDataTO), _subClassTypesById);
+                    Dictionary<int, Type> map = new Dictionary<int, Type>();
+                    RakshaItem.FindAndRegisterPolymorphicSubTypesInAllAssembley(typeof(CustomAllianceDataTO), map);
+                    _subClassTypesById = map;
                 }
             }
         }
@@ -652,7 +653,7 @@ namespace com.torvinex.alliances.model
         /// from it.
         /// </summary>
         private static readonly object _EnsureTypesLock = new object();
-        private static Dictionary<int, Type> _subClassTypesById = null;
+        private static volatile Dictionary<int, Type> _subClassTypesById = null;
 
 
         ///<summary>
@@ -665,8 +666,9 @@ namespace com.torvinex.alliances.model
             {
                 if (_subClassTypesById == null || forcedRebuild)
                 {
-                    _subClassTypesById = new Dictionary<int, Type>();
-                    RakshaItem.FindAndRegisterPolymorphicSubTypesInAllAssembley(typeof(CustomAllianceMemberDataTO), _subClassTypesById);
+                    Dictionary<int, Type> map = new Dictionary<int, Type>();
+                    RakshaItem.FindAndRegisterPolymorphicSubTypesInAllAssembley(typeof(CustomAllianceMemberDataTO), map);
+                    _subClassTypesById = map;
                 }
             }
         }
