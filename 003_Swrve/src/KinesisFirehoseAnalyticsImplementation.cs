@@ -231,6 +231,7 @@ public class KinesisFirehoseAnalyticsImplementation : IKinesisImplementation
                 if (this.outboundPayload == null)
                 {
                     this.outboundEvents = this.eventBatcher.DequeueEventBatch(this.eventQueue);
+                    this.ForceSend = this.ForceSend && this.eventQueue.Count > 0;
                     this.outboundPayload = this.CreatePayload(this.outboundEvents);
                 }
                 else
@@ -260,11 +261,6 @@ public class KinesisFirehoseAnalyticsImplementation : IKinesisImplementation
                         {
                             this.outboundPayload = null;
                             this.outboundEvents = null;
-                            // A flush is done once everything queued before it has gone out.
-                            if (this.eventQueue.Count == 0)
-                            {
-                                this.ForceSend = false;
-                            }
                             this.stats.SendSuccesses++;
                             // On success, try again at once to drain further batches while a send
                             // condition still holds.

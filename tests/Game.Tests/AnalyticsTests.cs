@@ -46,6 +46,13 @@ namespace Game.Tests
             Assert.Equal("shop/shop_button", view.GetProperty("app_view:name").GetString());
             Assert.Equal("LinuxEditor", view.GetProperty("device:os").GetString());
             Assert.True(view.GetProperty("root:event_dispatch_time").GetInt64() < 253402300799999);
+
+            // A flush with nothing queued is done at once, so a later event waits for its batch.
+            Analytics.Flush();
+            PangolinAnalytics.TrackAppView("later");
+            engine.Step(660);
+            Assert.DoesNotContain("later", File.ReadAllText(Path.Combine(data, "Firehose", "game-events")));
+            Assert.Contains(Delivered(), l => l.Contains("\"later\""));
         }
 
         [Fact]
