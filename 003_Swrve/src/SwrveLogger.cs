@@ -49,7 +49,8 @@ public class SwrveLogger : MonoBehaviour, AnalyticsLogger
 
 	public void LogEvent(string eventName, Dictionary<string, object> parameters)
 	{
-		if(!Enabled)
+		// You can't call functions on Swrve until its fully init'ed
+		if(!Enabled || !HaveLoggedIn())
 		{
 			return;
 		}
