@@ -23,9 +23,8 @@ public static class SALang
     {
         if (Translator == null)
         {
-            // With a null fallback and non-null replacements, ReplaceString is handed null and its
-            // Replace call throws.
-            return replacements == null ? fallback : ReplaceString(fallback, replacements);
+            // A null fallback is returned as is, since ReplaceString needs non-null text.
+            return replacements == null || fallback == null ? fallback : ReplaceString(fallback, replacements);
         }
 
         return Translator.Tran(id, replacements, fallback);
