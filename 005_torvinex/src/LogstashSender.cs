@@ -92,7 +92,10 @@ public class LogstashSender : ILogstashSender
 				var dict = value as Dictionary<string, object>;
 				if(dict != null)
 				{
+					var savedKeys = tempKeys;
+					tempKeys = null;
 					TrimFields(dict);
+					tempKeys = savedKeys;
 				}
 			}
 		}
@@ -149,6 +152,7 @@ public class LogstashSender : ILogstashSender
         {
             Logger.InfoCh(LogCh, "Starting logstash sender thread");
 			sendingThread = new Thread(SendThread);
+			sendingThread.IsBackground = true;
 			sendingThread.Start();
 		}
 	}
@@ -159,9 +163,10 @@ public class LogstashSender : ILogstashSender
         
 		while(true)
 		{
+			Message current = null;
 			try
 			{
-				var current = Dequeue();
+				current = Dequeue();
 				if(current == null)
 				{
 					SystemLog("Sleeping until something happens");
@@ -198,6 +203,8 @@ public class LogstashSender : ILogstashSender
 					}
 					client.Close();
 				}
+				waitTimeout = settings.InitialReconnectDelay;
+				continue;
 			}
             catch (SocketException ex)
             {
@@ -206,6 +213,17 @@ public class LogstashSender : ILogstashSender
             catch (Exception ex)
             {
                 SystemLog("Failed to send logstash stream: {0}", ex.Message);
+            }
+            if (current != null)
+            {
+                lock (queue)
+                {
+                    if (current.bytes != null)
+                    {
+                        currentStorage += current.bytes.LongLength;
+                    }
+                    queue.Enqueue(current);
+                }
             }
             Thread.Sleep(waitTimeout);
             waitTimeout = TimeSpan.FromTicks((long)(waitTimeout.Ticks * settings.ReconnectDelayIncrease));
