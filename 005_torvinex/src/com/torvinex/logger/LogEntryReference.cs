@@ -81,9 +81,9 @@ namespace com.torvinex.logger
         /// </summary>
         public static implicit operator LogEntry?(LogEntryReference reference)
         {
-            // The getter always returns a value, so this nullable is never null even when HasValue
+            // The getter always returns a value, so null is returned here when HasValue
             // is false.
-            return reference.Value;
+            return reference.HasValue ? reference.Value : (LogEntry?)null;
         }
     }
 }
