@@ -319,16 +319,25 @@ namespace com.torvinex.logger.logstash
 
 		internal void EnqueueHandleLog(int index, LogEntry entry)
 		{
-			logEntries.Enqueue(entry);
+			lock (logEntries)
+			{
+				logEntries.Enqueue(entry);
+			}
 		}
 
 		private readonly Queue<LogEntry> logEntries = new Queue<LogEntry>(32);
 
 		private void Update()
 		{
-			while (logEntries.Count > 0)
+			while (true)
 			{
-				logger.DoHandleLog(logEntries.Dequeue());
+				LogEntry next;
+				lock (logEntries)
+				{
+					if (logEntries.Count == 0) break;
+					next = logEntries.Dequeue();
+				}
+				logger.DoHandleLog(next);
 			}
 		}
 	}
