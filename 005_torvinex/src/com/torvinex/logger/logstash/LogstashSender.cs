@@ -119,9 +119,10 @@ namespace com.torvinex.logger.logstash
             var currentReconnectDelay = settings.InitialReconnectDelay;
             while (true)
             {
+                Message log = null;
                 try
                 {
-                    var log = Dequeue();
+                    log = Dequeue();
                     if (log == null)
                     {
                         SystemLog("Sleeping until something happens");
@@ -162,6 +163,8 @@ namespace com.torvinex.logger.logstash
 
                         tcpClient.Close();
                     }
+                    currentReconnectDelay = settings.InitialReconnectDelay;
+                    continue;
                 }
                 catch (SocketException e)
                 {
@@ -170,6 +173,14 @@ namespace com.torvinex.logger.logstash
                 catch (Exception e)
                 {
                     SystemLog("Failed to send logstash stream: {0}", e.Message);
+                }
+                if (log != null)
+                {
+                    lock (queue)
+                    {
+                        if (log.bytes != null) currentStorage += log.bytes.Length;
+                        queue.Enqueue(log);
+                    }
                 }
                 Thread.Sleep(currentReconnectDelay);
 
@@ -190,7 +201,7 @@ namespace com.torvinex.logger.logstash
                 try
                 {
                     sslStream = new SslStream(stream, false, ValidateServerCertificate);
-                    sslStream.AuthenticateAsClient(settings.Host, null, SslProtocols.Tls, false);
+                    sslStream.AuthenticateAsClient(settings.Host, null, SslProtocols.Tls12, false);
                     if (!sslStream.IsAuthenticated)
                     {
                         sslStream.Dispose();
@@ -235,14 +246,9 @@ namespace com.torvinex.logger.logstash
             return sslPolicyErrors == SslPolicyErrors.None;
         }
 
-		[ThreadStatic] static List<string> tempKeys;
-
 		public void TrimFields(Dictionary<string, object> fields)
 		{
-			if (tempKeys == null) tempKeys = new List<string>();
-			else tempKeys.Clear();
-
-			tempKeys.AddRange(fields.Keys);
+			var tempKeys = new List<string>(fields.Keys);
 			for (var i = 0; i < tempKeys.Count; i++)
 			{
 				var key = tempKeys[i];
