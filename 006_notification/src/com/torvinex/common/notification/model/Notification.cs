@@ -13,7 +13,7 @@ namespace com.torvinex.common.notification.model
 		public string id = string.Empty;
 		public Int64 timestampMsecs;
 
-		private static Dictionary<int, Type> _subClassTypesById;
+		private static volatile Dictionary<int, Type> _subClassTypesById;
 		private static readonly object _EnsureTypesLock = new object();
 
 		public Notification()
@@ -103,8 +103,9 @@ namespace com.torvinex.common.notification.model
 				// once.
 				if (_subClassTypesById == null || forcedRebuild)
 				{
-					_subClassTypesById = new Dictionary<int, Type>();
-					RakshaItem.FindAndRegisterPolymorphicSubTypesInAllAssembley(typeof(Notification), _subClassTypesById);
+					Dictionary<int, Type> subClassTypesById = new Dictionary<int, Type>();
+					RakshaItem.FindAndRegisterPolymorphicSubTypesInAllAssembley(typeof(Notification), subClassTypesById);
+					_subClassTypesById = subClassTypesById;
 				}
 			}
 		}
