@@ -26,7 +26,7 @@ namespace com.torvinex.alliances.model {
       }
     }
     static readonly object _EnsureTypesLock = new object();
-    static Dictionary<int, Type> _subClassTypesById;
+    static volatile Dictionary<int, Type> _subClassTypesById;
     /// <summary>
     /// Picks the concrete type before any field is read: scans ahead for the polymorphic id, then
     /// rewinds to the checkpoint so the chosen instance reads the whole message from the start.
@@ -84,8 +84,9 @@ namespace com.torvinex.alliances.model {
       if (_subClassTypesById != null) { return; }
       lock (_EnsureTypesLock) {
         if (_subClassTypesById == null || forcedRebuild) {
-          _subClassTypesById = new Dictionary<int, Type>();
-          RakshaItem.FindAndRegisterPolymorphicSubTypesInAllAssembley(typeof(AllianceInfoTO), _subClassTypesById);
+          Dictionary<int, Type> map = new Dictionary<int, Type>();
+          RakshaItem.FindAndRegisterPolymorphicSubTypesInAllAssembley(typeof(AllianceInfoTO), map);
+          _subClassTypesById = map;
         }
       }
     }
@@ -155,7 +156,7 @@ namespace com.torvinex.alliances.model {
       }
     }
     static readonly object _EnsureTypesLock = new object();
-    static Dictionary<int, Type> _subClassTypesById;
+    static volatile Dictionary<int, Type> _subClassTypesById;
     /// <summary>
     /// Same scan-then-rewind scheme as AllianceInfoTO.ReadAndCreate, with id 1 for the base type.
     /// </summary>
@@ -189,8 +190,9 @@ namespace com.torvinex.alliances.model {
       if (_subClassTypesById != null) { return; }
       lock (_EnsureTypesLock) {
         if (_subClassTypesById == null || forcedRebuild) {
-          _subClassTypesById = new Dictionary<int, Type>();
-          RakshaItem.FindAndRegisterPolymorphicSubTypesInAllAssembley(typeof(AlliancePlayerTO), _subClassTypesById);
+          Dictionary<int, Type> map = new Dictionary<int, Type>();
+          RakshaItem.FindAndRegisterPolymorphicSubTypesInAllAssembley(typeof(AlliancePlayerTO), map);
+          _subClassTypesById = map;
         }
       }
     }
