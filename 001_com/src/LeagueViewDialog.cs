@@ -70,7 +70,7 @@ public class LeagueViewDialog : BaseDialog
         bottomElement.transform.SetParent(this.Content.transform, false);
 
         // Tune these constants if we add more leagues
-        float norm = (playerLeague - 1) / (float)(rooms.Count + 1.8f);
+        float norm = (playerLeague - 1) / (rooms.Count + 1.8f);
         // Tier 0 or a tier count beyond the list would otherwise push the position outside 0 to 1.
         norm = Mathf.Clamp01(norm);
 

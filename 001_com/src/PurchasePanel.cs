@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 using System;
 using System.Collections.Generic;
@@ -139,7 +138,7 @@ public class PurchasePanel : MonoBehaviour
 		{
 			ResourceSymbol.Set(focusedVehicle.unlockCost.type,  focusedVehicle.unlockCost.amount, 0, 0);
 		}
-		ButtonSymbol.SetOnClick(new UnityAction(BuyVehicle));
+		ButtonSymbol.SetOnClick(BuyVehicle);
 		// The level fills the "times-number" text, e.g. level 3 gives "x3" with the default
 		// pattern.
 		CashMultiplier.text = Lang.Tran("times-number", "Number", focusedVehicle.level.ToString(), "x[Number]");

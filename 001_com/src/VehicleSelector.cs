@@ -50,7 +50,7 @@ public class VehicleSelector : IMonoBehaviour {
         OnVehicleFocused.AddListener(VehicleFocused);
         ScrollRectSnap.OnPageChanged.AddListener(OnPageChanged);
         // The page count must be set before SnapTo so the target page exists.
-        ScrollRectSnap.Refresh((int)Vehicles.Count);
+        ScrollRectSnap.Refresh(Vehicles.Count);
 		ScrollRectSnap.SnapTo(FocusedVehicleIdx, animate: true);
 
         // Cache the height and width of our screen

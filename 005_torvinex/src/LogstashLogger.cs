@@ -283,7 +283,7 @@ public class LogstashLogger : Loggable
                     var value = objects[i];
                     if (value is IConvertible)
                     {
-                        parameters[parameterName] = (IConvertible)value;
+                        parameters[parameterName] = value;
                     }
                     else
                     {

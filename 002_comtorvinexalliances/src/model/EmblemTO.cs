@@ -62,16 +62,16 @@ namespace com.torvinex.alliances.model {
 			// A zero index is the default and is left off the wire; a reader that never sees the
 			// key keeps the field at 0, so omitting it round-trips to the same value.
 			if (icon1 != 0) {
-				_output.Write((uint)1, icon1);
+				_output.Write(1, icon1);
 			}
 			if (icon2 != 0) {
-				_output.Write((uint)2, icon2);
+				_output.Write(2, icon2);
 			}
 			if (tint1 != 0) {
-				_output.Write((uint)3, tint1);
+				_output.Write(3, tint1);
 			}
 			if (tint2 != 0) {
-				_output.Write((uint)4, tint2);
+				_output.Write(4, tint2);
 			}
 		}
 	}

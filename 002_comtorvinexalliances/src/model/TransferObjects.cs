@@ -412,7 +412,7 @@ namespace com.torvinex.alliances.model
                 // A zero header ends the scan; when there is no id, the base type is used.
                 if( _key == 0 ) break;
 
-                if( _key == (int) RakshaConstants.ReservedFieldNumberPolymorphicId )
+                if( _key == RakshaConstants.ReservedFieldNumberPolymorphicId )
                 {
                     // An id that is not registered gives null and falls back to UnknownSubType, so
                     // the read still succeeds and the content is skipped.
@@ -539,7 +539,7 @@ namespace com.torvinex.alliances.model
 
             // The reserved content field is read back into this same object, with the flag set to
             // stop a second nesting.
-            if(_key == (int)RakshaConstants.ReservedFieldNumberPolymorphicContent)
+            if(_key == RakshaConstants.ReservedFieldNumberPolymorphicContent)
             {
                 _rwself = true;
                 _input.ReadObject(this);
@@ -608,7 +608,7 @@ namespace com.torvinex.alliances.model
                 int _key = _input.ReadFieldHeader();
                 if( _key == 0 ) break;
 
-                if( _key == (int) RakshaConstants.ReservedFieldNumberPolymorphicId )
+                if( _key == RakshaConstants.ReservedFieldNumberPolymorphicId )
                 {
                     Type subClassType = _GetSubClassById(_input.ReadInt());
                     if(subClassType != null)
@@ -721,7 +721,7 @@ namespace com.torvinex.alliances.model
 
             // The nested content is read into this object with the flag set, so its inner fields
             // are skipped.
-            if(_key == (int)RakshaConstants.ReservedFieldNumberPolymorphicContent)
+            if(_key == RakshaConstants.ReservedFieldNumberPolymorphicContent)
             {
                 _rwself = true;
                 _input.ReadObject(this);

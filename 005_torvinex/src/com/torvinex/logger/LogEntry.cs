@@ -143,8 +143,8 @@ namespace com.torvinex.logger
                 charArray.Write(repetitions);
                 charArray.Write("x\t");
             }
-            // The cast selects the object overload, so a missing message prints NULL.
-            CharArrayExtensions.Write(charArray, (object)message);
+            // The object overload prints NULL for a missing message.
+            CharArrayExtensions.Write(charArray, message);
         }
 
         public void WriteChannel(CharArray charArray)

@@ -70,13 +70,13 @@ namespace com.torvinex.pangolin.config
         return;
       }
 
-      if (this.MinDays != (float)0)
+      if (this.MinDays != 0)
       {
         _output.Write(1, this.MinDays);
       }
       // -1 is the initializer value, so it is left out. A read without key 2 keeps -1, and a read
       // without key 1 keeps 0.
-      if (this.MaxDays != (float)-1)
+      if (this.MaxDays != -1)
       {
         _output.Write(2, this.MaxDays);
       }

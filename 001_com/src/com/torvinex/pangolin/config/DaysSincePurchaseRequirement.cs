@@ -71,11 +71,11 @@ namespace com.torvinex.pangolin.config
       }
 
       // The defaults 0 and -1 are not written. Absent keys leave the field initializers in place.
-      if (this.MinDays != (float)0)
+      if (this.MinDays != 0)
       {
         _output.Write(1, this.MinDays);
       }
-      if (this.MaxDays != (float)-1)
+      if (this.MaxDays != -1)
       {
         _output.Write(2, this.MaxDays);
       }

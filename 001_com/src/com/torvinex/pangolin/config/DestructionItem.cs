@@ -56,11 +56,11 @@ namespace com.torvinex.pangolin.config
         _output.Write(1, this.prefab);
       }
       // Zero thresholds are not written and read back as 0 from the field default.
-      if (this.maxHealthThreshold != (float)0)
+      if (this.maxHealthThreshold != 0)
       {
         _output.Write(2, this.maxHealthThreshold);
       }
-      if (this.minHealthThreshold != (float)0)
+      if (this.minHealthThreshold != 0)
       {
         _output.Write(3, this.minHealthThreshold);
       }

@@ -7,7 +7,7 @@ namespace com.torvinex.pangolin.config
   {
     public string id = String.Empty;
 
-    public DestructionItem[] destructionLevels = new DestructionItem[(int)0];
+    public DestructionItem[] destructionLevels = new DestructionItem[0];
 
 
     public DestructionTemplate()

@@ -7,9 +7,9 @@ namespace com.torvinex.pangolin.config
   {
     public string id = String.Empty;
 
-    public string[] deviceModels = new string[(int)0];
+    public string[] deviceModels = new string[0];
 
-    public DeviceUiScreenOrientationConfig[] orientationConfig = new DeviceUiScreenOrientationConfig[(int)0];
+    public DeviceUiScreenOrientationConfig[] orientationConfig = new DeviceUiScreenOrientationConfig[0];
 
 
     public DeviceUiConfig()

@@ -9,7 +9,7 @@ namespace com.torvinex.pangolin.config
   /// </summary>
   public class DeviceUiScreenOrientationConfig : RakshaItem
   {
-    public UiConfigScreenOrientation[] ScreenOrientation = new UiConfigScreenOrientation[(int)0];
+    public UiConfigScreenOrientation[] ScreenOrientation = new UiConfigScreenOrientation[0];
 
     [DefaultValue(0)]
     public int safeRegionTop;
@@ -96,27 +96,27 @@ namespace com.torvinex.pangolin.config
           _output.Write(2, (uint)this.ScreenOrientation[i]);
         }
       }
-      if (this.safeRegionTop != (int)0)
+      if (this.safeRegionTop != 0)
       {
         _output.Write(4, this.safeRegionTop);
       }
-      if (this.safeRegionBottom != (int)0)
+      if (this.safeRegionBottom != 0)
       {
         _output.Write(5, this.safeRegionBottom);
       }
-      if (this.safeRegionLeft != (int)0)
+      if (this.safeRegionLeft != 0)
       {
         _output.Write(6, this.safeRegionLeft);
       }
-      if (this.safeRegionRight != (int)0)
+      if (this.safeRegionRight != 0)
       {
         _output.Write(7, this.safeRegionRight);
       }
-      if (this.scalerMatchWidthOrHeight != (float)0)
+      if (this.scalerMatchWidthOrHeight != 0)
       {
         _output.Write(8, this.scalerMatchWidthOrHeight);
       }
-      if (this.inGameCameraZoom != (float)0)
+      if (this.inGameCameraZoom != 0)
       {
         _output.Write(9, this.inGameCameraZoom);
       }

@@ -10,7 +10,7 @@ namespace com.torvinex.pangolin.config
     [DefaultValue(UpgradeType.None)]
     public UpgradeType upgradeType = UpgradeType.None;
 
-    public string[] chargeBuff_id = new string[(int)0];
+    public string[] chargeBuff_id = new string[0];
 
 
     public DroneBuffSystem()

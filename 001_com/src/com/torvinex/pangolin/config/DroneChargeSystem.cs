@@ -26,7 +26,7 @@ namespace com.torvinex.pangolin.config
     [DefaultValue("")]
     public string chargePickup_id = String.Empty;
 
-    public long[] chargeValues = new long[(int)0];
+    public long[] chargeValues = new long[0];
 
 
     public DroneChargeSystem()

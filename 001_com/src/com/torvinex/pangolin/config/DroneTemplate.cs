@@ -18,7 +18,7 @@ namespace com.torvinex.pangolin.config
     [DefaultValue((string)null)]
     public Resource unlock_cost;
 
-    public WeaponHardpointItem[] weaponHardpoints = new WeaponHardpointItem[(int)0];
+    public WeaponHardpointItem[] weaponHardpoints = new WeaponHardpointItem[0];
 
     /// <summary>
     /// A value equal to this path is never written, and a read without key 6 restores it. An empty
@@ -33,7 +33,7 @@ namespace com.torvinex.pangolin.config
     [DefaultValue(0f)]
     public float worldSize;
 
-    public UpgradeItem[] upgradeOptions = new UpgradeItem[(int)0];
+    public UpgradeItem[] upgradeOptions = new UpgradeItem[0];
 
     [DefaultValue(0f)]
     public float horizontalOffset;
@@ -66,7 +66,7 @@ namespace com.torvinex.pangolin.config
     [DefaultValue(0f)]
     public float verticalOffset;
 
-    public ColorTemplate[] colors = new ColorTemplate[(int)0];
+    public ColorTemplate[] colors = new ColorTemplate[0];
 
     [DefaultValue((string)null)]
     public DroneChargeSystem droneChargeSystem;
@@ -188,7 +188,7 @@ namespace com.torvinex.pangolin.config
       {
         _output.Write(9, this.prefab);
       }
-      if (this.worldSize != (float)0)
+      if (this.worldSize != 0)
       {
         _output.Write(11, this.worldSize);
       }
@@ -196,11 +196,11 @@ namespace com.torvinex.pangolin.config
       {
         _output.Write(12, this.upgradeOptions);
       }
-      if (this.horizontalOffset != (float)0)
+      if (this.horizontalOffset != 0)
       {
         _output.Write(13, this.horizontalOffset);
       }
-      if (this.duration != (float)0)
+      if (this.duration != 0)
       {
         _output.Write(14, this.duration);
       }
@@ -225,7 +225,7 @@ namespace com.torvinex.pangolin.config
       {
         _output.Write(19, (uint)this.placementType);
       }
-      if (this.verticalOffset != (float)0)
+      if (this.verticalOffset != 0)
       {
         _output.Write(20, this.verticalOffset);
       }

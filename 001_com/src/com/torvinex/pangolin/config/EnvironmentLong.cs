@@ -59,7 +59,7 @@ namespace com.torvinex.pangolin.config
         _output.Write(2, this.envGroup);
       }
       // Zero is not written, so 0 and an absent key read back alike. For example, -5 is written.
-      if (this.value != (long)0)
+      if (this.value != 0)
       {
         _output.Write(3, this.value);
       }

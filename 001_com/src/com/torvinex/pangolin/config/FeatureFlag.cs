@@ -25,7 +25,7 @@ namespace com.torvinex.pangolin.config
 				enabled = _input.ReadBool();
 				break;
 			case 3:
-				requirement = (Requirement) Requirement.ReadAndCreate(_input);
+				requirement = Requirement.ReadAndCreate(_input);
 				break;
 			default:
 				_input.Skip();

@@ -19,7 +19,7 @@ namespace com.torvinex.pangolin.model
         {
             switch (_key) {
             case 1: boxKey = _input.ReadString(); break;
-            case 2: count = (int)_input.ReadIntZ(); break;
+            case 2: count = _input.ReadIntZ(); break;
 
             default: _input.Skip(); break;
             }

@@ -43,7 +43,7 @@ namespace com.torvinex.pangolin.model
 				Template = _input.ReadString();
 				break;
 			case 10:
-				Upgrades = (ponshared.proto.UpgradeItem[]) (object) (_input.ReadObjects(typeof(ponshared.proto.UpgradeItem)));
+				Upgrades = (ponshared.proto.UpgradeItem[])_input.ReadObjects(typeof(ponshared.proto.UpgradeItem));
 				break;
 			default:
 				 _input.Skip();
@@ -56,11 +56,11 @@ namespace com.torvinex.pangolin.model
 			// value.
 			if (!string.IsNullOrEmpty(this.id))
 			{
-				_output.Write(1, (string) this.id);
+				_output.Write(1, this.id);
 			}
 			if (this.Template != string.Empty)
 			{
-				_output.Write(2, (string) this.Template);
+				_output.Write(2, this.Template);
 			}
 			// Only a null array skips field 10. An empty array is still passed to the writer.
 			if (this.Upgrades != null)

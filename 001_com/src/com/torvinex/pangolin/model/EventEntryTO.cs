@@ -39,7 +39,7 @@ namespace com.torvinex.pangolin.model
 				ActiveEvent = _input.ReadString();
 				break;
 			case 2:
-				ActiveMission = (MissionEntryTO) (object) (_input.ReadObject(typeof(MissionEntryTO)));
+				ActiveMission = (MissionEntryTO)_input.ReadObject(typeof(MissionEntryTO));
 				break;
 			case 3:
 				CompletedMissions = _input.ReadStrings();
@@ -58,14 +58,14 @@ namespace com.torvinex.pangolin.model
 		{
 			if (!string.IsNullOrEmpty(this.ActiveEvent))
 			{
-				_output.Write(1, (string) this.ActiveEvent);
+				_output.Write(1, this.ActiveEvent);
 			}
 			if (this.ActiveMission != null)
 			{
 				_output.Write(2, (ProtoItem) this.ActiveMission, true);
 			}
 			// CompletedMissions is written on every call, with no null or empty check.
-			_output.Write(3, (string[]) this.CompletedMissions);
+			_output.Write(3, this.CompletedMissions);
 			// Inactive matches the DefaultValue attribute and is not written.
 			if (this.EventState != EventStateType.Inactive)
 			{

@@ -102,7 +102,7 @@ namespace com.torvinex.pangolin.model
 			{
 				yield break;
 			}
-			this.SetMyServerPosition(this.currentCommand.MyPosition.HasValue ? ((int?) this.currentCommand.MyPosition.Value) : ((int?) null));
+			this.SetMyServerPosition(this.currentCommand.MyPosition);
 			if (this.currentCommand.Players != null && this.currentCommand.Players.Length > 0)
 			{
 				int numEntries = this.currentCommand.Players.Length;

@@ -42,7 +42,7 @@ namespace com.torvinex.pangolin.model
 				Score = _input.ReadLong();
 				break;
 			case 3:
-				PlayerInfo = (LeagueRoomPlayerInfoTO) (object) (_input.ReadObject(typeof(LeagueRoomPlayerInfoTO)));
+				PlayerInfo = (LeagueRoomPlayerInfoTO)_input.ReadObject(typeof(LeagueRoomPlayerInfoTO));
 				break;
 			default:
 				 _input.Skip();
@@ -55,8 +55,8 @@ namespace com.torvinex.pangolin.model
 		/// </summary>
 		public override void Write(ProtoOutput _output)
 		{
-			_output.Write(1, (string) this.Clide);
-			_output.Write(2, (long) this.Score);
+			_output.Write(1, this.Clide);
+			_output.Write(2, this.Score);
 			if (this.PlayerInfo != null)
 			{
 				_output.Write(3, (ProtoItem) this.PlayerInfo, true);

@@ -48,19 +48,19 @@ namespace com.torvinex.pangolin.model
 		{
 			if (!string.IsNullOrEmpty(this.Name))
 			{
-				_output.Write(1, (string) this.Name);
+				_output.Write(1, this.Name);
 			}
 			if (!string.IsNullOrEmpty(this.ProfileImage))
 			{
-				_output.Write(2, (string) this.ProfileImage);
+				_output.Write(2, this.ProfileImage);
 			}
 			if (this.Level != 0)
 			{
-				_output.Write(3, (int) this.Level);
+				_output.Write(3, this.Level);
 			}
 			if (!string.IsNullOrEmpty(this.SanitisedName))
 			{
-				_output.Write(4, (string) this.SanitisedName);
+				_output.Write(4, this.SanitisedName);
 			}
 		}
 	}

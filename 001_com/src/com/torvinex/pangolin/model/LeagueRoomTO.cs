@@ -30,7 +30,7 @@ namespace com.torvinex.pangolin.model
 				id = _input.ReadString();
 				break;
 			case 2:
-				Entries = (LeagueRoomEntryTO[]) (object) (_input.ReadObjects(typeof(LeagueRoomEntryTO)));
+				Entries = (LeagueRoomEntryTO[])_input.ReadObjects(typeof(LeagueRoomEntryTO));
 				break;
 			default:
 				 _input.Skip();
@@ -43,7 +43,7 @@ namespace com.torvinex.pangolin.model
 		/// </summary>
 		public override void Write(ProtoOutput _output)
 		{
-			_output.Write(1, (string) this.id);
+			_output.Write(1, this.id);
 			if (this.Entries != null)
 			{
 				_output.Write(2, (ProtoItem[]) this.Entries);

@@ -63,33 +63,33 @@ namespace com.torvinex.pangolin.model
 		{
 			if (this.Mission != string.Empty)
 			{
-				_output.Write(1, (string) this.Mission);
+				_output.Write(1, this.Mission);
 			}
 			// False flags and zero counters are left out, so they read back as the DefaultValue
 			// attributes declare.
 			if (this.Complete)
 			{
-				_output.Write(4, (bool) this.Complete);
+				_output.Write(4, this.Complete);
 			}
 			if (this.Resolved)
 			{
-				_output.Write(5, (bool) this.Resolved);
+				_output.Write(5, this.Resolved);
 			}
 			if (this.IsNew)
 			{
-				_output.Write(6, (bool) this.IsNew);
+				_output.Write(6, this.IsNew);
 			}
 			if (this.Active)
 			{
-				_output.Write(8, (bool) this.Active);
+				_output.Write(8, this.Active);
 			}
 			if (this.Start != 0L)
 			{
-				_output.Write(9, (long) this.Start);
+				_output.Write(9, this.Start);
 			}
 			if (this.Current != 0L)
 			{
-				_output.Write(10, (long) this.Current);
+				_output.Write(10, this.Current);
 			}
 		}
 	}

@@ -31,7 +31,7 @@ namespace com.torvinex.pangolin.model
 					logo = _input.ReadString();
 				}
 			}
-			else if (_key == (long) RakshaConstants.ReservedFieldNumberPolymorphicContent)
+			else if (_key == RakshaConstants.ReservedFieldNumberPolymorphicContent)
 			{
 				// Reading the nested content re-enters this method with the flag set, so its key 1
 				// maps to logo.
@@ -58,7 +58,7 @@ namespace com.torvinex.pangolin.model
 			}
 			else
 			{
-				_output.Write(1, (string) this.logo);
+				_output.Write(1, this.logo);
 			}
 		}
 	}

@@ -42,7 +42,7 @@ namespace com.torvinex.pangolin.model
 					break;
 				}
 			}
-			else if (_key == (long) RakshaConstants.ReservedFieldNumberPolymorphicContent)
+			else if (_key == RakshaConstants.ReservedFieldNumberPolymorphicContent)
 			{
 				// Re-enters ReadKey with the flag set, so the nested keys map to the member fields
 				// below.
@@ -69,11 +69,11 @@ namespace com.torvinex.pangolin.model
 			{
 				// Level and highscore are written even when zero. Avatar is written only when
 				// non-empty.
-				_output.Write(1, (int) this.level);
-				_output.Write(2, (long) this.highscore);
+				_output.Write(1, this.level);
+				_output.Write(2, this.highscore);
 				if (!string.IsNullOrEmpty(this.avatar))
 				{
-					_output.Write(3, (string) this.avatar);
+					_output.Write(3, this.avatar);
 				}
 			}
 		}
