@@ -16,10 +16,9 @@ public abstract class BaseModel<D, C> : IPoolableModel
 	/// </summary>
 	public void TickComponents(float deltaTime)
 	{
-		BaseModel<D, C> model = this;
-		for (int i = 0; i < model.Components.Count; i++)
+		for (int i = 0; i < Components.Count; i++)
 		{
-			ITickable tickable = model.Components[i] as ITickable;
+			ITickable tickable = Components[i] as ITickable;
 			tickable?.Tick(deltaTime);
 		}
 	}
@@ -36,13 +35,12 @@ public abstract class BaseModel<D, C> : IPoolableModel
 	/// </summary>
 	public virtual void PoolReset()
 	{
-		BaseModel<D, C> model = this;
-		model.Components.Clear();
-		if (model.Controller != null)
+		Components.Clear();
+		if (Controller != null)
 		{
-			model.Controller.CleanUp();
-			model.Controller = null;
+			Controller.CleanUp();
+			Controller = null;
 		}
-		model.Definition = default(D);
+		Definition = default(D);
 	}
 }

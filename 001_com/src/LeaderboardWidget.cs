@@ -180,8 +180,7 @@ public class LeaderboardWidget : MonoBehaviour
                 // finds a value for every shown row.
                 if (!previousSeenScores.TryGetValue(entryModel.Clide, out var entryPreviousSeenScore))
                 {
-                    var score = previousSeenScores[entryModel.Clide] = entryModel.Score;
-                    entryPreviousSeenScore = score;
+                    entryPreviousSeenScore = previousSeenScores[entryModel.Clide] = entryModel.Score;
                 }
 
                 // The sticky copies always get the final score. Only the list row starts from the
@@ -515,8 +514,7 @@ public class LeaderboardWidget : MonoBehaviour
         {
             int randomIdx = UnityEngine.Random.Range(0, entries.Count - 1);
             var entryOutsideTop = entries[randomIdx];
-            int randomIdxBelowIdxRange = UnityEngine.Random.Range(randomIdx, entries.Count);
-            var topEntryIdx = randomIdxBelowIdxRange;
+            var topEntryIdx = UnityEngine.Random.Range(randomIdx, entries.Count);
             var topEntry = entries[topEntryIdx];
             long newScore = (long)(topEntry.Score * (1f - UnityEngine.Random.Range(0f, 1f) * UnityEngine.Random.Range(0f, 1f)));
             previousSeenScores[entryOutsideTop.Clide] = newScore;

@@ -97,26 +97,22 @@ public class PurchasePanel : MonoBehaviour
 			{
 				if (i != 0)
 				{
-					Text unlockRequirementText = UnlockRequirementText;
-					unlockRequirementText.text = string.Concat(unlockRequirementText.text, "\n");
+					UnlockRequirementText.text += "\n";
 				}
 				VehicleUnlockRequirementOtherVehicle vehicleUnlockRequirementOtherVehicle = lists[i] as VehicleUnlockRequirementOtherVehicle;
 				if (vehicleUnlockRequirementOtherVehicle != null)
 				{
-					Text unlockRequirementText1 = UnlockRequirementText;
-					unlockRequirementText1.text = string.Concat(unlockRequirementText1.text, string.Format(Lang.Tran("garage-unlockfirst", "Unlock {0} first"), string.Format("<color=#fa9c00>{0}</color>", Lang.Tran(vehicleUnlockRequirementOtherVehicle.vehicle.name, null))));
+					UnlockRequirementText.text += string.Format(Lang.Tran("garage-unlockfirst", "Unlock {0} first"), string.Format("<color=#fa9c00>{0}</color>", Lang.Tran(vehicleUnlockRequirementOtherVehicle.vehicle.name, null)));
 				}
 				VehicleUnlockRequirementPlayerLevel vehicleUnlockRequirementPlayerLevel = lists[i] as VehicleUnlockRequirementPlayerLevel;
 				if (vehicleUnlockRequirementPlayerLevel != null)
 				{
-					Text unlockRequirementText2 = UnlockRequirementText;
-					unlockRequirementText2.text = string.Concat(unlockRequirementText2.text, string.Format(Lang.Tran("garage-reachlevel", "Reach level {0}"), string.Format("<color=#fa9c00>{0}</color>", vehicleUnlockRequirementPlayerLevel.level)));
+					UnlockRequirementText.text += string.Format(Lang.Tran("garage-reachlevel", "Reach level {0}"), string.Format("<color=#fa9c00>{0}</color>", vehicleUnlockRequirementPlayerLevel.level));
 				}
 				VehicleUnlockRequirementStat vehicleUnlockRequirementStat = lists[i] as VehicleUnlockRequirementStat;
 				if (vehicleUnlockRequirementStat != null)
 				{
-					Text unlockRequirementText3 = UnlockRequirementText;
-					unlockRequirementText3.text = string.Concat(unlockRequirementText3.text, string.Format("<color=#fa9c00>{0}</color> at <color=#fa9c00>{1}</color>", vehicleUnlockRequirementStat.stat.ToString(), vehicleUnlockRequirementStat.value));
+					UnlockRequirementText.text += string.Format("<color=#fa9c00>{0}</color> at <color=#fa9c00>{1}</color>", vehicleUnlockRequirementStat.stat.ToString(), vehicleUnlockRequirementStat.value);
 				}
 			}
 			VehicleTemplate vehicle = (VehicleSelector.FocusedVehicle.requireOtherVehicle == null ? null : VehicleSelector.FocusedVehicle.requireOtherVehicle.vehicle);
@@ -181,26 +177,22 @@ public class PurchasePanel : MonoBehaviour
 			{
 				if (i != 0)
 				{
-					Text unlockRequirementText = UnlockRequirementText;
-					unlockRequirementText.text = string.Concat(unlockRequirementText.text, "\n");
+					UnlockRequirementText.text += "\n";
 				}
 				VehicleUnlockRequirementOtherVehicle vehicleUnlockRequirementOtherVehicle = lists[i] as VehicleUnlockRequirementOtherVehicle;
 				if (vehicleUnlockRequirementOtherVehicle != null)
 				{
-					Text unlockRequirementText1 = UnlockRequirementText;
-					unlockRequirementText1.text = string.Concat(unlockRequirementText1.text, string.Format(Lang.Tran("garage-unlockfirst", "Unlock {0} first"), string.Format("<color=#fa9c00>{0}</color>", Lang.Tran(vehicleUnlockRequirementOtherVehicle.vehicle.name, null))));
+					UnlockRequirementText.text += string.Format(Lang.Tran("garage-unlockfirst", "Unlock {0} first"), string.Format("<color=#fa9c00>{0}</color>", Lang.Tran(vehicleUnlockRequirementOtherVehicle.vehicle.name, null)));
 				}
 				VehicleUnlockRequirementPlayerLevel vehicleUnlockRequirementPlayerLevel = lists[i] as VehicleUnlockRequirementPlayerLevel;
 				if (vehicleUnlockRequirementPlayerLevel != null)
 				{
-					Text unlockRequirementText2 = UnlockRequirementText;
-					unlockRequirementText2.text = string.Concat(unlockRequirementText2.text, string.Format(Lang.Tran("garage-reachlevel", "Reach level {0}"), string.Format("<color=#fa9c00>{0}</color>", vehicleUnlockRequirementPlayerLevel.level)));
+					UnlockRequirementText.text += string.Format(Lang.Tran("garage-reachlevel", "Reach level {0}"), string.Format("<color=#fa9c00>{0}</color>", vehicleUnlockRequirementPlayerLevel.level));
 				}
 				VehicleUnlockRequirementStat vehicleUnlockRequirementStat = lists[i] as VehicleUnlockRequirementStat;
 				if (vehicleUnlockRequirementStat != null)
 				{
-					Text unlockRequirementText3 = UnlockRequirementText;
-					unlockRequirementText3.text = string.Concat(unlockRequirementText3.text, string.Format("<color=#fa9c00>{0}</color> at <color=#fa9c00>{1}</color>", vehicleUnlockRequirementStat.stat.ToString(), vehicleUnlockRequirementStat.value));
+					UnlockRequirementText.text += string.Format("<color=#fa9c00>{0}</color> at <color=#fa9c00>{1}</color>", vehicleUnlockRequirementStat.stat.ToString(), vehicleUnlockRequirementStat.value);
 				}
 			}
 		}

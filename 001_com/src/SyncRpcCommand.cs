@@ -16,8 +16,7 @@ public class SyncRpcCommand : AbstractRpcCommand<SyncReq, SyncResp> {
 	protected override void PopulateRequest (SyncReq request) {
 		// Device identity, client version and language identify this client to the server on every
 		// sync.
-		var cinta = App.Instance.Network.ConnectionProvider.Services.Authentication.Cinta;
-		request.deviceCinta = cinta;
+		request.deviceCinta = App.Instance.Network.ConnectionProvider.Services.Authentication.Cinta;
 		// Sent as a fixed literal, not read from the build settings.
 		request.clientVersion = "1.35.1.5168";
 		request.language = DeviceSettings.Language;

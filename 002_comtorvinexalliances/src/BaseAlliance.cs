@@ -236,12 +236,11 @@ namespace com.torvinex.alliances
 		{
 			for (int i = 0; i < MemberRequests.Count; i++)
 			{
-				var member = MemberRequests[i];
-				if (member.Clide == clide)
+				var request = MemberRequests[i];
+				if (request.Clide == clide)
 				{
-					var m = MemberRequests[i];
 					// Clears the back-reference, then removes only the first match.
-					m.BaseAlliance = null;
+					request.BaseAlliance = null;
 					MemberRequests.RemoveAt(i);
 					break;
 				}

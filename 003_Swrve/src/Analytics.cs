@@ -359,10 +359,7 @@ public class Analytics {
   }
 
   private int GetDaysBetween(DateTime lastDate, DateTime currentDate) {
-    var diffBtwTwoDates = currentDate - lastDate;
-    int noOfDaysLastPlayed = diffBtwTwoDates.Days;
-
-    return noOfDaysLastPlayed;
+    return (currentDate - lastDate).Days;
   }
 
   private bool ShouldSendFirstEvent(string eventName) {

@@ -51,9 +51,7 @@ public class TotalBytesEventSendBehaviour : IEventSendBehaviour
         }
         
         // Counts UTF8 bytes of the raw strings, without the newlines the encoder later adds.
-        bool result = bytesInQueue >= BytesToSendThreshold;
-
-        return result;
+        return bytesInQueue >= BytesToSendThreshold;
     }
 
     /// <summary>

@@ -14,11 +14,7 @@ public static class LogCollator
             messageStr = string.Empty;
         }
 
-        StringBuilder fullLogs = new StringBuilder();
-
-        fullLogs.Append(GetFullLog(logs, commsLogChannel, true));
-
-        messageStr += "\n\n\n" + fullLogs.ToString();
+        messageStr += "\n\n\n" + GetFullLog(logs, commsLogChannel, true);
 
         return messageStr;
     }

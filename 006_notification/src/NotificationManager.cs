@@ -126,8 +126,7 @@ public class NotificationManager
 		// History is fetched only for a positive span and is queued even in push mode.
 		if (historySpan.TotalMilliseconds > 0)
 		{
-			var pollRequest = topic.FetchHistoryReq(historySpan, maxHistorySize);
-			Queue(pollRequest);
+			Queue(topic.FetchHistoryReq(historySpan, maxHistorySize));
 			_runner.StartCoroutine(PollNextTick());
 		}
 		return topic;

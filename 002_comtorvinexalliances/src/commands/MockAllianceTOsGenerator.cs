@@ -23,8 +23,7 @@ namespace com.torvinex.alliances.commands
 
 			for (int i = 0; i < count; i++)
 			{
-				AllianceTO allianceTO = CreateMockAlliance();
-				result[i] = allianceTO;
+				result[i] = CreateMockAlliance();
 			}
 
 			return result;

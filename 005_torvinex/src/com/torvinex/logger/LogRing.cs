@@ -139,8 +139,7 @@ namespace com.torvinex.logger
 
         public CharArray Start()
         {
-            var charArray = GetCharArray();
-            return charArray;
+            return GetCharArray();
         }
 
         public CharArray GetCharArray()

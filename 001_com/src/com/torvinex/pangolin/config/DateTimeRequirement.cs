@@ -28,8 +28,7 @@ namespace com.torvinex.pangolin.config
     {
       get
       {
-        DateTime Epoch = RakshaConstants.Epoch;
-        return Epoch.AddMilliseconds(this.StartDateMsecs);
+        return RakshaConstants.Epoch.AddMilliseconds(this.StartDateMsecs);
       }
       set
       {
@@ -43,8 +42,7 @@ namespace com.torvinex.pangolin.config
     {
       get
       {
-        DateTime Epoch = RakshaConstants.Epoch;
-        return Epoch.AddMilliseconds(this.EndDateMsecs);
+        return RakshaConstants.Epoch.AddMilliseconds(this.EndDateMsecs);
       }
       set
       {

@@ -42,8 +42,7 @@ namespace com.torvinex.pangolin.config
       {
         if (this._IsPropertyDirty(this._reward, this.reward_id))
         {
-          GameConfig db = this.GetDb<GameConfig>();
-          this._reward = db.GetChestDatabaseById(this.reward_id);
+          this._reward = this.GetDb<GameConfig>().GetChestDatabaseById(this.reward_id);
         }
         return this._reward;
       }

@@ -32,8 +32,7 @@ namespace com.torvinex.pangolin.config
         // get is not seen, so assign through the setter.
         if (this._chargeBuff == null)
         {
-          GameConfig db = this.GetDb<GameConfig>();
-          this._chargeBuff = db.GetBuffDatabaseList(this.chargeBuff_id);
+          this._chargeBuff = this.GetDb<GameConfig>().GetBuffDatabaseList(this.chargeBuff_id);
         }
         return this._chargeBuff;
       }

@@ -46,8 +46,7 @@ namespace com.torvinex.pangolin.config
       {
         if (this._IsPropertyDirty(this._chargeBuff, this.chargeBuff_id))
         {
-          GameConfig db = this.GetDb<GameConfig>();
-          this._chargeBuff = db.GetBuffDatabaseById(this.chargeBuff_id);
+          this._chargeBuff = this.GetDb<GameConfig>().GetBuffDatabaseById(this.chargeBuff_id);
         }
         return this._chargeBuff;
       }
@@ -66,8 +65,7 @@ namespace com.torvinex.pangolin.config
       {
         if (this._IsPropertyDirty(this._chargePickup, this.chargePickup_id))
         {
-          GameConfig db = this.GetDb<GameConfig>();
-          this._chargePickup = db.GetPickupDatabaseById(this.chargePickup_id);
+          this._chargePickup = this.GetDb<GameConfig>().GetPickupDatabaseById(this.chargePickup_id);
         }
         return this._chargePickup;
       }

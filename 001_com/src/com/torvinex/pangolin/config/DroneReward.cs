@@ -37,8 +37,7 @@ namespace com.torvinex.pangolin.config
       {
         if (this._IsPropertyDirty(this._Drone, this.Drone_id))
         {
-          GameConfig db = this.GetDb<GameConfig>();
-          this._Drone = db.GetDroneDatabaseById(this.Drone_id);
+          this._Drone = this.GetDb<GameConfig>().GetDroneDatabaseById(this.Drone_id);
         }
         return this._Drone;
       }

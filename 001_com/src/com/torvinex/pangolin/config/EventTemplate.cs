@@ -137,8 +137,7 @@ namespace com.torvinex.pangolin.config
 		{
 			get
 			{
-				DateTime time = RakshaConstants.Epoch;
-				return time.AddMilliseconds(ShowDateMsecs);
+				return RakshaConstants.Epoch.AddMilliseconds(ShowDateMsecs);
 			}
 			set
 			{
@@ -150,8 +149,7 @@ namespace com.torvinex.pangolin.config
 		{
 			get
 			{
-				DateTime time = RakshaConstants.Epoch;
-				return time.AddMilliseconds(StartDateMsecs);
+				return RakshaConstants.Epoch.AddMilliseconds(StartDateMsecs);
 			}
 			set
 			{
@@ -163,8 +161,7 @@ namespace com.torvinex.pangolin.config
 		{
 			get
 			{
-				DateTime time = RakshaConstants.Epoch;
-				return time.AddMilliseconds(EndDateMsecs);
+				return RakshaConstants.Epoch.AddMilliseconds(EndDateMsecs);
 			}
 			set
 			{
@@ -176,8 +173,7 @@ namespace com.torvinex.pangolin.config
 		{
 			get
 			{
-				DateTime time = RakshaConstants.Epoch;
-				return time.AddMilliseconds(HideDateMsecs);
+				return RakshaConstants.Epoch.AddMilliseconds(HideDateMsecs);
 			}
 			set
 			{

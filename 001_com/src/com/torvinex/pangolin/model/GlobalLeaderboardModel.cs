@@ -279,9 +279,8 @@ namespace com.torvinex.pangolin.model
 		}
 		public int? GetMyPosition()
 		{
-			int? temp = this.myPositionFromServer;
 			// An inserted position overrides the server one.
-			return (!this.myPositionInserted.HasValue) ? temp : this.myPositionInserted;
+			return this.myPositionInserted ?? this.myPositionFromServer;
 		}
 		public bool AmIABlackWidow()
 		{

@@ -37,11 +37,10 @@ namespace com.torvinex.logger.logstash
 
 		public virtual bool IsLogMessageDuplicate(LogstashLoggerSettings settings, LogEntry previous, LogEntry incoming)
 		{
-			var result = incoming.level == previous.level
+			return incoming.level == previous.level
 				&& incoming.channel == previous.channel
 				&& incoming.errorCode == previous.errorCode
 				&& incoming.message.AreContentsEqual(previous.message);
-			return result;
 		}
 	}
 }
