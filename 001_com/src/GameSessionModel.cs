@@ -306,7 +306,7 @@ public class GameSessionModel : ITickable
 		LastObstacleSpawned = "none";
 
 		// One flag per lane, five lanes.
-		LaneVehicleDisable = new bool[5];
+		LaneVehicleDisable = new bool[AIVehicleSpawnStrategy.LaneCount];
 
 		SessionResources = new ResourcesCollection(new EventBus());
 

@@ -123,7 +123,7 @@ public class MainMenu : BaseDialog {
                                  App.Instance.CoroutineRunner,
                                  Lang.Tran("quit-prompt", "Do you really want to exit the app?"),
                                  false,
-                                 "UIPrefabs/BasicDialog",
+                                 BasicDialog.DEFAULT_RESOURCE,
                                  new BasicDialog.Button() {
                                                               Action = () => Application.Quit(),
                                                               Text = Lang.Tran("quit-confirm", "Yes, exit")

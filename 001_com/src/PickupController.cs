@@ -169,7 +169,7 @@ public class PickupController : IController, IPoolableModel, ITickable, IIdentif
                 break;
             case HorizontalPickupMotionType.Curve:
                 // New method of calculating horizontal motion
-                Model.Runner.Position = Mathf.Sin(Time.time) * 935f * 0.4f;
+                Model.Runner.Position = Mathf.Sin(Time.time) * TouchInputController.TrackWidth * 0.4f;
                 break;
             case HorizontalPickupMotionType.Fixed:
                 // Fixed - nothing to do

@@ -290,7 +290,7 @@ public class PickupSpawnerStrategy : IPickupSpawnerStrategy, IRoadRunner, ITicka
 
         // The spawn point sweeps ±467 (935 * 0.5) laterally, so transformation drops land at
         // varying positions.
-        Runner.Position = Mathf.Sin(Time.time) * 935f * 0.5f;
+        Runner.Position = Mathf.Sin(Time.time) * TouchInputController.TrackWidth * 0.5f;
 
         var cheatDown = App.CheatKeyDown(KeyCode.T);
 

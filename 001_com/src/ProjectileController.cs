@@ -96,7 +96,7 @@ public class ProjectileController : IPoolableModel, IController, ICollidable, II
                 Vector3 dir = Model.Definition.speed*0.5f * (Model.Team == Teams.Friendly ? Vector3.up : -Vector3.up);
                 // For example, RandomNumber 0.4 gives 0.4 * 935 * 0.5 = 187 as the lateral aim
                 // point.
-                float randomX = Model.RandomNumber * 935f * 0.5f;
+                float randomX = Model.RandomNumber * TouchInputController.TrackWidth * 0.5f;
                 dir.x = randomX - Model.Runner.Position;
                 Model.Direction = Vector3.SmoothDamp(Model.Direction, dir.normalized, ref directionVelocity, 0.15f);
                 Model.Angle = Mathf.Rad2Deg * Mathf.Atan2(-Model.Direction.x, Model.Direction.y);

@@ -285,9 +285,9 @@ public class ViewManager : MonoBehaviour, ITickable
 	/// </summary>
 	private static void LoadCacheMisses()
 	{
-		ResourceCache.Load<SAUIWorldTracker>("UIPrefabs/HealthBarPrefabBoss");
-		ResourceCache.Load<SAUIWorldTracker>("UIPrefabs/HealthBarPrefab");
-		ResourceCache.Load<WorldTrackingUI>("UIPrefabs/ScorePrefab");
+		ResourceCache.Load<SAUIWorldTracker>(VehicleView.HealthBarBossPrefab);
+		ResourceCache.Load<SAUIWorldTracker>(VehicleView.HealthBarPrefab);
+		ResourceCache.Load<WorldTrackingUI>(VehicleView.ScorePrefab);
 		ResourceCache.Load<GameObject>("Sprites/Impacts/Impact");
 	}
 

@@ -371,7 +371,7 @@ public class Analytics {
     bool canSend = false;
     switch (SessionState) {
       case AnalyticsSessionState.Unstarted:
-        Logger.ErrorCh("Analytics", 30, "Attempting to send analytic event "+eventName+" before analytics session has been started.");
+        Logger.ErrorCh("Analytics", AnalyticsErrorCodes.Error, "Attempting to send analytic event "+eventName+" before analytics session has been started.");
         break;
       case AnalyticsSessionState.Started:
         canSend = true;
@@ -381,7 +381,7 @@ public class Analytics {
         Logger.WarnCh("Analytics", 30, "Attempting to send analytic event "+eventName+" after analytics session has been flushed or ended.");
         break;
       default:
-        Logger.ErrorCh("Analytics", 30, "Attempting to send analytic event "+eventName+" but analytics session is in unexpeted state '"+SessionState+"'.");
+        Logger.ErrorCh("Analytics", AnalyticsErrorCodes.Error, "Attempting to send analytic event "+eventName+" but analytics session is in unexpeted state '"+SessionState+"'.");
         break;
     }
     return canSend;

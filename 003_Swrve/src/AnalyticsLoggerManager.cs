@@ -154,7 +154,7 @@ public class AnalyticsLoggerManager : MonoBehaviour {
   /// </summary>
   void Awake() {
     if (_instance != null && _instance != this) {
-      Logger.ErrorCh("Analytics", 30, "Seems like we have multiple AnalyticsLoggerManager game objects. Please delete from scene.");
+      Logger.ErrorCh("Analytics", AnalyticsErrorCodes.Error, "Seems like we have multiple AnalyticsLoggerManager game objects. Please delete from scene.");
       return;
     }
   }

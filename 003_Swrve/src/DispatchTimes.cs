@@ -65,7 +65,7 @@ public static class DispatchTimes
         bool ok = long.TryParse(oldDispatchTime, out timeParsed);
         if (!ok)
         {
-            Logger.ErrorCh(dispatchLogChannel, 30, "original event dispatch time payload didn't parse as a long. please report this to a developer.", oldDispatchTime);
+            Logger.ErrorCh(dispatchLogChannel, AnalyticsErrorCodes.Error, "original event dispatch time payload didn't parse as a long. please report this to a developer.", oldDispatchTime);
             result.Append(eventToChange.Substring(startReplacingIdx));
             return -1;
         }

@@ -152,7 +152,7 @@ public class SARandom
             }
             else
             {
-                Logger.Error(20002, "Invalid seed count");
+                Logger.Error(SharedErrorCodes.RAND_ERROR, "Invalid seed count");
             }
         }
     }

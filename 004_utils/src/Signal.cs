@@ -80,7 +80,7 @@ public abstract class BaseSignal
 	{
 		// Error code 20003 is shared with the multi-add log below, so the message text is what
 		// tells them apart.
-		Logger.Error(20003, "Signal validation failed for callback '" + failedDelegate.Method.Name
+		Logger.Error(SharedErrorCodes.SIGNAL, "Signal validation failed for callback '" + failedDelegate.Method.Name
 		                                       + "' by '" + failedDelegate.Method.DeclaringType.FullName
 		                                       + "'. Maybe the object got destroyed without calling Signal.Remove().");
 	}
@@ -138,7 +138,7 @@ public abstract class BaseSignal
 		// registered.
 		if (signal.Contains(callback))
 		{
-			Logger.Error(20003, "Signal callback '" + callback.Method.Name
+			Logger.Error(SharedErrorCodes.SIGNAL, "Signal callback '" + callback.Method.Name
 			                                       + "' of '" + callback.Method.DeclaringType.FullName
 			                                       + "' was added multiple times. Use AddUnique if you want to lazy add once.");
 		}

@@ -376,11 +376,11 @@ namespace GameServer
             return profile != null ? profile.Name : null;
         }
 
-        /// <summary>The room's players, then bots up to RoomSize rows, scored at steps of the room's BossScoreToBeat / 15.</summary>
+        /// <summary>The room's players, then bots up to RoomSize rows, scored at steps of the room's BossScoreToBeat / RoomSize.</summary>
         private LeagueRoomTO Room(string roomId)
         {
             var entries = roomOfPlayer.Where(p => p.Value == roomId).Select(p => Entry(p.Key)).ToList();
-            long interval = config.GetLeagueRoomDatabaseById(roomId).BossScoreToBeat / 15;
+            long interval = config.GetLeagueRoomDatabaseById(roomId).BossScoreToBeat / RoomSize;
             var bots = config.GlobalConfig.DefaultBots;
             for (int i = 0; entries.Count < RoomSize; i++)
             {

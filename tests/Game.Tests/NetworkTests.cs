@@ -411,7 +411,7 @@ namespace Game.Tests
         {
             server = new GameServer.Server(0);
             var ann = server.AddPlayer("cinta-ann", new UserProfileTO { Name = "Ann" });
-            var alpha = Request<com.torvinex.alliances.rpc.CreateAllianceResponse>(ann, "allianceservice", 1, new com.torvinex.alliances.rpc.CreateAllianceRequest
+            var alpha = Request<com.torvinex.alliances.rpc.CreateAllianceResponse>(ann, "allianceservice", (int)com.torvinex.alliances.headers.RpcType.CreateAlliance, new com.torvinex.alliances.rpc.CreateAllianceRequest
             {
                 data = new com.torvinex.alliances.model.AllianceDataTO { name = "Alpha" },
                 type = com.torvinex.alliances.model.AllianceType.ByRequest,
@@ -428,7 +428,7 @@ namespace Game.Tests
                 engine.Step(5);
                 bool joined = false;
                 App.Instance.ProfileUtil.CurrentProfileBus.AddListener<com.torvinex.pangolin.events.AllianceJoined>(e => joined = true);
-                Request<com.torvinex.alliances.rpc.AcceptJoinAllianceResponse>(ann, "allianceservice", 9,
+                Request<com.torvinex.alliances.rpc.AcceptJoinAllianceResponse>(ann, "allianceservice", (int)com.torvinex.alliances.headers.RpcType.AcceptJoinAllianceRequest,
                     new com.torvinex.alliances.rpc.AcceptJoinAllianceRequest { allianceId = alpha.id, clide = App.Instance.Profile.ServerClide });
                 StepUntil(() => joined);
                 Assert.Equal(alpha.id, alliance.MyAlliance.Id);
@@ -438,7 +438,7 @@ namespace Game.Tests
                 App.Instance.Network.MininumConnectionAttemptWait = TimeSpan.Zero;
                 server.DropConnections();
                 StepUntil(() => App.Instance.Network.State != NetworkManager.NetworkState.Connected);
-                Request<com.torvinex.alliances.rpc.UpdateAllianceDataResponse>(ann, "allianceservice", 18,
+                Request<com.torvinex.alliances.rpc.UpdateAllianceDataResponse>(ann, "allianceservice", (int)com.torvinex.alliances.headers.RpcType.UpdateAllianceName,
                     new com.torvinex.alliances.rpc.UpdateAllianceNameRequest { allianceId = alpha.id, data = "Beta" });
                 StepUntil(() => alliance.MyAlliance.Data.name == "Beta");
                 Assert.Contains("Notification AllianceInfoUpdatedNotification on " + alpha.id, console.Out.ToString());
@@ -452,7 +452,7 @@ namespace Game.Tests
             var ann = server.AddPlayer("cinta-ann", new UserProfileTO { Name = "Ann" });
             foreach (var name in new[] { "A", "B", "B" })
             {
-                server.Request(ann, "notificationservice", 2, new com.torvinex.common.notification.commands.SendNotification
+                server.Request(ann, "notificationservice", (int)com.torvinex.common.notification.commands.RpcType.SendNotification, new com.torvinex.common.notification.commands.SendNotification
                 {
                     topicId = "lobby",
                     notification = new com.torvinex.alliances.notifications.PlayerInfoUpdatedNotification
@@ -467,7 +467,7 @@ namespace Game.Tests
             {
                 BootPlayer(data, "Bo");
                 var names = new System.Collections.Generic.List<string>();
-                var topic = App.Instance.Notifications.AddTopic("lobby", DateTime.UtcNow - new DateTime(1970, 1, 1), 50);
+                var topic = App.Instance.Notifications.AddTopic("lobby", DateTime.UtcNow - RakshaConstants.Epoch, 50);
                 topic.Register<com.torvinex.alliances.notifications.PlayerInfoUpdatedNotification>(n => names.Add(n.player.data.name));
                 StepUntil(() => names.Count == 2);
                 engine.Step(10);

@@ -43,7 +43,7 @@ namespace Game.Tests
             signal.Add(owner.OnSignal);
             signal.Add(owner.OnSignal);
             Assert.Single(log.Entries);
-            Assert.Equal(20003, log.Entries[0].errorCode);
+            Assert.Equal(SharedErrorCodes.SIGNAL, log.Entries[0].errorCode);
             Assert.Contains("added multiple times", log.Entries[0].message.ToString());
 
             Object.DestroyImmediate(owner.gameObject);
@@ -122,7 +122,7 @@ namespace Game.Tests
             Assert.Equal(a.GetFloat(), resumed.GetFloat());
 
             a.State = new[] { 1 };
-            Assert.Equal(20002, log.Entries.Single().errorCode);
+            Assert.Equal(SharedErrorCodes.RAND_ERROR, log.Entries.Single().errorCode);
         }
 
         [Fact]

@@ -135,7 +135,7 @@ namespace com.torvinex.alliances.model {
     public override void Write(ProtoOutput _output) {
       if (_rwself) {
       } else {
-        _output.Write(RakshaConstants.ReservedFieldNumberPolymorphicId, 0);
+        _output.Write(RakshaConstants.ReservedFieldNumberPolymorphicId, _PolymorphicId);
         _rwself = true;
         _output.Write(RakshaConstants.ReservedFieldNumberPolymorphicContent, this, true);
         _rwself = false;
@@ -238,7 +238,7 @@ namespace com.torvinex.alliances.model {
     public override void Write(ProtoOutput _output) {
       if (_rwself) {
       } else {
-        _output.Write(RakshaConstants.ReservedFieldNumberPolymorphicId, 0);
+        _output.Write(RakshaConstants.ReservedFieldNumberPolymorphicId, _PolymorphicId);
         _rwself = true;
         _output.Write(RakshaConstants.ReservedFieldNumberPolymorphicContent, this, true);
         _rwself = false;

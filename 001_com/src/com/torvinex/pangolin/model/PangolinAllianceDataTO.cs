@@ -50,7 +50,7 @@ namespace com.torvinex.pangolin.model
 			{
 				// Writes the type id (the same value as _PolymorphicId), then this object again as
 				// nested content holding only logo, then the base class fields.
-				_output.Write((uint) RakshaConstants.ReservedFieldNumberPolymorphicId, (int) 101);
+				_output.Write((uint) RakshaConstants.ReservedFieldNumberPolymorphicId, _PolymorphicId);
 				this._rwself = true;
 				_output.Write((uint) RakshaConstants.ReservedFieldNumberPolymorphicContent, (ProtoItem) this, true);
 				this._rwself = false;

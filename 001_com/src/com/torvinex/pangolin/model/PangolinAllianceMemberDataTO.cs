@@ -59,7 +59,7 @@ namespace com.torvinex.pangolin.model
 		{
 			if (!this._rwself)
 			{
-				_output.Write((uint) RakshaConstants.ReservedFieldNumberPolymorphicId, (int) 101);
+				_output.Write((uint) RakshaConstants.ReservedFieldNumberPolymorphicId, _PolymorphicId);
 				this._rwself = true;
 				_output.Write((uint) RakshaConstants.ReservedFieldNumberPolymorphicContent, (ProtoItem) this, true);
 				this._rwself = false;
