@@ -29,10 +29,10 @@ public class BulletView : MonoBehaviour, ITickable, IPoolableGameObject
 
 		pooledGO.transform.SetParent(parent.transform, false);
 
-		BulletView scoreView = pooledGO.gameObject.GetComponent<BulletView>();
-		scoreView.Init(model, pool, pooledGO);
+		BulletView view = pooledGO.gameObject.GetComponent<BulletView>();
+		view.Init(model, pool, pooledGO);
 
-		return scoreView;
+		return view;
 	}
 
 	protected void Start()

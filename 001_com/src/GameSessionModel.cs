@@ -448,14 +448,14 @@ public class GameSessionModel : ITickable
 
 		if (transformation == null) return;
 		
-		var vehicleModel = GameConfigHandler.Instance.GetVehicleIfOwned(Player.Garage, transformation);
-		if (vehicleModel == null) return;									
+		var ownedVehicle = GameConfigHandler.Instance.GetVehicleIfOwned(Player.Garage, transformation);
+		if (ownedVehicle == null) return;									
 
 		// ActiveVehicle is still the player vehicle here, so that vehicle gets the invulnerability
 		// buff.
 		ActiveVehicle.Buffs.AddBuff(GameConfigHandler.Instance.Data.GlobalConfig.InvulnerableBuff);
 
-		var result = CreateVehicleModel(true, true, vehicleModel);
+		var result = CreateVehicleModel(true, true, ownedVehicle);
 
 		var health = result.Template.health;
 		result.Health.CurrentHealth = health;

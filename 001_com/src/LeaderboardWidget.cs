@@ -469,8 +469,7 @@ public class LeaderboardWidget : MonoBehaviour
         string clide = App.Instance.Profile.GetServerOrLocalClide();
         for (var i = 0; i < entries.Count; i++)
         {
-            var tempIndex = entries[i].Clide == clide;
-            if (tempIndex)
+            if (entries[i].Clide == clide)
             {
                 playerIdx = i;
             }
@@ -485,8 +484,7 @@ public class LeaderboardWidget : MonoBehaviour
         string clide = App.Instance.Profile.GetServerOrLocalClide();
         for (var i = 0; i < entries.Count; i++)
         {
-            var tempIndex = entries[i].Clide == clide;
-            if (tempIndex)
+            if (entries[i].Clide == clide)
             {
                 playerIdx = i;
             }

@@ -255,14 +255,14 @@ public class MainMenu : BaseDialog {
     /// </summary>
     private bool CanDoPickupThings() {
         PlayerProfile profile = App.Instance.Profile;
-        PlayerUpgrades type = GameConfigHandler.Instance.Data.GlobalConfig.PlayerUpgradeSet;
-        foreach (var upgrade in type.upgradeOptions) {
+        PlayerUpgrades upgradeSet = GameConfigHandler.Instance.Data.GlobalConfig.PlayerUpgradeSet;
+        foreach (var upgrade in upgradeSet.upgradeOptions) {
             if(upgrade.upgradeCategory == UpgradeCategoryType.Pickups){
-                if (profile.UnlockUpgrade( type, upgrade.upgradeType, OpTypes.Fake) == UpgradeState.Purchased) {
+                if (profile.UnlockUpgrade( upgradeSet, upgrade.upgradeType, OpTypes.Fake) == UpgradeState.Purchased) {
                     return true;
                 }
 
-                if (profile.Upgrade( type, upgrade.upgradeType, OpTypes.Fake) == UpgradeState.Purchased) {
+                if (profile.Upgrade( upgradeSet, upgrade.upgradeType, OpTypes.Fake) == UpgradeState.Purchased) {
                     return true;
                 }
             }
@@ -291,17 +291,17 @@ public class MainMenu : BaseDialog {
                 }
             }
         }
-        PlayerUpgrades type = GameConfigHandler.Instance.Data.GlobalConfig.PlayerUpgradeSet;
-        foreach (var upgrade in type.upgradeOptions)
+        PlayerUpgrades upgradeSet = GameConfigHandler.Instance.Data.GlobalConfig.PlayerUpgradeSet;
+        foreach (var upgrade in upgradeSet.upgradeOptions)
         {
             if (upgrade.upgradeCategory == UpgradeCategoryType.Drones)
             {
-                if (profile.UnlockUpgrade(type, upgrade.upgradeType, OpTypes.Fake) == UpgradeState.Purchased)
+                if (profile.UnlockUpgrade(upgradeSet, upgrade.upgradeType, OpTypes.Fake) == UpgradeState.Purchased)
                 {
                     return true;
                 }
 
-                if (profile.Upgrade(type, upgrade.upgradeType, OpTypes.Fake) == UpgradeState.Purchased)
+                if (profile.Upgrade(upgradeSet, upgrade.upgradeType, OpTypes.Fake) == UpgradeState.Purchased)
                 {
                     return true;
                 }

@@ -146,11 +146,10 @@ public class PickupController : IController, IPoolableModel, ITickable, IIdentif
                 }
                 
                 if (Model.Direction == HandlingDirection.Horizontal) {
-                // Integer division gives bounds of -467 and +467. maxPosition is the negative edge
-                // and minPosition the positive one.
+                // Integer division gives bounds of -467 and +467.
                 var trackWidth = 935;
-                var maxPosition = -trackWidth/2;
-                var minPosition = trackWidth/2;
+                var minPosition = -trackWidth/2;
+                var maxPosition = trackWidth/2;
 
                 if(BounceTimer > 0)
                 {
@@ -159,9 +158,9 @@ public class PickupController : IController, IPoolableModel, ITickable, IIdentif
 
                 // After a reflection the pickup may still sit past the edge, so the 0.15 s timer
                 // stops it flipping velocity again on the next frames.
-                if (BounceTimer <= 0 && (Model.Runner.Position <= maxPosition || Model.Runner.Position >= minPosition) )
+                if (BounceTimer <= 0 && (Model.Runner.Position <= minPosition || Model.Runner.Position >= maxPosition) )
                 {
-                    Model.Runner.Position = Mathf.Clamp(Model.Runner.Position, maxPosition, minPosition);
+                    Model.Runner.Position = Mathf.Clamp(Model.Runner.Position, minPosition, maxPosition);
                     Model.Velocity.x *= -1;
                     BounceTimer = .15f;
                 }

@@ -116,14 +116,14 @@ public class ProfileWidget : MonoBehaviour
 			int level = profile.Resources.Level;
 			int xp = profile.Resources.Get(ResourceType.Xp);
 			PlayerLevelTemplate levelConfig = profile.Resources.LevelConfig;
-			PlayerLevelTemplate playerLevelTemplate = profile.Resources.NextLevel;
+			PlayerLevelTemplate nextLevel = profile.Resources.NextLevel;
 
 			// The bar spans the current level's threshold to the next one. For example, thresholds
 			// 1000 and 2000 with 1500 XP show a half-full bar.
 			XP.minValue = levelConfig.XpRequired;
 			// At the top level there is no next level, so the max becomes int.MaxValue and the bar
 			// stays near empty.
-			XP.maxValue = playerLevelTemplate == null ? int.MaxValue : playerLevelTemplate.XpRequired;
+			XP.maxValue = nextLevel == null ? int.MaxValue : nextLevel.XpRequired;
 			XP.value = xp;
 			Level.text = level.ToString();
 		}

@@ -89,41 +89,41 @@ public class PurchasePanel : MonoBehaviour
 		{
 			PurchaseRoot.SetActive(false);
 			OwnedRoot.SetActive(true);
-			List<object> lists = App.Instance.Profile.Garage.CheckVehicleUnlockValidation(VehicleSelector.FocusedVehicle);
+			List<object> unmetRequirements = App.Instance.Profile.Garage.CheckVehicleUnlockValidation(VehicleSelector.FocusedVehicle);
 			UnlockRequirementText.text = string.Empty;
 			// Requirements are joined one per line, with a newline before all but the first. An
 			// entry of another type adds only its newline.
-			for (int i = 0; i < lists.Count; i++)
+			for (int i = 0; i < unmetRequirements.Count; i++)
 			{
 				if (i != 0)
 				{
 					UnlockRequirementText.text += "\n";
 				}
-				VehicleUnlockRequirementOtherVehicle vehicleUnlockRequirementOtherVehicle = lists[i] as VehicleUnlockRequirementOtherVehicle;
+				VehicleUnlockRequirementOtherVehicle vehicleUnlockRequirementOtherVehicle = unmetRequirements[i] as VehicleUnlockRequirementOtherVehicle;
 				if (vehicleUnlockRequirementOtherVehicle != null)
 				{
 					UnlockRequirementText.text += string.Format(Lang.Tran("garage-unlockfirst", "Unlock {0} first"), string.Format("<color=#fa9c00>{0}</color>", Lang.Tran(vehicleUnlockRequirementOtherVehicle.vehicle.name, null)));
 				}
-				VehicleUnlockRequirementPlayerLevel vehicleUnlockRequirementPlayerLevel = lists[i] as VehicleUnlockRequirementPlayerLevel;
+				VehicleUnlockRequirementPlayerLevel vehicleUnlockRequirementPlayerLevel = unmetRequirements[i] as VehicleUnlockRequirementPlayerLevel;
 				if (vehicleUnlockRequirementPlayerLevel != null)
 				{
 					UnlockRequirementText.text += string.Format(Lang.Tran("garage-reachlevel", "Reach level {0}"), string.Format("<color=#fa9c00>{0}</color>", vehicleUnlockRequirementPlayerLevel.level));
 				}
-				VehicleUnlockRequirementStat vehicleUnlockRequirementStat = lists[i] as VehicleUnlockRequirementStat;
+				VehicleUnlockRequirementStat vehicleUnlockRequirementStat = unmetRequirements[i] as VehicleUnlockRequirementStat;
 				if (vehicleUnlockRequirementStat != null)
 				{
 					UnlockRequirementText.text += string.Format("<color=#fa9c00>{0}</color> at <color=#fa9c00>{1}</color>", vehicleUnlockRequirementStat.stat.ToString(), vehicleUnlockRequirementStat.value);
 				}
 			}
-			VehicleTemplate vehicle = (VehicleSelector.FocusedVehicle.requireOtherVehicle == null ? null : VehicleSelector.FocusedVehicle.requireOtherVehicle.vehicle);
+			VehicleTemplate requiredVehicle = (VehicleSelector.FocusedVehicle.requireOtherVehicle == null ? null : VehicleSelector.FocusedVehicle.requireOtherVehicle.vehicle);
 			// The cost is shown only when the symbol exists, the vehicle has a cost, and its
 			// prerequisite vehicle is owned. When false, CostSymbol is not touched below.
-			bool flag = (!(CostSymbol != null) || focusedVehicle.unlockCost == null || vehicle == null || GameConfigHandler.Instance.GetVehicleIfOwned(App.Instance.Profile.Garage, vehicle) == null ? false : true);
+			bool showCost = (!(CostSymbol != null) || focusedVehicle.unlockCost == null || requiredVehicle == null || GameConfigHandler.Instance.GetVehicleIfOwned(App.Instance.Profile.Garage, requiredVehicle) == null ? false : true);
 			if (CostSymbol != null)
 			{
-				GameObjectUtils.SetActiveIfExists(CostSymbol.gameObject, flag);
+				GameObjectUtils.SetActiveIfExists(CostSymbol.gameObject, showCost);
 			}
-			if (flag)
+			if (showCost)
 			{
 				CostSymbol.Set(focusedVehicle.unlockCost.type,  focusedVehicle.unlockCost.amount, 0, 0);
 			}
@@ -171,25 +171,25 @@ public class PurchasePanel : MonoBehaviour
 		{
 			PurchaseRoot.SetActive(false);
 			OwnedRoot.SetActive(true);
-			List<object> lists = App.Instance.Profile.Garage.CheckDroneUnlockValidation(DroneSelector.FocusedDrone);
+			List<object> unmetRequirements = App.Instance.Profile.Garage.CheckDroneUnlockValidation(DroneSelector.FocusedDrone);
 			UnlockRequirementText.text = string.Empty;
-			for (int i = 0; i < lists.Count; i++)
+			for (int i = 0; i < unmetRequirements.Count; i++)
 			{
 				if (i != 0)
 				{
 					UnlockRequirementText.text += "\n";
 				}
-				VehicleUnlockRequirementOtherVehicle vehicleUnlockRequirementOtherVehicle = lists[i] as VehicleUnlockRequirementOtherVehicle;
+				VehicleUnlockRequirementOtherVehicle vehicleUnlockRequirementOtherVehicle = unmetRequirements[i] as VehicleUnlockRequirementOtherVehicle;
 				if (vehicleUnlockRequirementOtherVehicle != null)
 				{
 					UnlockRequirementText.text += string.Format(Lang.Tran("garage-unlockfirst", "Unlock {0} first"), string.Format("<color=#fa9c00>{0}</color>", Lang.Tran(vehicleUnlockRequirementOtherVehicle.vehicle.name, null)));
 				}
-				VehicleUnlockRequirementPlayerLevel vehicleUnlockRequirementPlayerLevel = lists[i] as VehicleUnlockRequirementPlayerLevel;
+				VehicleUnlockRequirementPlayerLevel vehicleUnlockRequirementPlayerLevel = unmetRequirements[i] as VehicleUnlockRequirementPlayerLevel;
 				if (vehicleUnlockRequirementPlayerLevel != null)
 				{
 					UnlockRequirementText.text += string.Format(Lang.Tran("garage-reachlevel", "Reach level {0}"), string.Format("<color=#fa9c00>{0}</color>", vehicleUnlockRequirementPlayerLevel.level));
 				}
-				VehicleUnlockRequirementStat vehicleUnlockRequirementStat = lists[i] as VehicleUnlockRequirementStat;
+				VehicleUnlockRequirementStat vehicleUnlockRequirementStat = unmetRequirements[i] as VehicleUnlockRequirementStat;
 				if (vehicleUnlockRequirementStat != null)
 				{
 					UnlockRequirementText.text += string.Format("<color=#fa9c00>{0}</color> at <color=#fa9c00>{1}</color>", vehicleUnlockRequirementStat.stat.ToString(), vehicleUnlockRequirementStat.value);

@@ -362,10 +362,10 @@ public class RewardHandler
 		// Once the reward dialog closes, the dialog now on top reapplies its UI state.
 		if (App.Instance.RootUI.Dialogs.HasDialog)
 		{
-			BaseDialog cd = App.Instance.RootUI.Dialogs.CurrentDialog as BaseDialog;
-			if (cd != null)
+			BaseDialog currentDialog = App.Instance.RootUI.Dialogs.CurrentDialog as BaseDialog;
+			if (currentDialog != null)
 			{
-				cd.SetUIState();
+				currentDialog.SetUIState();
 			}
 		}
 	}
@@ -373,8 +373,8 @@ public class RewardHandler
 	private static T OpenChestRewardDialog<T>(string resourcePath, ChestTemplate chest, Reward[] rewards, int playerLevelAtTimeOfReward, bool useConfirmButton) where T : BaseDialog, IChestRewardDialog
 	{
 		// Reward dialogs go onto the transition layer instead of the regular dialog stack.
-		T grd = App.Instance.RootUI.AddPrefabToLayer<T>(Resources.Load<T>(resourcePath), App.Instance.RootUI.TransitionLayer);
-		grd.Show(chest, rewards, playerLevelAtTimeOfReward, useConfirmButton);
-		return grd;
+		T dialog = App.Instance.RootUI.AddPrefabToLayer<T>(Resources.Load<T>(resourcePath), App.Instance.RootUI.TransitionLayer);
+		dialog.Show(chest, rewards, playerLevelAtTimeOfReward, useConfirmButton);
+		return dialog;
 	}
 }

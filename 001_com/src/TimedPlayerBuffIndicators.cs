@@ -34,24 +34,24 @@ public class TimedPlayerBuffIndicators : MonoBehaviour {
 		}
 
 		if (RaceLimitedBoostObject != null) {
-			int factor = App.Instance.Profile.Buffs.GetRemainingRaceAmount(GameConfigHandler.Instance.GlobalConfig.TimedBoostBuffTag);
+			int racesLeft = App.Instance.Profile.Buffs.GetRemainingRaceAmount(GameConfigHandler.Instance.GlobalConfig.TimedBoostBuffTag);
 
-			bool hasTimedBuff = factor > 0 && GameConfigHandler.Instance.GlobalConfig.TimedBoostBuffTag != null
+			bool hasRaceLimitedBuff = racesLeft > 0 && GameConfigHandler.Instance.GlobalConfig.TimedBoostBuffTag != null
 			                    && App.Instance.Profile.Buffs.HasActiveBuff(GameConfigHandler.Instance.GlobalConfig.TimedBoostBuffTag);
 
-			if (RaceLimitedBoostObject.activeSelf != hasTimedBuff) {
-				RaceLimitedBoostObject.SetActive(hasTimedBuff);
+			if (RaceLimitedBoostObject.activeSelf != hasRaceLimitedBuff) {
+				RaceLimitedBoostObject.SetActive(hasRaceLimitedBuff);
 			}
 		
 			if (RaceLimitedBoostObject.activeSelf && RaceLimitedBoostText != null) {
-				RaceLimitedBoostText.text = factor.ToString();
+				RaceLimitedBoostText.text = racesLeft.ToString();
 			}
 		}
 
 		if (RaceLimitedXpBoostObject != null) {
-			int factor = App.Instance.Profile.Buffs.GetRemainingRaceAmount(GameConfigHandler.Instance.GlobalConfig.RaceLimitedXpBuffTag);
+			int racesLeft = App.Instance.Profile.Buffs.GetRemainingRaceAmount(GameConfigHandler.Instance.GlobalConfig.RaceLimitedXpBuffTag);
 
-			bool hasRaceLimitedXpBoost = factor > 0 && GameConfigHandler.Instance.GlobalConfig.RaceLimitedXpBuffTag != null
+			bool hasRaceLimitedXpBoost = racesLeft > 0 && GameConfigHandler.Instance.GlobalConfig.RaceLimitedXpBuffTag != null
 			                             && App.Instance.Profile.Buffs.HasActiveBuff(GameConfigHandler.Instance.GlobalConfig.RaceLimitedXpBuffTag);
 
 			if (RaceLimitedXpBoostObject.activeSelf != hasRaceLimitedXpBoost) {
@@ -59,7 +59,7 @@ public class TimedPlayerBuffIndicators : MonoBehaviour {
 			}
 		
 			if (RaceLimitedXpBoostObject.activeSelf && RaceLimitedXpBoostText != null) {
-				RaceLimitedXpBoostText.text = factor.ToString();
+				RaceLimitedXpBoostText.text = racesLeft.ToString();
 			}
 		}
 

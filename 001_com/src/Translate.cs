@@ -79,15 +79,15 @@ public class Translate : MonoBehaviour {
         }
     }
 
-	private void SetTranslation(string textText) {
-		this.lastTranslation = textText;
+	private void SetTranslation(string translation) {
+		this.lastTranslation = translation;
 
 		if (!Text) // Fixes a console error where base game text didn't exist
 		{
 			Text = GetComponent<Text>();
 		}
 
-		Text.text = textText;
+		Text.text = translation;
 	}
 
 	public void Tran(string id, string key, string value, string fallback = null)

@@ -10,10 +10,10 @@ public class TryConnectYieldInstruction : CustomYieldInstruction {
 	private DateTime disconnectedTimeoutAt;
 	private DateTime connectingTimeoutAt;
 
-	public TryConnectYieldInstruction(NetworkManager networkManager, float connectingTimeout, float timeoutSeconds) {
+	public TryConnectYieldInstruction(NetworkManager networkManager, float disconnectedTimeout, float connectingTimeout) {
 		this.networkManager = networkManager;
-		disconnectedTimeoutAt = DateTime.UtcNow.AddSeconds(connectingTimeout);
-		connectingTimeoutAt = DateTime.UtcNow.AddSeconds(timeoutSeconds);
+		disconnectedTimeoutAt = DateTime.UtcNow.AddSeconds(disconnectedTimeout);
+		connectingTimeoutAt = DateTime.UtcNow.AddSeconds(connectingTimeout);
 	}
 
 	public override bool keepWaiting {

@@ -496,10 +496,10 @@ public class UpgradePanel : IMonoBehaviour
         var viewCorners = new Vector3[4];
         viewRect.GetWorldCorners(viewCorners);
 
-        float contentYMax = contentCorners[0].y;
-        float contentYMin = contentCorners[1].y;
+        float contentYMin = contentCorners[0].y;
+        float contentYMax = contentCorners[1].y;
 
-        float contentHeight = contentYMin - contentYMax;
+        float contentHeight = contentYMax - contentYMin;
         float viewHeight = viewCorners[1].y - viewCorners[0].y;
 
         float itemY = itemCorners[0].y;
@@ -509,7 +509,7 @@ public class UpgradePanel : IMonoBehaviour
             return;
         }
 
-        float normalizedPosition = Mathf.Clamp01((itemY - contentYMax) / contentHeight);
+        float normalizedPosition = Mathf.Clamp01((itemY - contentYMin) / contentHeight);
 
         if (duration == 0)
         {

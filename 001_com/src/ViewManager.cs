@@ -208,16 +208,16 @@ public class ViewManager : MonoBehaviour, ITickable
 		}
 		foreach (PickupTemplate pickup in GameConfigHandler.Instance.Data.PickupDatabase)
 		{
-			GameObject gameObject = ResourceCache.Load<GameObject>(pickup.prefab);
-			if (gameObject != null)
+			GameObject prefab = ResourceCache.Load<GameObject>(pickup.prefab);
+			if (prefab != null)
 			{
-				Pool.PrePool(gameObject, 5);
+				Pool.PrePool(prefab, 5);
 			}
 			// Each pickup pools both its normal and its boosted prefab, five of each.
-			gameObject = ResourceCache.Load<GameObject>(pickup.boostedPrefab);
-			if (gameObject != null)
+			prefab = ResourceCache.Load<GameObject>(pickup.boostedPrefab);
+			if (prefab != null)
 			{
-				Pool.PrePool(gameObject, 5);
+				Pool.PrePool(prefab, 5);
 			}
 		}
 		// Buff effects and drone assets are only loaded into the cache, not pre-pooled.

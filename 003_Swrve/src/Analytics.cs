@@ -141,13 +141,13 @@ public class Analytics {
     }
 
     // A missing key reads as 0, so this is true until the flag is first set.
-    bool eventSent = PlayerPrefs.GetInt(EVENT_PLAYERPREFS_PREFIX + eventName) == 0;
+    bool firstTime = PlayerPrefs.GetInt(EVENT_PLAYERPREFS_PREFIX + eventName) == 0;
     if (firstTimeOnly) {
-      if (eventSent) {
+      if (firstTime) {
         DoLogEvent(eventName, parameters);
       }
     } else {
-      if (ShouldSendFirstEvent(eventName) && eventSent) {
+      if (ShouldSendFirstEvent(eventName) && firstTime) {
         DoLogEvent("First_" + eventName, parameters);
       }
       DoLogEvent(eventName, parameters);

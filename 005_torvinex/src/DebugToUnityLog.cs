@@ -60,7 +60,7 @@ public class DebugToUnityLog : Loggable
 			customObject = null;
 		}
 		
-		string builder = string.Join(" ", Array.ConvertAll(objects, o => string.Empty + o));
+		string message = string.Join(" ", Array.ConvertAll(objects, o => string.Empty + o));
 		// Turns off UnityLogsToLogger while writing so the Unity log is not fed back into the
 		// logger, then restores the previous value.
 		var wasLoggerOn = com.torvinex.logger.unity.UnityLogHandler.UnityLogsToLogger ;
@@ -69,11 +69,11 @@ public class DebugToUnityLog : Loggable
 
 		if (customObject != null)
 		{
-			UnityEngine.Debug.Log (builder, customObject);
+			UnityEngine.Debug.Log (message, customObject);
 		}
 		else
 		{
-			UnityEngine.Debug.Log (builder);
+			UnityEngine.Debug.Log (message);
 		}
 		
 		// If Debug.Log throws, the flag stays off, because it is not restored in a finally block.

@@ -222,9 +222,9 @@ public class LogstashLogger : Loggable
             }
             // The history sent still includes the current message only if it was enqueued earlier,
             // which it is not, since recording happens after sending.
-            foreach (var message2 in logHistory)
+            foreach (var historyLine in logHistory)
             {
-                logStringBuilder.AppendLine(message2);
+                logStringBuilder.AppendLine(historyLine);
             }
             fields["previousLogMessages"] = logStringBuilder.ToString();
             logStringBuilder.Length = 0;                        

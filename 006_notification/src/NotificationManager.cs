@@ -243,16 +243,16 @@ public class NotificationManager
 	{
 		// Cleared first so that requests queued while the poll was out can be sent at the end.
 		polling = false;
-		foreach (var notification in topicNotifications)
+		foreach (var polledTopic in topicNotifications)
 		{
 			NotificationTopic notificationTopic;
-			if (topics.TryGetValue(notification.topicId, out notificationTopic))
+			if (topics.TryGetValue(polledTopic.topicId, out notificationTopic))
 			{
-				notificationTopic.AddNotifications(notification.notifications.ToList());
+				notificationTopic.AddNotifications(polledTopic.notifications.ToList());
 			}
 			else
 			{
-				Logger.DebugCh(LOG_CH, "Received topic notifications but no topic registered", notification.topicId);
+				Logger.DebugCh(LOG_CH, "Received topic notifications but no topic registered", polledTopic.topicId);
 			}
 		}
 

@@ -35,9 +35,9 @@ public class PollNotificationsCommand : AbstractNotificationsServiceRpc<PollReq,
 
 	protected override void HandleResponse (PollResp resp)
 	{
-		foreach (var tp in resp.notifications)
+		foreach (var polledTopic in resp.notifications)
 		{
-			TorviNex.Logger.Logger.DebugCh("notifications", "polled notifications", tp.topicId, tp.notifications.Length);
+			TorviNex.Logger.Logger.DebugCh("notifications", "polled notifications", polledTopic.topicId, polledTopic.notifications.Length);
 		}
 		// Results reach the callback as a new list, in the order the response gives them.
 		this.callback(resp.notifications.ToList());

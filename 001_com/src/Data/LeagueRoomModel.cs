@@ -356,10 +356,10 @@ namespace Data
             }
         }
 
-        private Dictionary<string, long> FilterSeenLeagueScores(Dictionary<string, long> seenRankPositions)
+        private Dictionary<string, long> FilterSeenLeagueScores(Dictionary<string, long> seenLeagueScores)
         {
             return
-                seenRankPositions
+                seenLeagueScores
                     .Where(v => this.Entries.Exists(e => e.Clide == v.Key))
                     .ToDictionary(v => v.Key, v => v.Value);
         }

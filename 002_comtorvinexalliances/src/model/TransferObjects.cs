@@ -403,10 +403,10 @@ namespace com.torvinex.alliances.model
         public static CustomAllianceDataTO ReadAndCreate(ProtoInput _input)
         {
             ProtoInput.CheckpointItem checkPointBacktrace = _input.StartCheckPoint();
-            CustomAllianceDataTO eventObj = null;
+            CustomAllianceDataTO item = null;
             // Scans only until the id is found. Other fields are skipped here and read again after
             // the rewind.
-            while(eventObj == null)
+            while(item == null)
             {
                 int _key = _input.ReadFieldHeader();
                 // A zero header ends the scan; when there is no id, the base type is used.
@@ -418,23 +418,23 @@ namespace com.torvinex.alliances.model
                     // the read still succeeds and the content is skipped.
                     Type subClassType = _GetSubClassById(_input.ReadInt());
                     if(subClassType != null)
-                        eventObj = (CustomAllianceDataTO)Activator.CreateInstance(subClassType);
+                        item = (CustomAllianceDataTO)Activator.CreateInstance(subClassType);
                     else
-                        eventObj = new UnknownSubType();
+                        item = new UnknownSubType();
                     break;
                 }
 
                 _input.Skip();
             }
 
-            if(eventObj == null)
-                eventObj = new CustomAllianceDataTO();
+            if(item == null)
+                item = new CustomAllianceDataTO();
             
             // Must come before ReadObject, which needs to start from the first field again.
             _input.RestoreCheckpoint(checkPointBacktrace);
-            _input.ReadObject(eventObj);
+            _input.ReadObject(item);
 
-            return eventObj;
+            return item;
         }
 
 
@@ -602,8 +602,8 @@ namespace com.torvinex.alliances.model
         public static CustomAllianceMemberDataTO ReadAndCreate(ProtoInput _input)
         {
             ProtoInput.CheckpointItem checkPointBacktrace = _input.StartCheckPoint();
-            CustomAllianceMemberDataTO eventObj = null;
-            while(eventObj == null)
+            CustomAllianceMemberDataTO item = null;
+            while(item == null)
             {
                 int _key = _input.ReadFieldHeader();
                 if( _key == 0 ) break;
@@ -612,22 +612,22 @@ namespace com.torvinex.alliances.model
                 {
                     Type subClassType = _GetSubClassById(_input.ReadInt());
                     if(subClassType != null)
-                        eventObj = (CustomAllianceMemberDataTO)Activator.CreateInstance(subClassType);
+                        item = (CustomAllianceMemberDataTO)Activator.CreateInstance(subClassType);
                     else
-                        eventObj = new UnknownSubType();
+                        item = new UnknownSubType();
                     break;
                 }
 
                 _input.Skip();
             }
 
-            if(eventObj == null)
-                eventObj = new CustomAllianceMemberDataTO();
+            if(item == null)
+                item = new CustomAllianceMemberDataTO();
             
             _input.RestoreCheckpoint(checkPointBacktrace);
-            _input.ReadObject(eventObj);
+            _input.ReadObject(item);
 
-            return eventObj;
+            return item;
         }
 
 

@@ -16,9 +16,9 @@ namespace Logic.Requirements {
         public bool IsValid(PlayerProfile profile, ShopItemTemplate shopItem) {
             DateTime currentTime = ServerTime.Instance.GetCurrentTime();
             DateTime lastLoginTime = profile.Stats.PreviousLoginTime;   
-            float daysSincePurchase = (float)(currentTime - lastLoginTime).TotalDays;  
-            return daysSincePurchase >= _requirement.MinDays &&  
-                   (_requirement.MaxDays <= 0 || daysSincePurchase <= _requirement.MaxDays);
+            float daysSinceLogin = (float)(currentTime - lastLoginTime).TotalDays;  
+            return daysSinceLogin >= _requirement.MinDays &&  
+                   (_requirement.MaxDays <= 0 || daysSinceLogin <= _requirement.MaxDays);
         }
     }
 }

@@ -112,13 +112,13 @@ namespace com.torvinex.pangolin.commands
             BaseCommsPersistence instance = null;
             do
             {
-                int num = _input.ReadFieldHeader();
+                int key = _input.ReadFieldHeader();
                 // Header 0 ends the message. If no subtype key was found, the base class is used.
-                if (num == 0)
+                if (key == 0)
                 {
                     break;
                 }
-                switch (num)
+                switch (key)
                 {
                     case 8:
                         instance = new com.torvinex.pangolin.commands.PersistedUpdateProfileAudit();

@@ -50,12 +50,12 @@ namespace com.torvinex.pangolin.config
             Requirement instance = null;
             do
             {
-                int num = _input.ReadFieldHeader();
-                if (num == 0)
+                int key = _input.ReadFieldHeader();
+                if (key == 0)
                 {
                     break;
                 }
-                switch (num)
+                switch (key)
                 {
                     case 2:
                         instance = new StatRequirement();

@@ -26,12 +26,12 @@ namespace com.torvinex.pangolin.config
             TutorialPhaseAction instance = null;
             do
             {
-                int num = _input.ReadFieldHeader();
-                if (num == 0)
+                int key = _input.ReadFieldHeader();
+                if (key == 0)
                 {
                     break;
                 }
-                switch (num)
+                switch (key)
                 {
                     case 3:
                         instance = new OpenDialogAction();

@@ -258,14 +258,14 @@ namespace com.torvinex.pangolin.model
 				this.SetMyInsertedPosition(new int?(offset + myEndIndex + 1));
 			}
 		}
-		private void SetMyServerPosition(int? i)
+		private void SetMyServerPosition(int? position)
 		{
-			this.myPositionFromServer = i;
+			this.myPositionFromServer = position;
 			this.TriggerMyPositionChanged();
 		}
-		private void SetMyInsertedPosition(int? i)
+		private void SetMyInsertedPosition(int? position)
 		{
-			this.myPositionInserted = i;
+			this.myPositionInserted = position;
 			this.TriggerMyPositionChanged();
 		}
 		private void TriggerMyPositionChanged()
