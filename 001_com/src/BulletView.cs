@@ -101,10 +101,10 @@ public class BulletView : MonoBehaviour, ITickable, IPoolableGameObject
 		if(hit)
 		{
 			GameObject go = ResourceCache.Load<GameObject>(BulletImpactPrefab);
-			if (go != null && go.gameObject != null)
+			if (go != null)
 			{
 				// Impacts come from the same pool as the bullet.
-				PooledGameObject pooledGO = Pool.TryGet(go.gameObject, null);
+				PooledGameObject pooledGO = Pool.TryGet(go, null);
 				if(pooledGO != null)
 				{
 					pooledGO.transform.position = point;

@@ -267,7 +267,7 @@ public class RewardProxy : MonoBehaviour
 	private static void SetOn(SubscriptionInfo info, SubscriptionReward subscriptionReward)
 	{
 
-		if( info && info)
+		if(info)
 		{
 			GameObjectUtils.SetActiveIfExists(info, true);
 			info.Setup(subscriptionReward);

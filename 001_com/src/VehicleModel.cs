@@ -268,11 +268,6 @@ public class VehicleModel : BaseModel<VehicleProfileTO, IVehicleController>
         {
             return maxLevel;
         }
-        var upgradeLevel = Template.upgradeOptions.Find(s => s.upgradeType == type);
-        if (upgradeLevel == null)
-        {
-            return maxLevel;
-        }
         return upgadeItem.maxLevel;
     }
 

@@ -203,7 +203,7 @@ namespace com.torvinex.alliances
 			}
 			var newRequest = new REQUEST_TYPE();
 			newRequest.PopulateFromTO(requestTo);
-			requestIndex = Members.Count;
+			requestIndex = MemberRequests.Count;
 			AddMembershipRequestInternal(newRequest);
 			return newRequest;
 		}

@@ -212,7 +212,7 @@ public class KinesisFirehoseAnalyticsImplementation : IKinesisImplementation
             }
         }
 
-        return this.encoder.Encode(this.outboundEvents);
+        return this.encoder.Encode(events);
     }
 
     /// <summary>

@@ -308,7 +308,7 @@ namespace UnityEngine
             var engine = Engine.Current;
             if (engine.prefabs != null) return engine.prefabs;
             var prefabs = engine.prefabs = new Dictionary<string, string[]>();
-            var file = Path.Combine(Engine.Current.ResourcesRoot, "prefabs.txt");
+            var file = Path.Combine(engine.ResourcesRoot, "prefabs.txt");
             if (!File.Exists(file)) return prefabs;
             foreach (var raw in File.ReadAllLines(file))
             {

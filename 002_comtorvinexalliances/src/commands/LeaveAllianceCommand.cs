@@ -4,8 +4,7 @@ using com.torvinex.alliances.rpc;
 namespace com.torvinex.alliances.commands
 {
     /// <summary>
-    /// Leaves an alliance; the member is removed locally while the request is built, before the
-    /// server replies.
+    /// Leaves an alliance; the member is removed locally once the server replies.
     /// </summary>
     public class LeaveAllianceCommand
         : BaseAllianceCommand<LeaveAllianceRequest, LeaveAllianceResponse>

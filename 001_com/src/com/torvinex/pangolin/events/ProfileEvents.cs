@@ -144,7 +144,6 @@ namespace com.torvinex.pangolin.events
 
 namespace com.torvinex.pangolin.events
 {
-    /// <summary>The server told the player's alliance; null when the player has none.</summary>
     /// <summary>The player created an alliance and leads it.</summary>
     public class AllianceCreated
     {
@@ -171,6 +170,7 @@ namespace com.torvinex.pangolin.events
     {
     }
 
+    /// <summary>The server told the player's alliance; null when the player has none.</summary>
     public class GotMyAlliance
     {
         public Alliance alliance;

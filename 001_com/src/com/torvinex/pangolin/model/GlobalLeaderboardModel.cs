@@ -300,7 +300,7 @@ namespace com.torvinex.pangolin.model
 		{
 			int? myPosition = this.GetMyPosition();
 			// True for a 1-based position no greater than TopLeaderboardConstants.Size.
-			return myPosition.HasValue && myPosition.GetValueOrDefault() >= 1 && myPosition.HasValue && myPosition.GetValueOrDefault() <= GameConfigHandler.Instance.Data.GlobalConfig.TopLeaderboardConstants.Size;
+			return myPosition.HasValue && myPosition.GetValueOrDefault() >= 1 && myPosition.GetValueOrDefault() <= GameConfigHandler.Instance.Data.GlobalConfig.TopLeaderboardConstants.Size;
 		}
 	}
 }
