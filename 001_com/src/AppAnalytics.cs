@@ -19,7 +19,7 @@ public partial class App
     {
         public KinesisFirehoseAnalyticsLoggerSettings Firehose;
         public string CognitoRegion;
-        public SwerveLoggerSettings Swrve;
+        public SwrveLoggerSettings Swrve;
         public bool UnityAnalytics;
     }
 
@@ -36,7 +36,7 @@ public partial class App
         Analytics.ApplicationAnalytics = new GameApplicationAnalytics();
         settings.Firehose.RegionEndpoint = Amazon.RegionEndpoint.GetBySystemName(settings.CognitoRegion);
         Analytics.AddLogger<KinesisFirehoseAnalyticsLogger, KinesisFirehoseAnalyticsLoggerSettings>(settings.Firehose, new TorviNex.Analytics.CommonObjectSchema());
-        Analytics.AddLogger<SwrveLogger, SwerveLoggerSettings>(settings.Swrve);
+        Analytics.AddLogger<SwrveLogger, SwrveLoggerSettings>(settings.Swrve);
         if (settings.UnityAnalytics)
         {
             Analytics.AddLogger<UnityAnalyticsLogger, AnalyticsLoggerSettings>(new AnalyticsLoggerSettings());

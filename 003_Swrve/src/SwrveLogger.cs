@@ -5,7 +5,7 @@ using UnityEngine;
 public class SwrveLogger : MonoBehaviour, AnalyticsLogger
 {
 	private SwrveComponent swrveComponent;
-	private SwerveLoggerSettings Settings;
+	private SwrveLoggerSettings Settings;
 	private string initilizedClide;
 	private bool loggingEnabled = true;
 	public AnalyticsStats Stats { get { return null; } }
@@ -44,7 +44,7 @@ public class SwrveLogger : MonoBehaviour, AnalyticsLogger
 
 	public void Init(AnalyticsLoggerSettings settings)
 	{
-		Settings = settings as SwerveLoggerSettings;
+		Settings = settings as SwrveLoggerSettings;
 	}
 
 	public void LogEvent(string eventName, Dictionary<string, object> parameters)
@@ -90,7 +90,7 @@ public class SwrveLogger : MonoBehaviour, AnalyticsLogger
 			// then we call init
 			if(firstTime)
 			{
-				// Intialize Swerve
+				// Intialize Swrve
 				
 				Swrve.SwrveAppStore store = Swrve.SwrveAppStore.AppleAppStore;
 				// Any platform other than Android reports the Apple store.

@@ -1,4 +1,4 @@
-public class SwerveLoggerSettings : AnalyticsLoggerSettings
+public class SwrveLoggerSettings : AnalyticsLoggerSettings
 { 
 	/// <summary>
 	/// Both values go to Swrve's Init on the first login.
