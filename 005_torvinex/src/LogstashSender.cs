@@ -32,9 +32,6 @@ public class LogstashSender : ILogstashSender
 	
 	public bool IsSSL { get { return settings.Port == 443; } }
 
-	[ThreadStatic]
-	static List<string> tempKeys;
-	
 	internal void Startup()
 	{
 		Directory.CreateDirectory(settings.TransactionDirectory);
@@ -64,16 +61,7 @@ public class LogstashSender : ILogstashSender
 	//Truncates string fields longer than MaxFieldLength, also inside nested dictionaries.
 	public void TrimFields(Dictionary<string, object> fields)
 	{
-		if(tempKeys == null)
-		{
-			tempKeys = new List<string>();
-		}
-		else
-		{
-			tempKeys.Clear ();
-		}
-
-		tempKeys.AddRange (fields.Keys);
+		var tempKeys = new List<string>(fields.Keys);
 
 		for(int i=0;i<tempKeys.Count;i++)
 		{
@@ -92,10 +80,7 @@ public class LogstashSender : ILogstashSender
 				var dict = value as Dictionary<string, object>;
 				if(dict != null)
 				{
-					var savedKeys = tempKeys;
-					tempKeys = null;
 					TrimFields(dict);
-					tempKeys = savedKeys;
 				}
 			}
 		}
