@@ -292,7 +292,7 @@ namespace Data
                 return;
             }
 
-            LeagueRoomEntryModel[] cachedEntries = null;
+            LeagueRoomEntryModel[] cachedEntries;
             try
             {
                 cachedEntries = JsonReader.Deserialize<LeagueRoomEntryModel[]>(cachedData);
